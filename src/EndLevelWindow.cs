@@ -222,7 +222,7 @@ public class EndLevelWindow : UIWindow
         // Input is ignored while the user-lost or controller-lost popup is showing.
         if (!GameManager.Instance.MenuManager.UserLost.gameObject.activeSelf && !GameManager.Instance.MenuManager.ControlerLost.gameObject.activeSelf)
         {
-            if (canSkip && InputACOM.AnyKeyDown && IsActive)
+            if (canSkip && InputVELDANIA.AnyKeyDown && IsActive)
             {
                 // Skipping runs the remaining WaitForSeconds and tweens 30 times faster. The
                 // coroutines set timeScale back to 1 once the medals are reached.
@@ -232,13 +232,13 @@ public class EndLevelWindow : UIWindow
             }
             else if (!canSkip && IsActive && Time.timeScale == 1.0f)
             {
-                if (InputACOM.GetButtonDown("Back") ||
-                    InputACOM.GetButtonDown("Jump") ||
-                    InputACOM.GetKeyDown(KeyCode.Return))
+                if (InputVELDANIA.GetButtonDown("Back") ||
+                    InputVELDANIA.GetButtonDown("Jump") ||
+                    InputVELDANIA.GetKeyDown(KeyCode.Return))
                 {
                     DefaultButton.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
                 }
-                else if (InputACOM.GetButtonDown("Attack") || InputACOM.GetKeyDown(KeyCode.Escape))
+                else if (InputVELDANIA.GetButtonDown("Attack") || InputVELDANIA.GetKeyDown(KeyCode.Escape))
                 {
                     RetryButton.BroadcastMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
                 }

@@ -212,7 +212,10 @@ public class GameManager
         Adventure,
         Pegasus,
         TitanBattle,
-        Town
+        Town,
+        Endless,
+        // The adventure levels are the platformer levels; UIPhraseManager reads them under this name.
+        Platformer = Adventure
     }
 
     private LevelManager levelManager;

@@ -98,7 +98,7 @@ public class GruntEnemy : MonoBehaviour
             }
             // Each tap removes AmountPerseus, floored at 0. Winning needs more taps per second
             // than the grunt rate divided by AmountPerseus, which is 2 with the defaults.
-            if ((Input.GetMouseButtonDown(0) || InputACOM.GetButtonDown("Jump")))
+            if ((Input.GetMouseButtonDown(0) || InputVELDANIA.GetButtonDown("Jump")))
             {
                 if (((this.currentPoints - AmountPerseus) <= 0))
                 {

@@ -510,18 +510,18 @@ public class MainMenuManager : MonoBehaviour
 			
 			if (pegasus && pController && pController.HasControl() && !GameManager.Instance.IsGamePaused)
 			{
-				if (InputACOM.GetButton ("Jump") || InputACOM.GetButton("Attack") || Input.GetMouseButton(0) || Input.touchCount>0)
+				if (InputVELDANIA.GetButton ("Jump") || InputVELDANIA.GetButton("Attack") || Input.GetMouseButton(0) || Input.touchCount>0)
 					pController.Boosting = true;
 				else
 					pController.Boosting = false;
 			}
 
 
-			if (!pegasus && !GameManager.Instance.IsGamePaused && InputACOM.GetButtonDown ("Jump"))
+			if (!pegasus && !GameManager.Instance.IsGamePaused && InputVELDANIA.GetButtonDown ("Jump"))
 			{
 				InGameJump ();
 			} 
-			else if (!pegasus && !GameManager.Instance.IsGamePaused && InputACOM.GetButtonDown ("Attack")) 
+			else if (!pegasus && !GameManager.Instance.IsGamePaused && InputVELDANIA.GetButtonDown ("Attack")) 
 			{
 				InGameAttack ();
 			} 

@@ -436,16 +436,16 @@ public void StartGame()
 			return;
 		
 		// Each button accepts either its pad mapping or an arrow key.
-		if (InputACOM.GetButtonDown(A) || InputACOM.GetKeyDown(KeyCode.DownArrow))
+		if (InputVELDANIA.GetButtonDown(A) || InputVELDANIA.GetKeyDown(KeyCode.DownArrow))
 			CheckButtonFailed(TapButton.button_tap.A);
 		
-		if (InputACOM.GetButtonDown(B) || InputACOM.GetKeyDown(KeyCode.RightArrow))
+		if (InputVELDANIA.GetButtonDown(B) || InputVELDANIA.GetKeyDown(KeyCode.RightArrow))
 			CheckButtonFailed(TapButton.button_tap.B);
 		
-		if (InputACOM.GetButtonDown(X) || InputACOM.GetKeyDown(KeyCode.LeftArrow))
+		if (InputVELDANIA.GetButtonDown(X) || InputVELDANIA.GetKeyDown(KeyCode.LeftArrow))
 			CheckButtonFailed(TapButton.button_tap.X);
 		
-		if (InputACOM.GetButtonDown(Y) || InputACOM.GetKeyDown(KeyCode.UpArrow))
+		if (InputVELDANIA.GetButtonDown(Y) || InputVELDANIA.GetKeyDown(KeyCode.UpArrow))
 			CheckButtonFailed(TapButton.button_tap.Y);
 	}	
 	
@@ -478,7 +478,7 @@ public void StartGame()
 		
 		GameManager.Instance.MedalsPanelActive = MedalsPanel.gameObject .activeSelf;
 		
-		if(InputACOM.GetButtonDown("Start") && !GameManager.Instance.IsGamePaused)
+		if(InputVELDANIA.GetButtonDown("Start") && !GameManager.Instance.IsGamePaused)
 		{
 			if(!GameManager.Instance.MenuManager.EndLevelOuendanPanel.gameObject.activeSelf && MedalsPanel.gameObject.activeSelf)
 			{

@@ -7,39 +7,39 @@ using System.Runtime.Serialization.Formatters.Binary;
 public enum WeaponTypes
 {
 	Standard,
-	Blocker,
-	Slasher,
-	Pusher,
-	Sword,
-	Etoxico,
-	Onix,
-	Jaguar,
-	Manton,
-	Alfombra,
-	Relampago,
-	Diamante,
-	Vikingica,
-	Samurai,
-	Glacial,
-	Bombero,
-	Chanclas
+	Cardboard,
+	Cruncher,
+	Flaming,
+	LightSaber,
+	LightSaber_Maul,
+	Machete_Rambo,
+	Masamune_Big,
+	Poseidon,
+	Vegetarian,
+	Cassette,
+	Chainsaw,
+	Fish,
+	Spanner,
+	Skeleton,
+	Shotgun,
+	Stop
 };
 
 public enum HelmetTypes
 {
 	Standard,
-	Viking,
-	Samurai,
-	Ninja,
-	Glacial,
-	Jaguar,
-	Fireman,
-	Queen,
-	Mask,
-	Etoxico,
-	Onix,
-	Gold,
-	VSO
+	FunkVader,
+	Funkymus,
+	StormFunk,
+	Viernes13,
+	Batfunk,
+	Spartan,
+	Funkneto,
+	MrGatsby,
+	Playmovil,
+	SugarKid,
+	Suparfly,
+	COUNT
 };
 #endregion
 

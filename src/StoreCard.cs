@@ -74,8 +74,8 @@ public class StoreCard : UIWindow
 			// again on each frame the tween is idle.
 			if (!tween.enabled)
 			{
-				if (InputACOM.GetButtonDown("LB") ||
-					InputACOM.GetAxis("Horizontal") < -0.2f)
+				if (InputVELDANIA.GetButtonDown("LB") ||
+					InputVELDANIA.GetAxis("Horizontal") < -0.2f)
 				{
 					TryPrev();
 					NGUITools.PlaySound(GameManager.Instance.MenuManager.ClipConfirm);
@@ -84,8 +84,8 @@ public class StoreCard : UIWindow
 
 			if (!tween.enabled)
 			{
-				if (InputACOM.GetButtonDown("RB") ||
-					InputACOM.GetAxis("Horizontal") > 0.2f)
+				if (InputVELDANIA.GetButtonDown("RB") ||
+					InputVELDANIA.GetAxis("Horizontal") > 0.2f)
 				{
 					TryNext();
 					NGUITools.PlaySound(GameManager.Instance.MenuManager.ClipConfirm);
@@ -94,7 +94,7 @@ public class StoreCard : UIWindow
 			
 			// Buying works only while the button is visible, so InitializeBuyButton's rules also
 			// gate this input.
-			if (InputACOM.GetButtonDown("Jump") && BuyLabel.transform.parent.gameObject.activeSelf)
+			if (InputVELDANIA.GetButtonDown("Jump") && BuyLabel.transform.parent.gameObject.activeSelf)
 			{
 				TryBuyEquip();
 				NGUITools.PlaySound(GameManager.Instance.MenuManager.ClipConfirm);

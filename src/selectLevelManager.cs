@@ -775,7 +775,7 @@ public class selectLevelManager : MonoBehaviour {
 			
 			// A tap counts only on the press frame with no horizontal drag; it must hit the button
 			// collider and also be NGUI's last hit so UI on top blocks it.
-			if(InputACOM.GetAxis("Mouse X") == 0 && (Input.GetMouseButtonDown(0)) && cam.gameObject.activeSelf)
+			if(InputVELDANIA.GetAxis("Mouse X") == 0 && (Input.GetMouseButtonDown(0)) && cam.gameObject.activeSelf)
 			{
 				Ray ray;
 				if(Input.touchCount > 0)
@@ -810,7 +810,7 @@ public class selectLevelManager : MonoBehaviour {
 			else if(habiendo_levantado_el_dedo || moviendo_a_mano)
 			{
 				moviendo_a_mano = true;
-				MoverAMano.localPosition += Vector3.right*InputACOM.GetAxis("Mouse X")*ScrollAManoSpeed*0.01f;
+				MoverAMano.localPosition += Vector3.right*InputVELDANIA.GetAxis("Mouse X")*ScrollAManoSpeed*0.01f;
 			}
 		}
 		else
@@ -822,8 +822,8 @@ public class selectLevelManager : MonoBehaviour {
 		// ones; the larger axis wins, with a 0.2 deadzone.
 		if(canPress && GameManager.Instance.MenuManager.SelectLevelPanel.IsActive && !GameManager.Instance.MenuManager.SelectLevelPanel.FirstMissionBackground.activeSelf)
 		{
-			float x = InputACOM.GetAxis("Horizontal");
-			float y = InputACOM.GetAxis("Vertical");
+			float x = InputVELDANIA.GetAxis("Horizontal");
+			float y = InputVELDANIA.GetAxis("Vertical");
 			
 			if(Mathf.Abs(x) > Mathf.Abs(y))
 			{

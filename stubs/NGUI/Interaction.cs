@@ -1,0 +1,79 @@
+// Stand-in for NGUI 3.5's input side (UIButton, UIButtonKeys, UIPlaySound, UICamera), written from the game's calls; clicks come as OnClick messages.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIButton : MonoBehaviour
+{
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+
+    // A disabled button ignores clicks.
+    public bool isEnabled
+    {
+        get { return enabled; }
+        set { enabled = value; }
+    }
+
+    void OnClick()
+    {
+        if (enabled) EventDelegate.Execute(onClick);
+    }
+}
+
+// Only what the game reads; the game moves the selection itself.
+public class UIButtonKeys : MonoBehaviour
+{
+    public bool startsSelected;
+    public UIButtonKeys selectOnUp;
+    public UIButtonKeys selectOnDown;
+    public UIButtonKeys selectOnLeft;
+    public UIButtonKeys selectOnRight;
+}
+
+public class UIPlaySound : MonoBehaviour
+{
+    public AudioClip audioClip;
+    public float volume = 1f;
+    public float pitch = 1f;
+
+    void OnClick()
+    {
+        if (enabled) NGUITools.PlaySound(audioClip, volume, pitch);
+    }
+}
+
+public class UICamera : MonoBehaviour
+{
+    static GameObject mSelected;
+
+    // What the last UI raycast hit; the game reads and resets it.
+    public static RaycastHit lastHit;
+
+    // Changing it tells the old object OnSelect(false) and the new one OnSelect(true).
+    public static GameObject selectedObject
+    {
+        get { return mSelected; }
+        set
+        {
+            if (mSelected == value) return;
+            GameObject old = mSelected;
+            mSelected = value;
+            if (old != null) old.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+            if (value != null) value.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    // The camera of the first active UICamera, else the main camera.
+    public static Camera mainCamera
+    {
+        get
+        {
+            foreach (UICamera uc in FindObjectsOfType<UICamera>())
+            {
+                if (!uc.enabled) continue;
+                Camera cam = uc.camera;
+                if (cam != null) return cam;
+            }
+            return Camera.main;
+        }
+    }
+}
