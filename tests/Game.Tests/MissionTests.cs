@@ -1,0 +1,132 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// What the store, missions and achievements tests change in the game's statics: taken at the start (with a fresh
+/// achievements list, the given hero level, vinyls and mission pack, and a clear Steam record) and put back and
+/// saved on Dispose.
+/// </summary>
+sealed class KeptProgress : IDisposable
+{
+    readonly GameManager game = GameManager.Instance;
+    readonly Achievement[] achievements = AchievementManager.GetAchivements();
+    readonly MissionsProgresionData missions = MissionsManager.Instance.missionsData;
+    readonly int heroLevel, vinyls;
+    readonly HelmetTypes helmet;
+    readonly WeaponTypes weapon;
+    readonly bool[] helmets, weapons, helmetsShown, weaponsShown;
+
+    public KeptProgress(int heroLevel, int vinyls = 0, int pack = 0)
+    {
+        this.heroLevel = game.HeroLevel;
+        this.vinyls = game.VinylsCollected;
+        helmet = game.CurrentHelmet;
+        weapon = game.CurrentWeapon;
+        helmets = game.HelmetStatus;
+        weapons = game.WeaponStatus;
+        helmetsShown = game.HelmetShown;
+        weaponsShown = game.WeaponShown;
+
+        game.HeroLevel = heroLevel;
+        game.VinylsCollected = vinyls;
+        game.HelmetStatus = (bool[])helmets.Clone();
+        game.WeaponStatus = (bool[])weapons.Clone();
+        game.HelmetShown = (bool[])helmetsShown.Clone();
+        game.WeaponShown = (bool[])weaponsShown.Clone();
+        AchievementManager.InitializeList(new Achievement[AchievementManager.TotalAchievements]);
+        MissionsManager.Instance.missionsData = new MissionsProgresionData { actual_pack_id = pack };
+        Reload();
+        SteamManager.Instance.Clear();
+    }
+
+    // The current pack's missions from the progress counters, as a load does.
+    static void Reload()
+    {
+        MissionsManager.Instance.LoadCurrentPack(false);
+        MissionsManager.Instance.CheckMissionStatus(false, true);
+    }
+
+    public void Dispose()
+    {
+        game.HeroLevel = heroLevel;
+        game.VinylsCollected = vinyls;
+        game.CurrentHelmet = helmet;
+        game.CurrentWeapon = weapon;
+        game.HelmetStatus = helmets;
+        game.WeaponStatus = weapons;
+        game.HelmetShown = helmetsShown;
+        game.WeaponShown = weaponsShown;
+        AchievementManager.InitializeList(achievements);
+        MissionsManager.Instance.missionsData = missions;
+        Reload();
+        game.SaveGame();
+    }
+}
+
+// J20: the mission counters, their pop-up, and the pack level-up.
+[Collection("Game")]
+public class MissionTests
+{
+    static Mission Current(int index)
+    {
+        return MissionsManager.Instance.missionsData.missionPack.Missions[index];
+    }
+
+    [Fact]
+    public void SettersCountOnlyForTheCurrentMissionsAndBelowHeroLevel15()
+    {
+        GameWorld.Fresh();
+        using (new KeptProgress(3))
+        {
+            MissionsManager missions = MissionsManager.Instance;
+            missions.Setter_Beat_X_wimpy_minions();
+            missions.Setter_Run_over_X_meters(50f);
+            for (int jump = 0; jump < 4; jump++) missions.Setter_Jump_X_times();
+
+            Assert.Equal(0, missions.missionsData.total_wimpies_for_mission);
+            Assert.Equal(0f, missions.missionsData.total_meters_run_mission);
+            Assert.Equal(4, missions.missionsData.total_jumps_for_mission);
+            Assert.Equal(0.4f, Current(0).progress_mission, 3);
+
+            GameManager.Instance.HeroLevel = 15;
+            missions.Setter_Jump_X_times();
+            missions.Setter_Collect_X_vinyls(10);
+            Assert.Equal(4, missions.missionsData.total_jumps_for_mission);
+            Assert.Equal(0f, Current(1).progress_mission);
+        }
+    }
+
+    [Fact]
+    public void ThePacksComeFromTheShippedDataAndTheLastPackStays()
+    {
+        GameWorld.Fresh();
+        using (new KeptProgress(1))
+        {
+            MissionsManager missions = MissionsManager.Instance;
+            Assert.Equal(15, missions.missionCategories.mission_pack_list.Length);
+            Assert.Equal(MissionCategories.MissionType.Jump_X_times, Current(0).mission_type);
+            Assert.Equal("MISSION_BREAK_X_OBJECTS", Current(2).ID_Description);
+            Assert.Equal(3, Current(2).value);
+            Assert.Equal(20, missions.GetCurrentMissionPackReward());
+
+            for (int i = 0; i < 3; i++) missions.Setter_Break_X_objects();
+            Assert.False(missions.CheckMissionPackCompletion());
+            missions.CompleteAllActualMissions();
+
+            Assert.Equal(1, missions.missionsData.actual_pack_id);
+            Assert.Equal(MissionCategories.MissionType.Beat_X_wimpy_minions, Current(0).mission_type);
+            Assert.Equal(0, missions.missionsData.total_breaks_for_mission);
+            Assert.Equal(0f, Current(0).progress_mission);
+            Assert.Equal(30, missions.GetCurrentMissionPackReward());
+            Assert.False(missions.AllPacksFinished());
+
+            missions.missionsData.actual_pack_id = 14;
+            missions.LoadCurrentPack();
+            Assert.True(missions.AllPacksFinished());
+            missions.CompleteAllActualMissions();
+            Assert.Equal(14, missions.missionsData.actual_pack_id);
+            Assert.Equal(200, missions.GetCurrentMissionPackReward());
+        }
+    }
+}
