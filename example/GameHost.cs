@@ -26,6 +26,11 @@ public static class GameHost
     {
         EngineHost.DataPath = dataPath;
         EngineHost.RegisterResource("MissionsPackList", LoadMissionsPackList);
+        for (int world = 1; world <= 3; world++)
+        {
+            string name = "LoadingWorld_" + world;
+            EngineHost.RegisterResource("LoadingScreens/" + name, () => global::MenuScene.LoadingWorld(name).gameObject);
+        }
         EngineHost.RegisterScene(MenuScene, global::MenuScene.Build);
     }
 

@@ -1,11 +1,368 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 /// <summary>
-/// Scene 0: the persistent menu root with MainMenuManager and the windows its code looks up or binds.
+/// Scene 0: the persistent menu root ("UI Root") with MainMenuManager and the windows, labels and buttons its code
+/// looks up or binds. Every window starts hidden; MainMenuManager.Start fades to the splash.
 /// </summary>
 public static class MenuScene
 {
+    public const float TweenTime = 0.2f;
+
     public static void Build()
     {
+        Transform root = new GameObject("UI Root").transform;
+        GameObject camera = Child(root, "Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<UICamera>();
+
+        MainMenuManager menu = Add<MainMenuManager>(root, "MainMenuManager");
+        FxEmitter fx = menu.gameObject.AddComponent<FxEmitter>();
+        fx.sounds = new FXSoundList { SoundList = new List<FxSound>() };
+        foreach (string sound in new[] { "Notification", "VinylLoop", "Medalla", "ArethaHI", "HerculesHI", "ZeusHI" })
+        {
+            fx.sounds.SoundList.Add(new FxSound { Name = sound, Clip = EngineHost.AudioClip(sound, 1f), Loop = sound == "VinylLoop" });
+        }
+        menu.ClipConfirm = EngineHost.AudioClip("Confirm", 0.2f);
+        menu.ClipCancel = EngineHost.AudioClip("Cancel", 0.2f);
+        menu.ClipUnlock = EngineHost.AudioClip("Unlock", 1f);
+        menu.MenuAmbientLight = new Color(0.4f, 0.4f, 0.5f, 1f);
+        menu.DebugModeLabel = Child(root, "DebugModeLabel");
+        menu.OffTV = Child(root, "OffTV");
+
+        // The menu music: Master Audio and its playlists, switched on when the game starts.
+        menu.AUDIO = Child(root, "AUDIO", false);
+        menu.AUDIO.AddComponent<MasterAudio>();
+        foreach (string playlist in new[] { "MusicControl", "AmbientControl", "Props" })
+        {
+            Add<PlaylistController>(menu.AUDIO.transform, playlist).loopPlaylist = true;
+        }
+
+        // The splash: the camera's intro flight (the start button shows at 0.29 of it), the background fading in.
+        menu.cameraIntroanimation = Add<Animation>(root, "IntroCamera");
+        menu.cameraIntroanimation.gameObject.AddComponent<Camera>();
+        menu.cameraIntroanimation.clip = EngineHost.AnimationClip("CameraGameStart", 10f, WrapMode.ClampForever);
+        menu.splashBackground = Child(root, "SplashBackground", false);
+        menu.tweenfadeinicial = Tween<TweenAlpha>(menu.splashBackground.transform, "FadeIn");
+        menu.tweenfadeinicial.from = 0f;
+        menu.tweenfadeinicial.duration = 1f;
+
+        SplashScreenWindow splash = Window<SplashScreenWindow>(root, "SplashScreenPanel");
+        splash.cameraAnim = menu.cameraIntroanimation;
+        splash.StartButton = Button(splash.transform, "StartButton", splash, "StartGame", "PRESS START");
+        splash.StartButton.AddComponent<UIButtonKeys>();
+        splash.StartButton.SetActive(false);
+        splash.Loading = Child(splash.transform, "Loading", false);
+        menu.SplashScreenPanel = splash;
+
+        menu.SelectReignPanel = SelectReign(root, menu);
+        LoadingWorldWindow loadingWorld = LoadingWorld("LoadingWorldPanelDefault");
+        loadingWorld.mainMenuManager = menu;
+        loadingWorld.transform.parent = root;
+        loadingWorld.gameObject.SetActive(false);
+        menu.LoadingWorldPanelDefault = loadingWorld;
+        menu.SelectLevelPanel = SelectLevel(root, menu);
+        menu.LoadingLevelPanel = LoadingLevel(root, menu);
+        menu.DialogPanel = DialogPanel(root, menu);
+
+        // The HUD: vinyls of this run, the pause button, the three medals.
+        menu.InGamePanel = Window<UIWindow>(root, "InGamePanel");
+        menu.currentTotalVinyls = Label(menu.InGamePanel.transform, "currentTotalVinyls", "00");
+        menu.currentTotalVinyls.gameObject.AddComponent<Animation>().clip = EngineHost.AnimationClip("vinylsScale", 0.3f);
+        menu.PauseButton = Button(menu.InGamePanel.transform, "PauseButton", menu, "InGamePause");
+        menu.InGameMedals = new UISprite[3];
+        menu.InGameMedalsFx = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            menu.InGameMedals[i] = Add<UISprite>(menu.InGamePanel.transform, "InGameMedal" + (i + 1));
+            menu.InGameMedalsFx[i] = Child(menu.InGamePanel.transform, "InGameMedalFx" + (i + 1), false);
+        }
+
+        PauseWindow pause = Window<PauseWindow>(root, "PausePanel");
+        PauseWindow pauseOuendan = Window<PauseWindow>(root, "PausePanelOuendan");
+        PauseWindow retry = Window<PauseWindow>(root, "RetryPanel");
+        pause.menuManager = pauseOuendan.menuManager = retry.menuManager = menu;
+        pauseOuendan.OuendanMode = true;
+        retry.IsRetryPanel = true;
+        menu.PausePanel = pause;
+        menu.PausePanelOuendan = pauseOuendan;
+        menu.RetryPanel = retry;
+        EndLevelWindow endLevel = Window<EndLevelWindow>(root, "EndLevelPanel");
+        menu.EndLevelOuendanPanel = Window<EndLevelWindow>(root, "EndLevelOuendanPanel");
+        endLevel.mainMenuManager = menu.EndLevelOuendanPanel.mainMenuManager = menu;
+        menu.EndLevelPanel = endLevel;
+        menu.PegasusEndLevelPanel = Window<EndLevelPegasus>(root, "PegasusEndLevelPanel");
+        menu.TutorialPegasusPanel = Window<TutorialPegasus>(root, "TutorialPegasusPanel");
+        menu.OutroPanel = Window<OutroWindow>(root, "OutroPanel");
+        menu.SavePopUp = Window<SavingPopUpWindow>(root, "SavePopUp");
+        menu.ControlerLost = Window<UIWindow>(root, "ControlerLost");
+        menu.UserLost = Window<UIWindow>(root, "UserLost");
+        menu.FadePanelBlack = Window<UIWindow>(root, "FadePanelBlack");
+        menu.FadePanelWhite = Window<UIWindow>(root, "FadePanelWhite");
+
+        menu.NotificationWindow = Window<NotificationPopUp>(root, "NotificationWindow");
+        menu.NotificationWindow.gameObject.AddComponent<UIPanel>();
+        menu.NotificationWindow.WeaponsToShow = new GameObject[Enum.GetValues(typeof(WeaponTypes)).Length];
+        for (int i = 0; i < menu.NotificationWindow.WeaponsToShow.Length; i++)
+        {
+            menu.NotificationWindow.WeaponsToShow[i] = Child(menu.NotificationWindow.transform, ((WeaponTypes)i).ToString(), false);
+        }
+
+        // The mission pop-up card sits under the tween of its window, which carries a UIPanel.
+        UIWindow missionPopUp = Window<UIWindow>(root, "MissionPopUpWindow");
+        missionPopUp.gameObject.AddComponent<UIPanel>();
+        menu.MissionPopUp = Card(Tween<TweenScale>(missionPopUp.transform, "Scale").transform, "MissionPopUp", true);
+
+        menu.MissionsPanel = Window<MissionsWindow>(root, "MissionsPanel");
+        menu.MissionsPanel.mainMenuManager = menu;
+        menu.MissionsPanel.MissionManager = Add<UIMissionManager>(menu.MissionsPanel.transform, "MissionManager");
+        menu.MissionsPanel.MissionManager.missionCards = new MissionCard[3];
+        for (int i = 0; i < 3; i++)
+        {
+            Transform slot = Tween<TweenPosition>(menu.MissionsPanel.MissionManager.transform, "Mission" + (i + 1)).transform;
+            menu.MissionsPanel.MissionManager.missionCards[i] = Card(slot, "MissionCard", false);
+        }
+        Fill(menu.MissionsPanel.MissionManager);
+
+        menu.StorePanel = Window<StoreManager>(root, "StorePanel");
+        menu.StorePanel.mainMenuManager = menu;
+        menu.StorePanel.HelmetCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Helmet, menu.StorePanel.HelmetCosts.Length);
+        menu.StorePanel.WeaponCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Weapon, menu.StorePanel.WeaponCost.Length);
+        menu.StorePanel.VinylsCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Vinyl, menu.StorePanel.Vynils.Length);
+
+        foreach (UIWindow window in root.GetComponentsInChildren<UIWindow>(true))
+        {
+            Fill(window);
+        }
+    }
+
+    /// <summary>
+    /// A world-loading window, as the game's "LoadingScreens/LoadingWorld_N" resources and the menu's default panel
+    /// hold it: two character tweens, a background tween and the dummy curve the hide borrows.
+    /// </summary>
+    public static LoadingWorldWindow LoadingWorld(string name)
+    {
+        LoadingWorldWindow window = new GameObject(name).AddComponent<LoadingWorldWindow>();
+        window.tweens = new UITweener[] { window.gameObject.AddComponent<TweenAlpha>() };
+        window.tweens[0].enabled = false;
+        window.tweens[0].duration = TweenTime;
+        window.CharacterTweens = new UITweener[] { Tween<TweenPosition>(window.transform, "Character1"), Tween<TweenPosition>(window.transform, "Character2") };
+        Fill(window);
+        return window;
+    }
+
+    static SelectReignWindow SelectReign(Transform root, MainMenuManager menu)
+    {
+        SelectReignWindow reign = Window<SelectReignWindow>(root, "SelectReignPanel");
+        reign.ButtonKeys = new UIButtonKeys[3];
+        reign.WorldExplosions = new GameObject[3];
+        reign.Locks = new Animator[3];
+        for (int i = 0; i < 3; i++)
+        {
+            // World 1 is always open: its look is set here, the others' by WorldButton.OnEnable.
+            WorldButton world = Add<WorldButton>(reign.transform, "World" + (i + 1));
+            world.SelectReign = reign;
+            world.WorldID = i + 1;
+            world.lockDelay = 0.5f;
+            world.LockedState = Child(world.transform, "LockedState", i > 0);
+            world.UnlockedState = Child(world.transform, "UnlockedState", i == 0);
+            world.SelectedState = Child(world.transform, "SelectedState", false);
+            world.InfoTween = Tween<TweenAlpha>(world.transform, "Info");
+            world.ProgressLabel = Label(world.InfoTween.transform, "Progress");
+            world.IslandTween = Tween<TweenScale>(world.transform, "Island");
+            world.IslandRotation = world.IslandTween.gameObject.AddComponent<Animator>();
+            world.lockAnimation = world.LockedState.AddComponent<Animator>();
+            world.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(menu, "LoadWorld" + (i + 1)));
+            reign.ButtonKeys[i] = world.gameObject.AddComponent<UIButtonKeys>();
+            reign.WorldExplosions[i] = Child(world.transform, "Explosion", false);
+            reign.Locks[i] = world.lockAnimation;
+        }
+        reign.DefaultButton = reign.ButtonKeys[0];
+
+        // The exit prompt: it fades and slides in; "Yes" saves and quits, "No" closes it.
+        reign.ExitConfirmation = Child(reign.transform, "ExitConfirmation", false);
+        reign.ExitConfirmation.AddComponent<TweenAlpha>().enabled = false;
+        Transform box = Tween<TweenPosition>(reign.ExitConfirmation.transform, "Box").transform;
+        Label(box, "Question", "EXIT GAME?");
+        reign.DefaultExitButton = Button(box, "Yes", reign, "CloseGame", "YES");
+        Button(box, "No", reign, "HideConfirmationBox", "NO");
+
+        reign.Options = Window<OptionsWindow>(reign.transform, "Options");
+        reign.Blocker = Child(reign.transform, "Blocker", false);
+        reign.UnlockClip = EngineHost.AudioClip("UnlockWorld", 1f);
+        return reign;
+    }
+
+    static SelectLevelWindow SelectLevel(Transform root, MainMenuManager menu)
+    {
+        SelectLevelWindow level = Window<SelectLevelWindow>(root, "SelectLevelPanel");
+        level.Medals = new UISprite[3];
+        for (int i = 0; i < 3; i++)
+        {
+            level.Medals[i] = Add<UISprite>(level.transform, "Medal" + (i + 1));
+        }
+
+        // The bottom panel swaps between the level to play and the NPC to talk to.
+        level.levelInfoPanel = Tween<TweenPosition>(level.transform, "LevelInfo");
+        level.PlayLevelPanel = Child(level.levelInfoPanel.transform, "PlayLevelPanel");
+        level.PlayLevelButton = Button(level.PlayLevelPanel.transform, "PlayLevelButton", level, "PlaySelectedLevel", "PLAY");
+        level.DownloadingButton = Child(level.PlayLevelPanel.transform, "DownloadingButton", false);
+        level.PlayDialogPanel = Child(level.levelInfoPanel.transform, "PlayDialogPanel", false);
+        level.PlayDialogButton = Button(level.PlayDialogPanel.transform, "PlayDialogButton", menu, "PlayCurrentDialog", "TALK");
+        level.ActorIntroLabel = Label(level.PlayDialogPanel.transform, "ActorIntroLabel");
+        level.FirstMissionBackground = Child(level.transform, "FirstMissionBackground", false);
+        level.AlertIcon = Child(level.transform, "AlertIcon", false);
+        level.AlertIconStore = Child(level.transform, "AlertIconStore", false);
+        level.FreeToPlayPanel = Child(level.transform, "FreeToPlayPanel", false);
+        return level;
+    }
+
+    // The level-loading window: a circle that zooms (tweens[0], also the scale LoadingWindow rewrites), then the
+    // background (tweens[1]), which starts when the circle ends; its finish is the menu's second LoadingLevelTweened
+    // call, after the load has hidden the window, and gives the player control.
+    static LoadingWindow LoadingLevel(Transform root, MainMenuManager menu)
+    {
+        LoadingWindow loading = Window<LoadingWindow>(root, "LoadingLevelPanel");
+        loading.mainMenuManager = menu;
+        loading.LoadsLevel = true;
+        TweenScale circle = Tween<TweenScale>(loading.transform, "Circle");
+        circle.from = Vector3.one * 10f;
+        circle.to = Vector3.one * 2f;
+        UITweener background = Tween<TweenAlpha>(loading.transform, "Background");
+        background.delay = TweenTime;
+        background.onFinished.Add(new EventDelegate(menu, "LoadingLevelTweened"));
+        Object.DestroyImmediate(loading.tweens[0]);
+        loading.tweens = new UITweener[] { circle, background };
+        loading.PegasusSprite = Tween<TweenAlpha>(Tween<TweenPosition>(loading.transform, "PegasusFlight").transform, "PegasusSprite");
+        loading.ExtraBackGround = Child(loading.transform, "ExtraBackGround", false);
+        loading.BlackSquares = new UISprite[0];
+        return loading;
+    }
+
+    static DialogWindow DialogPanel(Transform root, MainMenuManager menu)
+    {
+        DialogWindow dialog = Window<DialogWindow>(root, "DialogPanel");
+        dialog.menuManager = menu;
+        dialog.DefaultButton = Button(dialog.transform, "DefaultButton", dialog, "Hide", "OK");
+        dialog.VinylRwardLabel = Label(Add<UISprite>(dialog.transform, "VinylReward").transform, "VinylRwardLabel");
+        dialog.BubbleVinylRwardLabel = Label(Add<UISprite>(dialog.transform, "BubbleReward").transform, "BubbleVinylRwardLabel");
+        return dialog;
+    }
+
+    static MissionCard Card(Transform parent, string name, bool popUp)
+    {
+        MissionCard card = Add<MissionCard>(parent, name);
+        card.IsPopUp = popUp;
+        card.gameObject.AddComponent<AudioSource>();
+        card.MissionName = Label(card.transform, "MissionName");
+        card.ProgresLabel = Label(card.transform, "ProgresLabel");
+        card.ProgressBar = Add<UISlider>(card.transform, "ProgressBar");
+        card.ProgressBar.foregroundWidget = Add<UISprite>(card.ProgressBar.transform, "Foreground");
+        card.CompletedColor = Color.yellow;
+        return card;
+    }
+
+    static StoreCard[] StoreCards(StoreManager store, StoreCard.ItemType type, int count)
+    {
+        StoreCard[] cards = new StoreCard[count];
+        for (int i = 0; i < count; i++)
+        {
+            cards[i] = Window<StoreCard>(store.transform, type + "Card" + i);
+            cards[i].StoreMgr = store;
+            cards[i].Type = type;
+            cards[i].ItemID = i;
+            cards[i].LockedStates = new GameObject[0];
+        }
+        return cards;
+    }
+
+    // ---- helpers ----
+
+    static GameObject Child(Transform parent, string name, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent;
+        go.SetActive(active);
+        return go;
+    }
+
+    static T Add<T>(Transform parent, string name) where T : Component
+    {
+        return Child(parent, name).AddComponent<T>();
+    }
+
+    static Component Add(Transform parent, string name, Type type)
+    {
+        return Child(parent, name).AddComponent(type);
+    }
+
+    // A tween on its own child, stopped until the game plays it.
+    static T Tween<T>(Transform parent, string name) where T : UITweener
+    {
+        T tween = Add<T>(parent, name);
+        tween.duration = TweenTime;
+        tween.enabled = false;
+        return tween;
+    }
+
+    // A hidden window whose fade is its tween.
+    static T Window<T>(Transform parent, string name) where T : UIWindow
+    {
+        T window = Child(parent, name, false).AddComponent<T>();
+        TweenAlpha fade = window.gameObject.AddComponent<TweenAlpha>();
+        fade.from = 0f;
+        fade.duration = TweenTime;
+        fade.enabled = false;
+        window.tweens = new UITweener[] { fade };
+        return window;
+    }
+
+    static UILabel Label(Transform parent, string name, string text = "")
+    {
+        UILabel label = Add<UILabel>(parent, name);
+        label.text = text;
+        return label;
+    }
+
+    // A button that calls target's method when clicked.
+    static GameObject Button(Transform parent, string name, MonoBehaviour target, string method, string text = "")
+    {
+        UIButton button = Add<UIButton>(parent, name);
+        button.onClick.Add(new EventDelegate(target, method));
+        if (text != "") Label(button.transform, "Label", text);
+        return button.gameObject;
+    }
+
+    /// <summary>
+    /// Gives each unset object field the window's code uses (a GameObject, Transform, label, sprite, tween, button
+    /// keys or engine component) a child named after the field, as the scene's hierarchy holds them; tweens start
+    /// stopped. Fields the layout above set are kept.
+    /// </summary>
+    static void Fill(Component owner)
+    {
+        foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if ((field.GetValue(owner) as Object) != null || field.IsDefined(typeof(HideInInspector), false)) continue;
+            Type type = field.FieldType == typeof(UITweener) ? typeof(TweenAlpha) : field.FieldType == typeof(UIWidget) ? typeof(UISprite) : field.FieldType;
+            if (type == typeof(GameObject))
+            {
+                field.SetValue(owner, Child(owner.transform, field.Name));
+            }
+            else if (type == typeof(Transform))
+            {
+                field.SetValue(owner, Child(owner.transform, field.Name).transform);
+            }
+            else if (!type.IsAbstract && typeof(Component).IsAssignableFrom(type) && (type.Namespace == "UnityEngine"
+                || typeof(UIWidget).IsAssignableFrom(type) || typeof(UITweener).IsAssignableFrom(type) || type == typeof(UIButtonKeys)))
+            {
+                Component component = Add(owner.transform, field.Name, type);
+                if (component is UITweener) ((UITweener)component).enabled = false;
+                field.SetValue(owner, component);
+            }
+        }
     }
 }
