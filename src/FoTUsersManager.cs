@@ -63,6 +63,12 @@ public class FoTUsersManager  {
 
 	private void Start()
 	{
+		// The plugin fills this texture with the signed-in user's picture (the medium one is 208 pixels square).
+		GamerPic = new Texture2D(208, 208);
+		Users.UsersManager.OnSignInComplete += OnSignInComplete;
+		PlatformEvents.OnChunkInstalled += OnChunkInstalled;
+		PlatformEvents.OnResuming += OnResuming;
+		PlatformEvents.OnGamepadStateChange += OnGamepadStateChangeEvent;
 	}
 
 	private void OnChunkInstalled(uint value)

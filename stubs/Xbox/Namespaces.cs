@@ -1,13 +1,5 @@
-// Stand-in for the Xbox One plugins' UnityAOT and Utils namespaces: the game only names them in using directives.
+// Stand-in for the Xbox One plugins' UnityAOT namespace: the game only names it in a using directive.
 namespace UnityAOT
-{
-    // Keeps the namespace declared; the game uses nothing from it.
-    internal static class Placeholder
-    {
-    }
-}
-
-namespace Utils
 {
     // Keeps the namespace declared; the game uses nothing from it.
     internal static class Placeholder

@@ -1,0 +1,204 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Users;
+using Utils;
+using Xunit;
+
+[Collection("Game")]
+public class PlatformTests
+{
+    // An account on the console, chosen at the account picker that the next sign-in request shows.
+    static int ChooseNewAccount(string gamertag)
+    {
+        int id = UsersManager.HostAddAccount(gamertag);
+        UsersManager.HostChooseAccount(id);
+        return id;
+    }
+
+    [Fact]
+    public void StatsManagerIsOneInstanceWhoseCountersKeepWhatTheyCount()
+    {
+        GameWorld.Fresh();
+        StatsManager stats = StatsManager.Instance;
+        int jumps = stats.total_jumps;
+
+        StatsManager.Instance.total_jumps++;
+        StatsManager.Instance.total_deaths += 2;
+        stats.SaveStats();
+        stats.LoadStats();
+
+        Assert.Same(stats, StatsManager.Instance);
+        Assert.Equal(jumps + 1, stats.total_jumps);
+        Assert.Equal(2, stats.total_deaths);
+        stats.total_jumps = jumps;
+        stats.total_deaths = 0;
+    }
+
+    [Fact]
+    public void DownloadAssetBundleRunsThroughWwwAndReportsProgress()
+    {
+        GameWorld.Fresh();
+        string bundle = Path.Combine(GameWorld.DataPath, "reign1.unity3d");
+        File.WriteAllBytes(bundle, new byte[] { 1, 2, 3 });
+        AssetBundleManager.www = null;
+        Assert.Equal(-1f, AssetBundleManager.Progress());
+
+        new GameObject("Bundles").AddComponent<MonoBehaviour>()
+            .StartCoroutine(AssetBundleManager.downloadAssetBundle(new Uri(bundle).AbsoluteUri, 1));
+        Assert.Equal(0f, AssetBundleManager.Progress());
+        EngineHost.Frame();
+
+        Assert.Equal(1f, AssetBundleManager.Progress());
+        Assert.Null(AssetBundleManager.www.error);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void ADownloadErrorIsRethrownFromTheCoroutine()
+    {
+        GameWorld.Fresh();
+        string missing = new Uri(Path.Combine(GameWorld.DataPath, "missing.unity3d")).AbsoluteUri;
+        new GameObject("Bundles").AddComponent<MonoBehaviour>().StartCoroutine(AssetBundleManager.downloadAssetBundle(missing, 1));
+        Assert.Empty(EngineHost.Errors);
+        EngineHost.Frame();
+
+        Assert.StartsWith("WWW download: Couldn't open file", Assert.Single(EngineHost.Errors).Message);
+    }
+
+    [Fact]
+    public void SigningInThroughTheAccountPickerMakesTheUserCurrentAndReloadsTheSave()
+    {
+        GameWorld.Fresh();
+        GameManager game = GameManager.Instance;
+        game.SaveGame();
+        int saved = game.VinylsCollected;
+        int id = ChooseNewAccount("Perseus");
+        game.VinylsCollected = saved + 40;
+
+        FoTUsersManager.Instance.LaunchAccountPicker();
+
+        FoTUsersManager users = FoTUsersManager.Instance;
+        Assert.Equal(id, users.actualUser);
+        Assert.Equal("Perseus", users.GamerTag());
+        Assert.Equal("xuid-" + id, users.actual_OnlineID);
+        Assert.True(users.HavePic);
+        Assert.Equal(saved, game.VinylsCollected);
+    }
+
+    [Fact]
+    public void AnInstalledChunkMakesItsLevelAvailable()
+    {
+        GameWorld.Fresh();
+        GameManager game = GameManager.Instance;
+        game.ChunckInstalled(130, false);
+        Assert.False(game.IsLevelAvailable(2, 9));
+
+        PlatformEvents.HostChunkInstalled(130);
+
+        Assert.True(game.IsLevelAvailable(2, 9));
+    }
+
+    [Fact]
+    public void ChunkIdsMapOntoReignsAndLevelsWithOneIdSharedByEveryReignsLevel14()
+    {
+        GameWorld.Fresh();
+        GameManager game = GameManager.Instance;
+        uint[] ids = { 107, 114, 121, 122, 149 };
+        foreach (uint id in ids) game.ChunckInstalled(id, false);
+        game.ChunckInstalled(106, false);
+        game.ChunckInstalled(150, false);
+
+        Assert.False(game.IsLevelAvailable(1, 1));
+        Assert.False(game.IsLevelAvailable(1, 14) || game.IsLevelAvailable(2, 14) || game.IsLevelAvailable(3, 14));
+        Assert.False(game.IsLevelAvailable(1, 15));
+        Assert.False(game.IsLevelAvailable(2, 1));
+        Assert.False(game.IsLevelAvailable(3, 15));
+        Assert.True(game.IsLevelAvailable(1, 13) && game.IsLevelAvailable(2, 2) && game.IsLevelAvailable(3, 13));
+        foreach (uint id in ids) game.ChunckInstalled(id, true);
+    }
+
+    [Fact]
+    public void FotXboxStorageCopiesTheProgressionIntoItsSaveAndBackIntoTheGame()
+    {
+        GameWorld.Fresh();
+        GameManager game = GameManager.Instance;
+        int vinyls = game.VinylsCollected;
+        game.VinylsCollected = 77;
+        game.CurrentHelmet = HelmetTypes.Batfunk;
+        game.SaveGame();
+
+        FotXboxStorage.Instance.AssignProgression(PlayerProgression.dataInstance);
+        Assert.Equal(77, FotXboxStorage.GameProgress.TotalVynils);
+        Assert.Equal((int)HelmetTypes.Batfunk, FotXboxStorage.GameProgress.CurrentHelmet);
+        Assert.Same(game.GameLevelProgression, FotXboxStorage.GameProgress.GameLevelProgression);
+        game.VinylsCollected = 0;
+        game.CurrentHelmet = HelmetTypes.Standard;
+
+        FotXboxStorage.Instance.AssignProgression(FotXboxStorage.GameProgress);
+
+        Assert.Equal(77, game.VinylsCollected);
+        Assert.Equal(HelmetTypes.Batfunk, game.CurrentHelmet);
+        game.VinylsCollected = vinyls;
+        game.CurrentHelmet = HelmetTypes.Standard;
+        game.SaveGame();
+    }
+
+    [Fact]
+    public void StorageMainMenuRunsItsStorageExamplesForTheSignedInUser()
+    {
+        GameWorld.Fresh();
+        ChooseNewAccount("Andromeda");
+        UsersManager.RequestSignIn(AccountPickerOptions.None, ulong.MaxValue);
+        int first = OnScreenLog.Lines.Count;
+        new GameObject("Storage").AddComponent<StorageMainMenu>();
+
+        EngineHost.RunFrames(40);
+
+        string log = string.Concat(OnScreenLog.Lines.Skip(first));
+        string user = "user-" + UsersManager.Users[0].Id;
+        Assert.Contains("Starting up...", log);
+        Assert.Contains("Connected storage example (machine, None)", log);
+        Assert.Contains("Connected storage example (" + user + ", None)", log);
+        Assert.Contains("Connected storage example (" + user + ", OnDemand)", log);
+        Assert.Contains("Wrote and read back: title storage value for " + user, log);
+        Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "ConnectedStorage", "machine", "example.txt")));
+    }
+
+    [Fact]
+    public void StorageMainMenuRunsNothingWhenNobodyIsSignedIn()
+    {
+        GameWorld.Fresh();
+        foreach (User user in UsersManager.Users.ToArray()) UsersManager.HostRemoveUser(user.Id);
+        int first = OnScreenLog.Lines.Count;
+        new GameObject("Storage").AddComponent<StorageMainMenu>();
+
+        EngineHost.RunFrames(10);
+
+        Assert.Contains("This demo requires someone be signed in to function properly.\n", OnScreenLog.Lines.Skip(first));
+        Assert.DoesNotContain(OnScreenLog.Lines.Skip(first), l => l.StartsWith("Sleeping"));
+    }
+
+    [Fact]
+    public void LogExampleLogsToThePluginLogAndCatchesTheExceptionItsSignInCallbackThrows()
+    {
+        GameWorld.Fresh();
+        int id = ChooseNewAccount("Medusa");
+        UsersManager.RequestSignIn(AccountPickerOptions.None, ulong.MaxValue);
+        UsersManager.HostChooseAccount(id);
+        GameObject example = new GameObject("LogExample");
+        DisplayWindow window = example.AddComponent<DisplayWindow>();
+        example.AddComponent<LogExample>();
+        int first = OnScreenLog.Lines.Count;
+
+        EngineHost.RunFrames(2);
+
+        Assert.StartsWith("Log Example", window.Text);
+        Assert.Contains("This is a C# log message", OnScreenLog.Lines.Skip(first));
+        Assert.Equal("myleaderboard", DataPlatform.LeaderboardManager.Requests.Last().LeaderboardName);
+        string pluginLog = File.ReadAllText(UnityPluginLog.PluginLogManager.LogFilePath);
+        Assert.Contains("[ERROR] This is a C# logerror message", pluginLog);
+        Assert.Contains("at LogExample.OnSignInComplete", pluginLog);
+    }
+}
