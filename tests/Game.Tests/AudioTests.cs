@@ -58,6 +58,10 @@ public class AudioTests
         buzz = audio.PlayFX(emitter, "Buzz");
         EngineHost.Frame();
         Assert.True(buzz != null && buzz.isPlaying);
+
+        Application.LoadLevel("R1L1");
+        EngineHost.Frame();
+        Assert.True(audio != null && GameObject.Find("FX") != null);
     }
 
     [Fact]
