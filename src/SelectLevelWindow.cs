@@ -132,6 +132,9 @@ public class SelectLevelWindow : UIWindow
 		   || GameManager.Instance.MenuManager.UserLost.gameObject.activeSelf)
 			return;
 
+		// A level whose content is still installing shows the downloading button instead of play.
+		UpdateLevelAvailability();
+
 		// Confirm is ignored during a load, during the panel swap animation, and while the
 		// first-mission screen is up.
 		if((InputVELDANIA.GetButtonDown("A") || InputVELDANIA.GetKeyDown(KeyCode.Return))

@@ -17,6 +17,22 @@ public class PlatformTests
         return id;
     }
 
+    // The game's Xbox session: a new account signed in through the game's account picker.
+    static int SignIn(string gamertag)
+    {
+        int id = ChooseNewAccount(gamertag);
+        FoTUsersManager.Instance.LaunchAccountPicker();
+        return id;
+    }
+
+    // Scene 0, past its opening fade.
+    static MainMenuManager Menu()
+    {
+        EngineHost.LoadScene(GameHost.MenuScene);
+        EngineHost.RunSeconds(1f);
+        return GameManager.Instance.MenuManager;
+    }
+
     [Fact]
     public void StatsManagerIsOneInstanceWhoseCountersKeepWhatTheyCount()
     {
@@ -88,16 +104,81 @@ public class PlatformTests
     }
 
     [Fact]
-    public void AnInstalledChunkMakesItsLevelAvailable()
+    public void AnInstalledChunkMakesItsLevelAvailableAndTheLevelPanelTradesDownloadingForPlay()
     {
         GameWorld.Fresh();
         GameManager game = GameManager.Instance;
+        SignIn("Perseus");
         game.ChunckInstalled(130, false);
-        Assert.False(game.IsLevelAvailable(2, 9));
+        MainMenuManager menu = Menu();
+        game.CurrentReign = 2;
+        game.CurrentLevel = 9;
+        menu.SelectLevelPanel.Show();
+        EngineHost.RunSeconds(0.5f);
+        Assert.True(menu.SelectLevelPanel.DownloadingButton.activeSelf);
+        Assert.False(menu.SelectLevelPanel.PlayLevelButton.activeSelf);
 
         PlatformEvents.HostChunkInstalled(130);
+        EngineHost.Frame();
 
         Assert.True(game.IsLevelAvailable(2, 9));
+        Assert.True(menu.SelectLevelPanel.PlayLevelButton.activeSelf);
+        Assert.False(menu.SelectLevelPanel.DownloadingButton.activeSelf);
+        game.CurrentReign = 1;
+        game.CurrentLevel = 1;
+    }
+
+    [Fact]
+    public void ALostControllerAndThenALostUserReachTheMenusPrompts()
+    {
+        GameWorld.Fresh();
+        MainMenuManager menu = Menu();
+        int id = SignIn("Perseus");
+        FoTUsersManager.Instance.SetActiveGamepad(2);
+
+        PlatformEvents.HostGamepadStateChange(1, false);
+        EngineHost.Frame();
+        Assert.False(menu.ControlerLost.gameObject.activeSelf);
+        PlatformEvents.HostGamepadStateChange(2, false);
+        EngineHost.Frame();
+        Assert.True(menu.ControlerLost.gameObject.activeSelf);
+
+        UsersManager.HostRemoveUser(id);
+        EngineHost.Frame();
+        Assert.False(menu.ControlerLost.gameObject.activeSelf);
+        Assert.True(menu.UserLost.gameObject.activeSelf);
+        Assert.False(FoTUsersManager.Instance.HavePic);
+    }
+
+    [Fact]
+    public void ResumingWithTheUserSignedInAsksAgainForTheFirstController()
+    {
+        GameWorld.Fresh();
+        MainMenuManager menu = Menu();
+        SignIn("Perseus");
+        FoTUsersManager.Instance.SetActiveGamepad(1);
+
+        PlatformEvents.HostResume(30.0);
+        EngineHost.Frame();
+
+        Assert.True(menu.ControlerLost.gameObject.activeSelf);
+        Assert.False(menu.UserLost.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AnUnknownAccountAtThePickerShowsPressStartAgainAndKeepsTheUser()
+    {
+        GameWorld.Fresh();
+        MainMenuManager menu = Menu();
+        int id = SignIn("Perseus");
+        GameObject start = ((SplashScreenWindow)menu.SplashScreenPanel).StartButton;
+        Assert.False(start.activeSelf);
+
+        UsersManager.HostChooseAccount(9999);
+        FoTUsersManager.Instance.LaunchAccountPicker();
+
+        Assert.True(start.activeSelf);
+        Assert.Equal(id, FoTUsersManager.Instance.actualUser);
     }
 
     [Fact]
