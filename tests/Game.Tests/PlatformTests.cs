@@ -38,7 +38,7 @@ public class PlatformTests
     {
         GameWorld.Fresh();
         StatsManager stats = StatsManager.Instance;
-        int jumps = stats.total_jumps;
+        int jumps = stats.total_jumps, deaths = stats.total_deaths;
 
         StatsManager.Instance.total_jumps++;
         StatsManager.Instance.total_deaths += 2;
@@ -47,9 +47,9 @@ public class PlatformTests
 
         Assert.Same(stats, StatsManager.Instance);
         Assert.Equal(jumps + 1, stats.total_jumps);
-        Assert.Equal(2, stats.total_deaths);
+        Assert.Equal(deaths + 2, stats.total_deaths);
         stats.total_jumps = jumps;
-        stats.total_deaths = 0;
+        stats.total_deaths = deaths;
     }
 
     [Fact]
@@ -201,11 +201,12 @@ public class PlatformTests
     }
 
     [Fact]
-    public void FotXboxStorageCopiesTheProgressionIntoItsSaveAndBackIntoTheGame()
+    public void FotXboxStorageCopiesTheProgressionIntoItsSaveAndBackThroughTheGamesLoad()
     {
         GameWorld.Fresh();
         GameManager game = GameManager.Instance;
         int vinyls = game.VinylsCollected;
+        HelmetTypes helmet = game.CurrentHelmet;
         game.VinylsCollected = 77;
         game.CurrentHelmet = HelmetTypes.Batfunk;
         game.SaveGame();
@@ -222,7 +223,7 @@ public class PlatformTests
         Assert.Equal(77, game.VinylsCollected);
         Assert.Equal(HelmetTypes.Batfunk, game.CurrentHelmet);
         game.VinylsCollected = vinyls;
-        game.CurrentHelmet = HelmetTypes.Standard;
+        game.CurrentHelmet = helmet;
         game.SaveGame();
     }
 
