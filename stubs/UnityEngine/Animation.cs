@@ -1,6 +1,6 @@
 // Stand-in for Unity's legacy Animation and the Mecanim Animator (Unity 4 API). No clips or controllers exist here:
 // legacy clips play for their length (one second when the host did not add the clip), and the Animator keeps its
-// parameters and the state last given to Play, whose normalized time runs with the clock.
+// parameters and the state last given to Play or reached by CrossFade, whose normalized time runs with the clock.
 using System.Collections.Generic;
 using System.Text;
 
@@ -206,6 +206,9 @@ namespace UnityEngine
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         int stateHash;
         float stateTime;
+        int nextHash;
+        float nextTime;
+        float transitionLeft;
 
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
@@ -244,12 +247,27 @@ namespace UnityEngine
         public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
         public void SetLookAtWeight(float weight) { lookAtWeight = weight; }
 
+        static int StateHash(string stateName)
+        {
+            return StringToHash(stateName.Contains(".") ? stateName : "Base Layer." + stateName);
+        }
+
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            int hash = StringToHash(stateName.Contains(".") ? stateName : "Base Layer." + stateName);
+            int hash = StateHash(stateName);
             if (hash != stateHash || !float.IsNegativeInfinity(normalizedTime))
                 stateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
             stateHash = hash;
+            transitionLeft = 0f;
+        }
+
+        // The host's stand-in for a controller transition: for transitionDuration seconds the layer is in
+        // transition with stateName as its next state, which then becomes the current one.
+        public void CrossFade(string stateName, float transitionDuration, int layer = -1)
+        {
+            nextHash = StateHash(stateName);
+            nextTime = 0f;
+            transitionLeft = transitionDuration;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -259,17 +277,24 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo();
+            return IsInTransition(layerIndex) ? new AnimatorStateInfo { nameHash = nextHash, normalizedTime = nextTime, length = 1f } : new AnimatorStateInfo();
         }
 
         public bool IsInTransition(int layerIndex)
         {
-            return false;
+            return transitionLeft > 0f;
         }
 
         internal override void EngineUpdate(float deltaTime, float unscaledDeltaTime)
         {
-            if (m_Enabled) stateTime += deltaTime * speed;
+            if (!m_Enabled) return;
+            stateTime += deltaTime * speed;
+            if (transitionLeft <= 0f) return;
+            nextTime += deltaTime * speed;
+            transitionLeft -= deltaTime * speed;
+            if (transitionLeft > 0f) return;
+            stateHash = nextHash;
+            stateTime = nextTime;
         }
     }
 }

@@ -1,6 +1,6 @@
-// Stand-in for Unity's physics (Unity 4 API), kept plain: colliders are axis-aligned boxes, raycasts hit the
-// nearest enabled collider, rigidbodies move by their velocity (and gravity), and overlapping boxes send the trigger
-// and collision messages. There is no collision response.
+// Stand-in for Unity's physics (Unity 4 API), kept plain: collider bounds are axis-aligned boxes, raycasts hit the
+// nearest enabled collider (a box collider turned with its transform), rigidbodies move by their velocity (and gravity), and overlapping boxes send the trigger
+// and collision messages. The only collision response keeps a moving body out of static and kinematic solids.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -58,9 +58,29 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit();
             float hitDistance;
-            if (!Live || !bounds.IntersectRay(ray, out hitDistance) || hitDistance > distance) return false;
-            hitInfo = Physics.MakeHit(this, ray, hitDistance);
+            Vector3 normal;
+            if (!Live || !Hit(ray, out hitDistance, out normal) || hitDistance > distance) return false;
+            hitInfo = new RaycastHit { collider = this, distance = hitDistance, point = ray.GetPoint(hitDistance), normal = normal };
             return true;
+        }
+
+        internal virtual bool Hit(Ray ray, out float distance, out Vector3 normal)
+        {
+            Bounds b = bounds;
+            normal = Vector3.zero;
+            if (!b.IntersectRay(ray, out distance)) return false;
+            normal = Physics.FaceNormal(b, ray.GetPoint(distance));
+            return true;
+        }
+
+        internal virtual bool Holds(Vector3 point)
+        {
+            return bounds.Contains(point);
+        }
+
+        internal virtual Vector3[] Corners()
+        {
+            return Physics.Corners(bounds, null);
         }
     }
 
@@ -81,18 +101,41 @@ namespace UnityEngine
             set { m_Size = value; }
         }
 
+        internal Bounds LocalBox
+        {
+            get { return new Bounds(m_Center, m_Size); }
+        }
+
+        // The ray in the box's own frame, where the box is plain; the distance and face normal back in the world.
+        internal override bool Hit(Ray ray, out float distance, out Vector3 normal)
+        {
+            normal = Vector3.zero;
+            Vector3 origin = transform.InverseTransformPoint(ray.origin);
+            Ray local = new Ray(origin, transform.InverseTransformPoint(ray.origin + ray.direction) - origin);
+            if (!LocalBox.IntersectRay(local, out distance)) return false;
+            Vector3 point = local.GetPoint(distance);
+            distance = Vector3.Distance(ray.origin, transform.TransformPoint(point));
+            normal = transform.TransformDirection(Physics.FaceNormal(LocalBox, point)).normalized;
+            return true;
+        }
+
+        internal override bool Holds(Vector3 point)
+        {
+            return LocalBox.Contains(transform.InverseTransformPoint(point));
+        }
+
+        internal override Vector3[] Corners()
+        {
+            return Physics.Corners(LocalBox, transform);
+        }
+
         // The world box that holds the rotated and scaled box.
         public override Bounds bounds
         {
             get
             {
-                Vector3 half = m_Size * 0.5f;
                 Bounds b = new Bounds(transform.TransformPoint(m_Center), Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                {
-                    Vector3 corner = new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
-                    b.Encapsulate(transform.TransformPoint(m_Center + corner));
-                }
+                foreach (Vector3 corner in Corners()) b.Encapsulate(corner);
                 return b;
             }
         }
@@ -250,32 +293,21 @@ namespace UnityEngine
             hitInfo = new RaycastHit();
             if (direction == Vector3.zero) return false;
             Ray ray = new Ray(origin, direction);
-            Collider best = null;
             float bestDistance = distance;
             foreach (Collider c in Colliders())
             {
-                if (c.isTrigger || c.gameObject.layer == IgnoreRaycastLayer) continue;
-                Bounds b = c.bounds;
-                if (b.Contains(origin)) continue;
-                float d;
-                if (b.IntersectRay(ray, out d) && d <= bestDistance)
+                if (c.isTrigger || c.gameObject.layer == IgnoreRaycastLayer || c.Holds(origin)) continue;
+                RaycastHit hit;
+                if (c.Raycast(ray, out hit, bestDistance))
                 {
-                    best = c;
-                    bestDistance = d;
+                    hitInfo = hit;
+                    bestDistance = hit.distance;
                 }
             }
-            if (best == null) return false;
-            hitInfo = MakeHit(best, ray, bestDistance);
-            return true;
+            return hitInfo.collider != null;
         }
 
-        internal static RaycastHit MakeHit(Collider c, Ray ray, float distance)
-        {
-            Vector3 point = ray.GetPoint(distance);
-            return new RaycastHit { collider = c, distance = distance, point = point, normal = FaceNormal(c.bounds, point) };
-        }
-
-        static Vector3 FaceNormal(Bounds b, Vector3 point)
+        internal static Vector3 FaceNormal(Bounds b, Vector3 point)
         {
             Vector3 local = point - b.center;
             Vector3 ext = b.extents;
@@ -332,6 +364,7 @@ namespace UnityEngine
             List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>>();
             List<KeyValuePair<Collider, Collider>> stayed = new List<KeyValuePair<Collider, Collider>>();
             List<KeyValuePair<Collider, Collider>> collided = new List<KeyValuePair<Collider, Collider>>();
+            List<KeyValuePair<Collider, Collider>> touching = new List<KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -353,6 +386,7 @@ namespace UnityEngine
                     else if ((ra != null && !ra.isKinematic) || (rb != null && !rb.isKinematic))
                     {
                         collisionsNow.Add(key);
+                        touching.Add(pair);
                         if (!collisionPairs.Contains(key)) collided.Add(pair);
                     }
                 }
@@ -364,11 +398,70 @@ namespace UnityEngine
             triggerPairs.UnionWith(triggersNow);
             collisionPairs.Clear();
             collisionPairs.UnionWith(collisionsNow);
+            foreach (KeyValuePair<Collider, Collider> p in touching) Separate(p.Key, p.Value);
 
             foreach (KeyValuePair<Collider, Collider> p in entered) SendTrigger("OnTriggerEnter", p.Key, p.Value);
             foreach (KeyValuePair<Collider, Collider> p in stayed) SendTrigger("OnTriggerStay", p.Key, p.Value);
             foreach (KeyValuePair<Collider, Collider> p in exited) SendTrigger("OnTriggerExit", p.Key, p.Value);
             foreach (KeyValuePair<Collider, Collider> p in collided) SendCollision(p.Key, p.Value);
+        }
+
+        // The eight corners of a box, in the world when it is given in the frame's space.
+        internal static Vector3[] Corners(Bounds box, Transform frame)
+        {
+            Vector3[] corners = new Vector3[8];
+            Vector3 min = box.min, max = box.max;
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z);
+                corners[i] = frame == null ? corner : frame.TransformPoint(corner);
+            }
+            return corners;
+        }
+
+        // As Unity's contacts do, a moving body goes back out of a static or kinematic solid along the axis (of
+        // either box) where they overlap least, and loses its speed into it: it stands on ground, slides down
+        // slopes and stops at walls.
+        static void Separate(Collider a, Collider b)
+        {
+            Rigidbody body = a.attachedRigidbody;
+            if (body == null || body.isKinematic)
+            {
+                Collider swap = a;
+                a = b;
+                b = swap;
+                body = a.attachedRigidbody;
+            }
+            Rigidbody other = b.attachedRigidbody;
+            if (body == null || body.isKinematic || (other != null && !other.isKinematic)) return;
+            Vector3[] ca = a.Corners(), cb = b.Corners();
+            Vector3[] axes = { a.transform.right, a.transform.up, a.transform.forward, b.transform.right, b.transform.up, b.transform.forward };
+            Vector3 push = Vector3.zero;
+            float depth = float.MaxValue;
+            foreach (Vector3 axis in axes)
+            {
+                float minA = float.MaxValue, maxA = float.MinValue, minB = float.MaxValue, maxB = float.MinValue;
+                foreach (Vector3 p in ca)
+                {
+                    minA = Mathf.Min(minA, Vector3.Dot(p, axis));
+                    maxA = Mathf.Max(maxA, Vector3.Dot(p, axis));
+                }
+                foreach (Vector3 p in cb)
+                {
+                    minB = Mathf.Min(minB, Vector3.Dot(p, axis));
+                    maxB = Mathf.Max(maxB, Vector3.Dot(p, axis));
+                }
+                float up = maxB - minA, down = maxA - minB;
+                if (up <= 0f || down <= 0f) return;
+                if (Mathf.Min(up, down) < depth)
+                {
+                    depth = Mathf.Min(up, down);
+                    push = up < down ? axis : -axis;
+                }
+            }
+            body.transform.position += push * depth;
+            float into = Vector3.Dot(body.velocity, push);
+            if (into < 0f) body.velocity -= push * into;
         }
 
         static void SendTrigger(string message, Collider a, Collider b)

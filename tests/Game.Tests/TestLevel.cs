@@ -1,0 +1,164 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// An adventure level as its scene would hold it: the LevelManager, the hero with what his scripts look up, the
+/// camera that follows him, and boxes for ground, walls and the objects of a job. Play() starts the run as the menu
+/// does once the level is loaded. Dispose puts back the mission progress, armour and weapon a run changes.
+/// </summary>
+public class TestLevel : IDisposable
+{
+    public LevelManager Manager;
+    public CharController Hero;
+    public PlatformerPhysics Physics;
+    public AnimationController Anim;
+    public Animator Animator;
+    public PerseoEventHandler Events;
+    public CameraController Camera;
+    public GameObject Fx;
+
+    readonly MissionsProgresionData missions = MissionsManager.Instance.missionsData;
+    readonly WeaponTypes weapon = GameManager.Instance.CurrentWeapon;
+
+    /// <summary>
+    /// The level with the hero's feet at heroAt, facing right, and ground under y = 0 from x = -20 to 200.
+    /// Counted missions get targets no run reaches, so their counters show every count.
+    /// </summary>
+    public TestLevel(Vector3 heroAt, params MissionCategories.MissionType[] counted)
+    {
+        GameWorld.Fresh();
+        MissionsManager.Instance.missionsData = new MissionsProgresionData { missionPack = new MissionPack() };
+        for (int i = 0; i < counted.Length; i++)
+        {
+            MissionsManager.Instance.missionsData.missionPack.Missions[i].mission_type = counted[i];
+            MissionsManager.Instance.missionsData.missionPack.Missions[i].value = 100000;
+        }
+        EngineHost.Construct(() =>
+        {
+            Manager = new GameObject("LevelManager").AddComponent<LevelManager>();
+            Fx = new GameObject("Fx");
+            Fx.AddComponent<ParticleSystem>();
+            Fx.SetActive(false);
+            Box("Ground", new Vector3(90f, -1f, 0f), new Vector3(220f, 2f, 4f));
+            BuildHero(heroAt);
+            GameObject view = new GameObject("Main Camera");
+            view.transform.position = heroAt + new Vector3(0f, 2f, -10f);
+            view.AddComponent<Camera>();
+            Camera = view.AddComponent<CameraController>();
+            Camera.Target = Hero.transform;
+        });
+    }
+
+    void BuildHero(Vector3 at)
+    {
+        GameObject hero = new GameObject("Perseo");
+        hero.tag = "Player";
+        hero.transform.position = at;
+        hero.AddComponent<Rigidbody>().useGravity = false;
+        BoxCollider body = hero.AddComponent<BoxCollider>();
+        body.center = new Vector3(0f, 1f, 0f);
+        body.size = new Vector3(1f, 2f, 1f);
+        hero.AddComponent<FxEmitter>();
+        hero.AddComponent<PhraseManager>();
+        Anim = hero.AddComponent<AnimationController>();
+        Physics = hero.AddComponent<PlatformerPhysics>();
+        Physics._airAttackCooldown = 0.5f;
+        Hero = hero.AddComponent<CharController>();
+
+        Transform model = Child(hero.transform, "Model", Vector3.zero);
+        Child(model, "Bip01", Vector3.zero);
+        Animator = model.gameObject.AddComponent<Animator>();
+        model.gameObject.AddComponent<Animation>();
+        Events = model.gameObject.AddComponent<PerseoEventHandler>();
+        Events.animController = Anim;
+        Anim.animatedPlayerModel = model;
+        Anim.lHand = Child(model, "LHand", new Vector3(0f, 2f, 0f));
+        Fill(Anim, Fx, model);
+        Fill(Events, Fx, model);
+
+        Hero.AttackBox = Box("AttackBox", at + new Vector3(0.75f, 1f, 0f), new Vector3(1.5f, 1.5f, 1f), "Attack", true);
+        Hero.AttackBox.transform.parent = hero.transform;
+        Hero.armor = Child(hero.transform, "Armor", Vector3.zero);
+        Hero.armorBreakable = Child(hero.transform, "ArmorBroken", Vector3.zero);
+        Hero.armorEffect = Child(hero.transform, "ArmorEffect", Vector3.zero);
+    }
+
+    /// <summary>
+    /// A box collider at center with size, solid unless trigger.
+    /// </summary>
+    public static GameObject Box(string name, Vector3 center, Vector3 size, string tag = "Untagged", bool trigger = false)
+    {
+        GameObject go = new GameObject(name);
+        go.tag = tag;
+        go.transform.position = center;
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.size = size;
+        box.isTrigger = trigger;
+        return go;
+    }
+
+    public static Transform Child(Transform parent, string name, Vector3 local)
+    {
+        Transform child = new GameObject(name).transform;
+        child.parent = parent;
+        child.localPosition = local;
+        return child;
+    }
+
+    /// <summary>
+    /// Every public GameObject or Transform field still empty gets the effect or the spot, as a scene's prefab
+    /// links and placement points would; an FxEmitter is added where the scripts play sounds.
+    /// </summary>
+    public static void Fill(Component script, GameObject fx, Transform spot)
+    {
+        foreach (FieldInfo field in script.GetType().GetFields())
+        {
+            if (field.GetValue(script) != null) continue;
+            if (field.FieldType == typeof(GameObject)) field.SetValue(script, fx);
+            else if (field.FieldType == typeof(Transform)) field.SetValue(script, spot);
+        }
+        if (script.GetComponent<FxEmitter>() == null) script.gameObject.AddComponent<FxEmitter>();
+    }
+
+    /// <summary>
+    /// The level starts as the menu starts it after the load (PrepareStartLevel), then hands the hero control.
+    /// </summary>
+    public TestLevel Play()
+    {
+        EngineHost.Frame();
+        Manager.PrepareStartLevel();
+        Hero.GiveControl();
+        return this;
+    }
+
+    public Vector3 HeroAt
+    {
+        get { return Hero.transform.position; }
+    }
+
+    public MissionsProgresionData Counters
+    {
+        get { return MissionsManager.Instance.missionsData; }
+    }
+
+    /// <summary>
+    /// Runs frames until the condition holds, at most the given seconds; tells whether it came.
+    /// </summary>
+    public static bool RunUntil(Func<bool> condition, float seconds)
+    {
+        for (int frames = Mathf.CeilToInt(seconds * 60f); frames > 0; frames--)
+        {
+            if (condition()) return true;
+            EngineHost.Frame();
+        }
+        return condition();
+    }
+
+    public void Dispose()
+    {
+        MissionsManager.Instance.missionsData = missions;
+        GameManager.Instance.CurrentWeapon = weapon;
+        GameManager.Instance.Armored = true;
+    }
+}
