@@ -51,7 +51,7 @@ public class MovementTests
         using (TestLevel level = new TestLevel(Vector3.zero, Perform_X_wall_jumps).Play())
         {
             EngineHost.Construct(() => TestLevel.Box("Wall", new Vector3(6f, 5f, 0f), new Vector3(2f, 10f, 4f)));
-            JumpAt(level, 3f);
+            level.JumpAt(3f);
             Assert.True(TestLevel.RunUntil(() => level.Physics.IsWallSliding(), 1f));
             Assert.True(level.Animator.GetBool("OnWall"));
             Assert.Equal(0f, level.Hero.rigidbody.velocity.x);
@@ -71,12 +71,7 @@ public class MovementTests
     {
         using (TestLevel level = new TestLevel(new Vector3(0f, 2f, 0f), Slide_over_X_meters))
         {
-            EngineHost.Construct(() =>
-            {
-                TestLevel.Box("Ledge", new Vector3(0f, 1.5f, 0f), new Vector3(4f, 1f, 4f));
-                GameObject ramp = TestLevel.Box("Ramp", new Vector3(5.46f, -0.1f, 0f), new Vector3(8f, 0.2f, 4f), "Slideable");
-                ramp.transform.rotation = Quaternion.Euler(0f, 0f, -30f);
-            });
+            TestLevel.SlideableSlope();
             level.Play();
             Assert.True(TestLevel.RunUntil(() => level.Animator.GetBool("Slide"), 2f));
             Assert.True(level.Physics.IsSliding());
@@ -101,7 +96,7 @@ public class MovementTests
         using (TestLevel level = new TestLevel(Vector3.zero).Play())
         {
             EngineHost.Construct(() => TestLevel.Box("Step", new Vector3(7f, 1.25f, 0f), new Vector3(4f, 2.5f, 4f)));
-            JumpAt(level, 3f);
+            level.JumpAt(3f);
             Assert.True(TestLevel.RunUntil(() => level.Physics.IsClimbing(), 1f));
             Assert.True(level.Hero.capado && level.Animator.GetBool("Climb"));
 
@@ -133,11 +128,13 @@ public class MovementTests
                 bar.transform.parent = TestLevel.Child(pivot, "Arm", Vector3.zero);
                 hanger = bar.AddComponent<Hanger>();
                 hanger.GrabPoint = TestLevel.Child(pivot, "GrabPoint", new Vector3(0f, -1f, 0f));
-                TestLevel.Fill(hanger, level.Fx, TestLevel.Child(bar.transform, "Vfx", Vector3.zero));
+                Transform sign = TestLevel.Child(bar.transform, "Sign", Vector3.zero);
+                sign.gameObject.AddComponent<Animation>();
+                TestLevel.Fill(hanger, level.Fx, sign);
                 events = pivot.gameObject.AddComponent<HangerEventsHandler>();
                 events.HangerController = hanger;
             });
-            JumpAt(level, 2.5f);
+            level.JumpAt(2.5f);
             Assert.True(TestLevel.RunUntil(() => level.Physics.IsHanging(), 1f));
             Assert.True(level.Hero.capado);
             Assert.Equal(1, level.Counters.total_swinger_for_mission);
@@ -283,12 +280,5 @@ public class MovementTests
             Assert.True(level.Camera.transform.position.z < -11f);
             Assert.InRange(level.Camera.transform.position.x - level.HeroAt.x, -0.5f, 0.5f);
         }
-    }
-
-    // Runs until the hero reaches x, then jumps.
-    static void JumpAt(TestLevel level, float x)
-    {
-        Assert.True(TestLevel.RunUntil(() => level.HeroAt.x >= x, 3f));
-        level.Hero.DoJump = true;
     }
 }

@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// An adventure level as its scene would hold it: the LevelManager, the hero with what his scripts look up, the
 /// camera that follows him, and boxes for ground, walls and the objects of a job. Play() starts the run as the menu
-/// does once the level is loaded. Dispose puts back the mission progress, armour and weapon a run changes.
+/// does once the level is loaded. Dispose puts back the mission progress, armour and weapon a run changes, and fails
+/// when the game threw.
 /// </summary>
 public class TestLevel : IDisposable
 {
@@ -132,6 +133,40 @@ public class TestLevel : IDisposable
         return this;
     }
 
+    /// <summary>
+    /// Runs until the hero reaches x, then jumps as the Jump button does.
+    /// </summary>
+    public void JumpAt(float x)
+    {
+        Xunit.Assert.True(RunUntil(() => HeroAt.x >= x, 3f));
+        Hero.DoJump = true;
+    }
+
+    /// <summary>
+    /// The Attack button, then the attack as the controller and the clip play it: the Attack state, hurting and
+    /// lunging forward.
+    /// </summary>
+    public void Attack()
+    {
+        Hero.DoAttack = true;
+        EngineHost.Frame();
+        Animator.CrossFade("Attack", 0.1f);
+        Animator.SetFloat("IsHitting", 1f);
+        Animator.SetFloat("AttackVelocity", 1f);
+    }
+
+    /// <summary>
+    /// A ledge under the hero's start at (0, 2) and a "Slideable" slope down from it to the ground at x = 5.5.
+    /// </summary>
+    public static void SlideableSlope()
+    {
+        EngineHost.Construct(() =>
+        {
+            Box("Ledge", new Vector3(0f, 1.5f, 0f), new Vector3(4f, 1f, 4f));
+            Box("Ramp", new Vector3(5.46f, -0.1f, 0f), new Vector3(8f, 0.2f, 4f), "Slideable").transform.rotation = Quaternion.Euler(0f, 0f, -30f);
+        });
+    }
+
     public Vector3 HeroAt
     {
         get { return Hero.transform.position; }
@@ -160,5 +195,6 @@ public class TestLevel : IDisposable
         MissionsManager.Instance.missionsData = missions;
         GameManager.Instance.CurrentWeapon = weapon;
         GameManager.Instance.Armored = true;
+        Xunit.Assert.Empty(EngineHost.Errors);
     }
 }
