@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (Unity 4 API), kept plain: collider bounds are axis-aligned boxes, raycasts hit the
-// nearest enabled collider (a box collider turned with its transform), rigidbodies move by their velocity (and gravity), and overlapping boxes send the trigger
-// and collision messages. The only collision response keeps a moving body out of static and kinematic solids.
+// nearest enabled collider (a box collider turned with its transform), rigidbodies move by their velocity (and
+// gravity), and overlapping boxes send the trigger and collision messages. The only collision response keeps a
+// moving body out of static and kinematic solids.
 using System.Collections.Generic;
 
 namespace UnityEngine

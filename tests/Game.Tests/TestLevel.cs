@@ -21,14 +21,25 @@ public class TestLevel : IDisposable
 
     readonly MissionsProgresionData missions = MissionsManager.Instance.missionsData;
     readonly WeaponTypes weapon = GameManager.Instance.CurrentWeapon;
+    readonly bool armored = GameManager.Instance.Armored;
+
+    public TestLevel(Vector3 heroAt, params MissionCategories.MissionType[] counted) : this(heroAt, false, counted)
+    {
+    }
 
     /// <summary>
-    /// The level with the hero's feet at heroAt, facing right, and ground under y = 0 from x = -20 to 200.
-    /// Counted missions get targets no run reaches, so their counters show every count.
+    /// The level with the hero's feet at heroAt, facing right, and ground under y = 0 from x = -20 to 200; with
+    /// menu, the start's menu root is loaded first, as it stays through the levels. Counted missions get targets no
+    /// run reaches, so their counters show every count.
     /// </summary>
-    public TestLevel(Vector3 heroAt, params MissionCategories.MissionType[] counted)
+    public TestLevel(Vector3 heroAt, bool menu, params MissionCategories.MissionType[] counted)
     {
         GameWorld.Fresh();
+        if (menu)
+        {
+            EngineHost.LoadScene(GameHost.MenuScene);
+            EngineHost.Frame();
+        }
         MissionsManager.Instance.missionsData = new MissionsProgresionData { missionPack = new MissionPack() };
         for (int i = 0; i < counted.Length; i++)
         {
@@ -194,7 +205,7 @@ public class TestLevel : IDisposable
     {
         MissionsManager.Instance.missionsData = missions;
         GameManager.Instance.CurrentWeapon = weapon;
-        GameManager.Instance.Armored = true;
+        GameManager.Instance.Armored = armored;
         Xunit.Assert.Empty(EngineHost.Errors);
     }
 }
