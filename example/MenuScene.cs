@@ -127,12 +127,16 @@ public static class MenuScene
             menu.MissionsPanel.MissionManager.missionCards[i] = Card(slot, "MissionCard", false);
         }
         Fill(menu.MissionsPanel.MissionManager);
+        // The pack's reward flies in as a label.
+        menu.MissionsPanel.MedalVinyls = Tween<TweenTransform>(menu.MissionsPanel.transform, "MedalVinyls");
+        menu.MissionsPanel.MedalVinyls.gameObject.AddComponent<UILabel>();
 
         menu.StorePanel = Window<StoreManager>(root, "StorePanel");
         menu.StorePanel.mainMenuManager = menu;
         menu.StorePanel.HelmetCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Helmet, menu.StorePanel.HelmetCosts.Length);
         menu.StorePanel.WeaponCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Weapon, menu.StorePanel.WeaponCost.Length);
         menu.StorePanel.VinylsCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Vinyl, menu.StorePanel.Vynils.Length);
+        StoreButtons(menu.StorePanel);
 
         foreach (UIWindow window in root.GetComponentsInChildren<UIWindow>(true))
         {
@@ -271,13 +275,47 @@ public static class MenuScene
         StoreCard[] cards = new StoreCard[count];
         for (int i = 0; i < count; i++)
         {
-            cards[i] = Window<StoreCard>(store.transform, type + "Card" + i);
-            cards[i].StoreMgr = store;
-            cards[i].Type = type;
-            cards[i].ItemID = i;
-            cards[i].LockedStates = new GameObject[0];
+            // A card slides between its side positions and the middle: the slide is the window's tween.
+            StoreCard card = Child(store.transform, type + "Card" + i, false).AddComponent<StoreCard>();
+            card.tween = card.gameObject.AddComponent<TweenTransform>();
+            card.tween.duration = TweenTime;
+            card.tween.enabled = false;
+            card.tweens = new UITweener[] { card.tween };
+            card.StoreMgr = store;
+            card.Type = type;
+            card.ItemID = i;
+            // [0] shows the level a locked item needs, [1] the price and the buy button.
+            card.LockedStates = new[] { Child(card.transform, "Locked"), Child(card.transform, "Unlocked") };
+            card.RequiredLevelLabel = Label(card.LockedStates[0].transform, "RequiredLevelLabel");
+            card.PriceGO = Child(card.LockedStates[1].transform, "PriceGO");
+            card.PriceLabel = Label(card.PriceGO.transform, "PriceLabel");
+            card.BuyLabel = Label(Button(card.LockedStates[1].transform, "BuyButton", card, "TryBuyEquip").transform, "BuyLabel");
+            cards[i] = card;
         }
         return cards;
+    }
+
+    // The store's tabs (LT helmets, RT weapons, vinyls) and the Pegasus ride button, whose price sits on a widget
+    // with the tweens that play when a ride is bought.
+    static void StoreButtons(StoreManager store)
+    {
+        store.LtButtonTween = TabTween(Button(store.transform, "HelmetsTab", store, "TryShowHelmets", "HELMETS"));
+        store.RtButtonTween = TabTween(Button(store.transform, "WeaponsTab", store, "TryShowWeapons", "WEAPONS"));
+        store.VinilsButtonTween = TabTween(Button(store.transform, "VinylsTab", store, "TryShowVinyls", "VINYLS"));
+        store.BuyPegasusButton = Button(store.transform, "BuyPegasusButton", store, "BuyPegasus").transform;
+        UISprite price = Add<UISprite>(Child(store.BuyPegasusButton, "Holder").transform, "Price");
+        price.gameObject.AddComponent<TweenScale>().enabled = false;
+        store.PegasusPrice = Label(price.transform, "PegasusPrice");
+    }
+
+    // A tab grows while chosen; the store clicks it through its tween's object.
+    static UITweener TabTween(GameObject tab)
+    {
+        TweenScale tween = tab.AddComponent<TweenScale>();
+        tween.to = Vector3.one * 1.2f;
+        tween.duration = TweenTime;
+        tween.enabled = false;
+        return tween;
     }
 
     // ---- helpers ----
