@@ -796,6 +796,8 @@ public class MissionsManager
                 if (num >= 1f)
                 {
                     num = 1f;
+                    // Stored before the completion is handled, so XFinishMision counts this mission.
+                    missionsData.missionPack.Missions[i].progress_mission = num;
                     // Shown marks a completion as already handled, so the event, the achievements
                     // and the save happen once per mission per pack. If no listener is subscribed,
                     // Shown stays false and the mission is handled again on a later check.

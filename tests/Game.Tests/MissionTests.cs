@@ -1,11 +1,12 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// What the store, missions and achievements tests change in the game's statics: taken at the start (with a fresh
 /// achievements list, the given hero level, vinyls and mission pack, and a clear Steam record) and put back and
-/// saved on Dispose.
+/// saved on Dispose, which also fails when the game threw.
 /// </summary>
 sealed class KeptProgress : IDisposable
 {
@@ -61,6 +62,7 @@ sealed class KeptProgress : IDisposable
         MissionsManager.Instance.missionsData = missions;
         Reload();
         game.SaveGame();
+        Assert.Empty(EngineHost.Errors);
     }
 }
 
@@ -71,6 +73,139 @@ public class MissionTests
     static Mission Current(int index)
     {
         return MissionsManager.Instance.missionsData.missionPack.Missions[index];
+    }
+
+    MainMenuManager menu;
+
+    UIWindow PopUp
+    {
+        get { return menu.MissionPopUp.transform.parent.parent.GetComponent<UIWindow>(); }
+    }
+
+    [Fact]
+    public void AMissionReachingItsGoalShowsItsPopUpCardCountsAndSaves()
+    {
+        GameWorld.Fresh();
+        using (new KeptProgress(2))
+        {
+            EngineHost.LoadScene(GameHost.MenuScene);
+            EngineHost.Frame();
+            menu = GameManager.Instance.MenuManager;
+            MissionsManager missions = MissionsManager.Instance;
+            missions.Setter_Break_X_objects();
+            missions.Setter_Break_X_objects();
+            EngineHost.Frame();
+            Assert.False(PopUp.gameObject.activeSelf);
+            File.Delete(GameWorld.SaveFile);
+
+            missions.Setter_Break_X_objects();
+            EngineHost.Frame();
+
+            Assert.True(PopUp.IsActive);
+            Assert.Equal("Break 3 objects", menu.MissionPopUp.MissionName.text);
+            Assert.Equal("100%", menu.MissionPopUp.ProgresLabel.text);
+            Assert.Equal(1f, Current(2).progress_mission);
+            Assert.True(File.Exists(GameWorld.SaveFile));
+            Assert.Equal(1, AchievementManager.GetAchivements()[(int)AchievementTypes.FINISH_5_MISSIONS].iCounter);
+            Assert.Equal(1, AchievementManager.GetAchivements()[(int)AchievementTypes.FINISH_30_MISSIONS].iCounter);
+            Assert.Equal(4, SteamManager.Instance.Stats["zeus_missions"]);
+
+            for (int jump = 0; jump < 10; jump++) missions.Setter_Jump_X_times();
+            Assert.Equal(5, SteamManager.Instance.Stats["zeus_missions"]);
+            Assert.Contains("STARTING_A_LEGEND", SteamManager.Instance.Achievements);
+            Assert.Equal("Break 3 objects", menu.MissionPopUp.MissionName.text);
+            EngineHost.RunSeconds(4.5f);
+            Assert.False(PopUp.gameObject.activeSelf);
+            EngineHost.RunSeconds(3f);
+            Assert.True(PopUp.IsActive);
+            Assert.Equal("Jump 10 times", menu.MissionPopUp.MissionName.text);
+
+            missions.Setter_Break_X_objects();
+            Assert.Equal(2, AchievementManager.GetAchivements()[(int)AchievementTypes.FINISH_5_MISSIONS].iCounter);
+        }
+    }
+
+    [Fact]
+    public void OpeningTheMissionsWithAFinishedPackLevelsTheHeroUpPaysAndMovesToTheNextPack()
+    {
+        GameWorld.Fresh();
+        using (new KeptProgress(3, 100, 2))
+        {
+            MenuManager3D map = LevelMap.Open();
+            menu = GameManager.Instance.MenuManager;
+            MissionsManager missions = MissionsManager.Instance;
+            missions.Setter_Slide_over_X_meters(20f);
+            for (int i = 0; i < 3; i++)
+            {
+                missions.Setter_Swing_over_X_hangers();
+                missions.Setter_Beat_X_helmet_minions();
+            }
+            Assert.True(missions.CheckMissionPackCompletion());
+            EngineHost.RunSeconds(8f);
+
+            EngineHost.TapButton("Attack");
+            EngineHost.RunSeconds(3f);
+            Assert.True(menu.MissionsPanel.IsActive);
+            Assert.Equal(4, GameManager.Instance.HeroLevel);
+            Assert.Equal(140, GameManager.Instance.VinylsCollected);
+            Assert.Equal("+40", menu.MissionsPanel.MedalVinyls.GetComponent<UILabel>().text);
+            EngineHost.TapButton("B");
+            EngineHost.Frame();
+            Assert.True(menu.MissionsPanel.IsActive);
+
+            EngineHost.RunSeconds(8f);
+            Assert.Equal(3, missions.missionsData.actual_pack_id);
+            Assert.Equal(MissionCategories.MissionType.Jump_Over_X_cart_minions, Current(0).mission_type);
+            Assert.Equal("4", menu.MissionsPanel.CurrentLevel.text);
+            Assert.Equal("140", menu.MissionsPanel.CurrentVinyls.text);
+            Assert.Equal("Jump on 3 cart minions", menu.MissionsPanel.MissionManager.missionCards[0].MissionName.text);
+            GameManager.Instance.HeroLevel = 1;
+            PlayerProgression.LoadData();
+            Assert.Equal(4, GameManager.Instance.HeroLevel);
+            Assert.Equal(3, missions.missionsData.actual_pack_id);
+
+            EngineHost.TapButton("B");
+            EngineHost.RunSeconds(4f);
+            Assert.False(menu.MissionsPanel.gameObject.activeSelf);
+            Assert.True(map.CameraMap.activeSelf);
+            Assert.True(menu.SelectLevelPanel.IsActive);
+        }
+    }
+
+    [Fact]
+    public void TheWindowLevelsUpOnlyForAFinishedPackBeforeTheLast()
+    {
+        GameWorld.Fresh();
+        using (new KeptProgress(5, 100, 4))
+        {
+            EngineHost.LoadScene(GameHost.MenuScene);
+            EngineHost.Frame();
+            MissionsWindow window = GameManager.Instance.MenuManager.MissionsPanel;
+            MissionsManager.Instance.Setter_Finish_X_levels_armored();
+            MissionsManager.Instance.Setter_Finish_X_levels_armored();
+            window.Show();
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(5, GameManager.Instance.HeroLevel);
+            Assert.Equal("5", window.CurrentLevel.text);
+            window.HideWindow();
+            EngineHost.RunSeconds(1f);
+            Assert.False(window.gameObject.activeSelf);
+
+            GameManager.Instance.HeroLevel = 15;
+            MissionsManager.Instance.missionsData.actual_pack_id = 14;
+            MissionsManager.Instance.LoadCurrentPack();
+            MissionsManager.Instance.CompleteMission1();
+            MissionsManager.Instance.CompleteMission2();
+            MissionsManager.Instance.CompleteMission3();
+            MissionsManager.Instance.CheckMissionStatus(false);
+            Assert.True(MissionsManager.Instance.CheckMissionPackCompletion());
+            window.Show();
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(15, GameManager.Instance.HeroLevel);
+            Assert.Equal("MAX", window.CurrentLevel.text);
+            Assert.Equal(100, GameManager.Instance.VinylsCollected);
+            Assert.Equal(14, MissionsManager.Instance.missionsData.actual_pack_id);
+        }
     }
 
     [Fact]
