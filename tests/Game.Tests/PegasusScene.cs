@@ -77,7 +77,7 @@ public static class PegasusScene
         Box(launch, new Vector3(0.5f, 20f, 10f), true);
         if (vinylAt == null)
         {
-            Box(Child(tramo, "Column", new Vector3(5f, 0f, 0f)), new Vector3(1f, 10f, 10f), false);
+            Box(Child(tramo, "Column", new Vector3(5f, 0f, 0f)), new Vector3(1f, 40f, 10f), false);
             return tramo;
         }
         GameObject holder = Child(tramo, "Vinyl", vinylAt.Value);
@@ -114,8 +114,8 @@ public static class PegasusScene
         launcher.ProjectileVelocity = -12f;
 
         GameObject emiters = new GameObject("Emiters");
-        emiters.transform.position = new Vector3(12f, 0f, 0f);
-        float[] heights = { 6f, 0f, 3f, -3f };
+        emiters.transform.position = new Vector3(-12f, 0f, 0f);
+        float[] heights = { 30f, 0f, 3f, -3f };
         for (int i = 0; i < 4; i++)
         {
             Child(emiters, "Emmiter" + i, new Vector3(0f, heights[i], 0f));
