@@ -440,6 +440,27 @@ public class AnimationController : MonoBehaviour
     }
     void UpdateMissions()
     {
+        // When the current run or slide begins to transition out, the straight-line distance since
+        // the recorded start is reported once and the marker is reset. A start at exactly x = 0 is
+        // never reported.
+        if (currentBaseState.nameHash == runningState && animator.IsInTransition(0) && prevPosition.x != 0)
+        {
+            MissionsManager.Instance.Setter_Run_over_X_meters(Mathf.Abs(Vector3.Distance(transform.position, prevPosition)));
+            prevPosition = Vector3.zero;
+        }
+        if (currentBaseState.nameHash == slidingState && animator.IsInTransition(0) && prevPosition.x != 0)
+        {
+            // Slide distance is scaled down by 3 before it is reported. For example, a slide of 9
+            // units counts as 3.
+            MissionsManager.Instance.Setter_Slide_over_X_meters(Mathf.Abs(Vector3.Distance(transform.position, prevPosition) / 3));
+            prevPosition = Vector3.zero;
+        }
+        if (currentBaseState.nameHash == wallSlideState && animator.IsInTransition(0) && prevPosition.x != 0)
+        {
+            MissionsManager.Instance.Setter_Slide_over_X_meters(Mathf.Abs(Vector3.Distance(transform.position, prevPosition) / 3));
+            prevPosition = Vector3.zero;
+        }
+
         // A start position is recorded when a transition into Running or Slide begins, and also
         // while a wall slide that is still moving starts to leave. Later checks treat
         // prevPosition.x == 0 to mean that no start was recorded.
@@ -464,27 +485,6 @@ public class AnimationController : MonoBehaviour
                 if (rigidbody.velocity.y != 0)
                     prevPosition = transform.position;
             }
-        }
-
-        // When the current run or slide begins to transition out, the straight-line distance since
-        // the recorded start is reported once and the marker is reset. A start at exactly x = 0 is
-        // never reported.
-        if (currentBaseState.nameHash == runningState && animator.IsInTransition(0) && prevPosition.x != 0)
-        {
-            MissionsManager.Instance.Setter_Run_over_X_meters(Mathf.Abs(Vector3.Distance(transform.position, prevPosition)));
-            prevPosition = Vector3.zero;
-        }
-        if (currentBaseState.nameHash == slidingState && animator.IsInTransition(0) && prevPosition.x != 0)
-        {
-            // Slide distance is scaled down by 3 before it is reported. For example, a slide of 9
-            // units counts as 3.
-            MissionsManager.Instance.Setter_Slide_over_X_meters(Mathf.Abs(Vector3.Distance(transform.position, prevPosition) / 3));
-            prevPosition = Vector3.zero;
-        }
-        if (currentBaseState.nameHash == wallSlideState && animator.IsInTransition(0) && prevPosition.x != 0)
-        {
-            MissionsManager.Instance.Setter_Slide_over_X_meters(Mathf.Abs(Vector3.Distance(transform.position, prevPosition) / 3));
-            prevPosition = Vector3.zero;
         }
     }
 

@@ -1310,6 +1310,7 @@ public class PlatformerPhysics : MonoBehaviour
 			else
 			{
 				aController.StopSlide();
+				mSlide = false;
 				original_x = transform.position.x;
 			}
 			
