@@ -733,10 +733,22 @@ namespace UnityEngine
             foreach (Component c in components.ToArray())
             {
                 MonoBehaviour mb = c as MonoBehaviour;
-                if (mb == null || mb.started || !Runs(mb)) continue;
+                if (mb == null || mb.started || !Runs(mb) || DestroyedThisFrame(mb)) continue;
                 mb.started = true;
                 Call(mb, "Start");
             }
+        }
+
+        // Unity's rule: a component whose object (or a parent) was destroyed before it started never starts.
+        static bool DestroyedThisFrame(MonoBehaviour mb)
+        {
+            foreach (KeyValuePair<Object, float> entry in destroyQueue)
+            {
+                if (Time.time + 1e-4f < entry.Value) continue;
+                GameObject go = entry.Key as GameObject;
+                if (ReferenceEquals(entry.Key, mb) || (go != null && mb.transform.IsChildOf(go.transform))) return true;
+            }
+            return false;
         }
 
         static void ForEachRunning(string method)
