@@ -221,22 +221,24 @@ public static class MenuScene
         return level;
     }
 
-    // The level-loading window: a circle that zooms (tweens[0], also the scale LoadingWindow rewrites), then the
-    // background (tweens[1]), which starts when the circle ends; its finish is the menu's second LoadingLevelTweened
-    // call, after the load has hidden the window, and gives the player control.
+    // The level-loading window. Its circle fades in (tweens[0]) and zooms (tweens[1], the scale LoadingWindow
+    // rewrites), the zoom starting when the fade ends; the zoom's finish is the menu's second LoadingLevelTweened
+    // call, once the load has hidden the window, and gives the player control.
     static LoadingWindow LoadingLevel(Transform root, MainMenuManager menu)
     {
         LoadingWindow loading = Window<LoadingWindow>(root, "LoadingLevelPanel");
         loading.mainMenuManager = menu;
         loading.LoadsLevel = true;
-        TweenScale circle = Tween<TweenScale>(loading.transform, "Circle");
-        circle.from = Vector3.one * 10f;
-        circle.to = Vector3.one * 2f;
-        UITweener background = Tween<TweenAlpha>(loading.transform, "Background");
-        background.delay = TweenTime;
-        background.onFinished.Add(new EventDelegate(menu, "LoadingLevelTweened"));
+        UITweener fade = Tween<TweenAlpha>(loading.transform, "Circle");
+        TweenScale zoom = fade.gameObject.AddComponent<TweenScale>();
+        zoom.from = Vector3.one * 10f;
+        zoom.to = Vector3.one * 2f;
+        zoom.duration = TweenTime;
+        zoom.delay = TweenTime;
+        zoom.enabled = false;
+        zoom.onFinished.Add(new EventDelegate(menu, "LoadingLevelTweened"));
         Object.DestroyImmediate(loading.tweens[0]);
-        loading.tweens = new UITweener[] { circle, background };
+        loading.tweens = new UITweener[] { fade, zoom };
         loading.PegasusSprite = Tween<TweenAlpha>(Tween<TweenPosition>(loading.transform, "PegasusFlight").transform, "PegasusSprite");
         loading.ExtraBackGround = Child(loading.transform, "ExtraBackGround", false);
         loading.BlackSquares = new UISprite[0];
@@ -338,11 +340,12 @@ public static class MenuScene
     }
 
     /// <summary>
-    /// Gives each unset object field the window's code uses (a GameObject, Transform, label, sprite, tween, button
-    /// keys or engine component) a child named after the field, as the scene's hierarchy holds them; tweens start
-    /// stopped. Fields the layout above set are kept.
+    /// Gives each unset public object field of a component (a GameObject, Transform, label, sprite, tween, button
+    /// keys or engine component; not [HideInInspector] ones) a child named after the field, as the scene's hierarchy
+    /// holds them; tweens start stopped. Fields already set are kept, so a layout sets the ones that need a place or
+    /// a state of their own first.
     /// </summary>
-    static void Fill(Component owner)
+    public static void Fill(Component owner)
     {
         foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
