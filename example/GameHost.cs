@@ -26,6 +26,7 @@ public static class GameHost
     {
         EngineHost.DataPath = dataPath;
         EngineHost.RegisterResource("MissionsPackList", LoadMissionsPackList);
+        // The world-loading screens the menu instantiates when it has none at hand.
         for (int world = 1; world <= 3; world++)
         {
             string name = "LoadingWorld_" + world;

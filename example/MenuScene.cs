@@ -130,6 +130,10 @@ public static class MenuScene
 
         menu.StorePanel = Window<StoreManager>(root, "StorePanel");
         menu.StorePanel.mainMenuManager = menu;
+        // The Pegasus price tag: a sprite whose tweens play the sale.
+        UISprite priceTag = Add<UISprite>(menu.StorePanel.transform, "PegasusPriceTag");
+        priceTag.gameObject.AddComponent<TweenScale>().enabled = false;
+        menu.StorePanel.PegasusPrice = Label(priceTag.transform, "PegasusPrice");
         menu.StorePanel.HelmetCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Helmet, menu.StorePanel.HelmetCosts.Length);
         menu.StorePanel.WeaponCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Weapon, menu.StorePanel.WeaponCost.Length);
         menu.StorePanel.VinylsCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Vinyl, menu.StorePanel.Vynils.Length);
