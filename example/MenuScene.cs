@@ -130,21 +130,14 @@ public static class MenuScene
 
         menu.StorePanel = Window<StoreManager>(root, "StorePanel");
         menu.StorePanel.mainMenuManager = menu;
-        // The Pegasus price tag: a sprite whose tweens play the sale.
-        UISprite priceTag = Add<UISprite>(menu.StorePanel.transform, "PegasusPriceTag");
+        // The Pegasus ride (Y) and its price tag, a sprite whose tweens play the sale, under the button's first child.
+        menu.StorePanel.BuyPegasusButton = Button(menu.StorePanel.transform, "BuyPegasusButton", menu.StorePanel, "BuyPegasus").transform;
+        UISprite priceTag = Add<UISprite>(Child(menu.StorePanel.BuyPegasusButton, "Price").transform, "PegasusPriceTag");
         priceTag.gameObject.AddComponent<TweenScale>().enabled = false;
         menu.StorePanel.PegasusPrice = Label(priceTag.transform, "PegasusPrice");
         menu.StorePanel.HelmetCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Helmet, menu.StorePanel.HelmetCosts.Length);
         menu.StorePanel.WeaponCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Weapon, menu.StorePanel.WeaponCost.Length);
         menu.StorePanel.VinylsCards = StoreCards(menu.StorePanel, StoreCard.ItemType.Vinyl, menu.StorePanel.Vynils.Length);
-        // The Pegasus ride (Y): the price sits with its sell tweens in a widget under the button's first child.
-        menu.StorePanel.BuyPegasusButton = Button(menu.StorePanel.transform, "BuyPegasusButton", menu.StorePanel, "BuyPegasus").transform;
-        Transform price = Add<UISprite>(Child(menu.StorePanel.BuyPegasusButton, "Price").transform, "PriceWidget").transform;
-        TweenScale sell = price.gameObject.AddComponent<TweenScale>();
-        sell.duration = TweenTime;
-        sell.enabled = false;
-        menu.StorePanel.PegasusPrice = Label(price, "PegasusPrice");
-        menu.StorePanel.pegasusClip = EngineHost.AudioClip("Pegasus", 1f);
 
         foreach (UIWindow window in root.GetComponentsInChildren<UIWindow>(true))
         {

@@ -20,27 +20,14 @@ public class PegasusTests
         Assert.True(done());
     }
 
-    // From the splash to reign 1's level panel, over a map that holds what the store's view switches.
+    // From the start to reign 1's level panel, with the Pegasus level registered.
     static MainMenuManager OpenWorldMap()
     {
         GameWorld.Fresh();
         PegasusScene.Register();
-        EngineHost.RegisterScene("mundo-1", () =>
-        {
-            MenuManager3D map = new GameObject("Map").AddComponent<MenuManager3D>();
-            map.CameraMap = new GameObject("CameraMap");
-            map.CameraPerseo = new GameObject("CameraPerseo");
-        });
-        EngineHost.LoadScene(GameHost.MenuScene);
-        EngineHost.RunSeconds(1f);
-        EngineHost.TapKey(KeyCode.Space);
-        EngineHost.Frame();
-        EngineHost.TapButton("A");
-        EngineHost.RunSeconds(1f);
-        GameObject.Find("World1").SendMessage("OnClick");
-        EngineHost.RunSeconds(5f);
-        Assert.True(GameManager.Instance.MenuManager.SelectLevelPanel.IsActive);
-        return GameManager.Instance.MenuManager;
+        MainMenuManager menu = TestScenes.ToMap(1);
+        Assert.True(menu.SelectLevelPanel.IsActive);
+        return menu;
     }
 
     static AudioClip LastUISound

@@ -34,6 +34,7 @@ public static class TestScenes
 
         MenuManager3D map = new GameObject("MenuManager3D").AddComponent<MenuManager3D>();
         map.CameraMap = cameraMap;
+        map.CameraPerseo = new GameObject("CameraPerseo");
         map.CameraZeus = map.gameObject.AddComponent<TweenTransform>();
         map.CameraZeus.enabled = false;
         map.PerseoInventories = new PlayerInventory[0];
