@@ -47,6 +47,7 @@ public class UICamera : MonoBehaviour
 
     // What the last UI raycast hit; the game reads and resets it.
     public static RaycastHit lastHit;
+    static int mRaycastFrame = -1;
 
     // Changing it tells the old object OnSelect(false) and the new one OnSelect(true).
     public static GameObject selectedObject
@@ -60,6 +61,22 @@ public class UICamera : MonoBehaviour
             if (old != null) old.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
             if (value != null) value.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
         }
+    }
+
+    // Each frame the UI cameras cast a ray at the pointer (the first touch, else the mouse); the first one that hits
+    // something gives lastHit, so UI in front blocks what lies behind it.
+    void Update()
+    {
+        if (mRaycastFrame != Time.frameCount)
+        {
+            mRaycastFrame = Time.frameCount;
+            lastHit = new RaycastHit();
+        }
+        Camera cam = camera;
+        if (cam == null || lastHit.collider != null) return;
+        Vector3 pointer = Input.touchCount > 0 ? (Vector3)Input.touches[0].position : Input.mousePosition;
+        RaycastHit hit;
+        if (Physics.Raycast(cam.ScreenPointToRay(pointer), out hit)) lastHit = hit;
     }
 
     // The camera of the first active UICamera, else the main camera.

@@ -48,6 +48,31 @@ public class MapTests
     }
 
     [Fact]
+    public void TappingAnOpenLevelSelectsItAndALockedOneIsRefused()
+    {
+        GameWorld.Fresh();
+        TestScenes.FreshProgress(0);
+        TestScenes.Complete(1, 1);
+        TestScenes.ToMap(1);
+
+        Tap(2);
+        Assert.Equal(2, GameManager.Instance.CurrentLevel);
+        Tap(3);
+        Assert.Equal(2, GameManager.Instance.CurrentLevel);
+        TestScenes.FreshProgress();
+    }
+
+    static void Tap(int level)
+    {
+        Camera cam = GameObject.Find("CameraMap").camera;
+        EngineHost.SetMousePosition(cam.WorldToScreenPoint(GameObject.Find("pulsador" + level).transform.position));
+        EngineHost.PressMouse(0);
+        EngineHost.Frame();
+        EngineHost.ReleaseMouse(0);
+        EngineHost.RunSeconds(1f);
+    }
+
+    [Fact]
     public void TheFirstLineOpensLevelOneAndPaysTenVinylsOnce()
     {
         GameWorld.Fresh();

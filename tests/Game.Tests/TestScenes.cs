@@ -30,6 +30,7 @@ public static class TestScenes
         // The map camera is set up before the level manager, which aims it when it starts.
         GameObject cameraMap = new GameObject("CameraMap");
         cameraMap.AddComponent<Camera>();
+        cameraMap.AddComponent<UICamera>();
         CameraSelectLevel cameraSelect = cameraMap.AddComponent<CameraSelectLevel>();
 
         MenuManager3D map = new GameObject("MenuManager3D").AddComponent<MenuManager3D>();
@@ -100,6 +101,7 @@ public static class TestScenes
         button.gameObject.AddComponent<UIPlaySound>();
         button.gameObject.AddComponent<BoxCollider>();
         MenuScene.Fill(button);
+        button.TargetCamera.transform.localPosition = new Vector3(0f, 0f, -20f);
         button.interior_pulsador = button.gameObject.AddComponent<MeshRenderer>();
         button.exterior_pulsador = button.interior_pulsador;
         Transform point = new GameObject("Point").AddComponent<CameraPathBezierControlPoint>().transform;
