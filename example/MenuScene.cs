@@ -96,6 +96,7 @@ public static class MenuScene
         endLevel.mainMenuManager = menu.EndLevelOuendanPanel.mainMenuManager = menu;
         menu.EndLevelPanel = endLevel;
         menu.PegasusEndLevelPanel = Window<EndLevelPegasus>(root, "PegasusEndLevelPanel");
+        menu.PegasusEndLevelPanel.DefaultButton = Button(menu.PegasusEndLevelPanel.transform, "GoToMenuButton", menu, "EndLevelGoToMenu", "OK");
         menu.TutorialPegasusPanel = Window<TutorialPegasus>(root, "TutorialPegasusPanel");
         menu.OutroPanel = Window<OutroWindow>(root, "OutroPanel");
         menu.SavePopUp = Window<SavingPopUpWindow>(root, "SavePopUp");

@@ -593,6 +593,7 @@ public class GameManager
         AsyncOperation unloadAssets = Resources.UnloadUnusedAssets();
 
         scene = "NEW PEGASUS SCENE";
+        AchievementManager.RidePegasus();
         return Application.LoadLevelAsync(scene);
     }
 

@@ -60,6 +60,7 @@ public class PegasusTests
         menu.ShowStore();
         RunUntil(() => menu.StorePanel.IsActive && !menu.StorePanel.tweens[0].enabled, 2f);
         int errors = EngineHost.Errors.Count;
+        int rides = AchievementManager.GetAchivements()[(int)AchievementTypes.USE_PEGASUS_15_TIMES].iCounter;
 
         EngineHost.TapButton("Y");
         Assert.Equal(10, game.VinylsCollected);
@@ -84,6 +85,7 @@ public class PegasusTests
         Assert.Equal(meters, game.PegasusRecord);
         Assert.Equal(meters, SteamManager.Instance.LeaderboardScores[SteamManager.Instance.LeaderboardScores.Count - 1]);
         Assert.Equal(11, game.VinylsCollected);
+        Assert.Equal(rides + 1, AchievementManager.GetAchivements()[(int)AchievementTypes.USE_PEGASUS_15_TIMES].iCounter);
         Assert.Equal(ridingVinyls + 1, missions.total_pegasus_vinyls_mission);
         Assert.Equal(crashes + 1, missions.total_pegasus_crashes_mission);
         Assert.InRange(missions.total_meters_pegasus_mission - flown, meters, meters + 1);
@@ -96,6 +98,11 @@ public class PegasusTests
         Assert.Equal(meters.ToString(), results.TotalMetersLabel.text);
         Assert.Equal("RECORD: " + meters + " METERS", results.Record.text);
         Assert.Equal(errors, EngineHost.Errors.Count);
+
+        // A leaves the results for the map, where the ride was bought.
+        EngineHost.TapButton("A");
+        RunUntil(() => Application.loadedLevelName == "mundo-1", 8f);
+        Assert.False(results.gameObject.activeSelf);
 
         missions.missionPack = pack;
         game.VinylsCollected = vinyls;
