@@ -303,17 +303,12 @@ public static class MenuScene
         return cards;
     }
 
-    // The store's tabs (LT helmets, RT weapons, vinyls) and the Pegasus ride button, whose price sits on a widget
-    // with the tweens that play when a ride is bought.
+    // The store's tabs: LT helmets, RT weapons, and the vinyl packs.
     static void StoreButtons(StoreManager store)
     {
         store.LtButtonTween = TabTween(Button(store.transform, "HelmetsTab", store, "TryShowHelmets", "HELMETS"));
         store.RtButtonTween = TabTween(Button(store.transform, "WeaponsTab", store, "TryShowWeapons", "WEAPONS"));
         store.VinilsButtonTween = TabTween(Button(store.transform, "VinylsTab", store, "TryShowVinyls", "VINYLS"));
-        store.BuyPegasusButton = Button(store.transform, "BuyPegasusButton", store, "BuyPegasus").transform;
-        UISprite price = Add<UISprite>(Child(store.BuyPegasusButton, "Holder").transform, "Price");
-        price.gameObject.AddComponent<TweenScale>().enabled = false;
-        store.PegasusPrice = Label(price.transform, "PegasusPrice");
     }
 
     // A tab grows while chosen; the store clicks it through its tween's object.

@@ -17,6 +17,7 @@ sealed class KeptProgress : IDisposable
     readonly HelmetTypes helmet;
     readonly WeaponTypes weapon;
     readonly bool[] helmets, weapons, helmetsShown, weaponsShown;
+    bool onMap;
 
     public KeptProgress(int heroLevel, int vinyls = 0, int pack = 0)
     {
@@ -48,8 +49,20 @@ sealed class KeptProgress : IDisposable
         MissionsManager.Instance.CheckMissionStatus(false, true);
     }
 
+    // The level map of reign 1 from the start, with level 1 open; the map's progress is cleared again on Dispose.
+    public MainMenuManager ToMap()
+    {
+        int vinylsNow = game.VinylsCollected;
+        TestScenes.FreshProgress(0);
+        game.VinylsCollected = vinylsNow;
+        game.FirstMissionShown = false;
+        onMap = true;
+        return TestScenes.ToMap(1);
+    }
+
     public void Dispose()
     {
+        if (onMap) TestScenes.FreshProgress();
         game.HeroLevel = heroLevel;
         game.VinylsCollected = vinyls;
         game.CurrentHelmet = helmet;
@@ -129,10 +142,10 @@ public class MissionTests
     public void OpeningTheMissionsWithAFinishedPackLevelsTheHeroUpPaysAndMovesToTheNextPack()
     {
         GameWorld.Fresh();
-        using (new KeptProgress(3, 100, 2))
+        using (KeptProgress kept = new KeptProgress(3, 100, 2))
         {
-            MenuManager3D map = LevelMap.Open();
-            menu = GameManager.Instance.MenuManager;
+            menu = kept.ToMap();
+            MenuManager3D map = menu.menuManager3D;
             MissionsManager missions = MissionsManager.Instance;
             missions.Setter_Slide_over_X_meters(20f);
             for (int i = 0; i < 3; i++)

@@ -30,39 +30,14 @@ public class StoreTests
         get { return Shown.BuyLabel.transform.parent.gameObject.activeSelf; }
     }
 
-    /// <summary>
-    /// The level map with Perseo's store inventory (a model per helmet and weapon, named after it), then Y opens the
-    /// store on its weapons.
-    /// </summary>
-    void OpenStore()
+    // The level map of reign 1, where Y opens the store on its weapons.
+    void OpenStore(KeptProgress kept)
     {
-        map = LevelMap.Open();
-        menu = GameManager.Instance.MenuManager;
-        EngineHost.Construct(() =>
-        {
-            PlayerInventory inventory = new GameObject("PerseoStore").AddComponent<PlayerInventory>();
-            new GameObject("Perseo").AddComponent<Animator>().transform.parent = inventory.transform;
-            inventory.Helmets = new GameObject[11];
-            for (int i = 0; i < inventory.Helmets.Length; i++)
-                inventory.Helmets[i] = Item(inventory, ((HelmetTypes)(i + 1)).ToString(), StoreCard.ItemType.Helmet);
-            inventory.Weapons = new GameObject[17];
-            for (int i = 0; i < inventory.Weapons.Length; i++)
-                inventory.Weapons[i] = Item(inventory, ((WeaponTypes)i).ToString(), StoreCard.ItemType.Weapon);
-            map.PerseoInventories = new[] { inventory };
-        });
+        menu = kept.ToMap();
+        map = menu.menuManager3D;
         EngineHost.TapButton("Y");
         EngineHost.RunSeconds(1.5f);
         Assert.True(Store.IsActive);
-    }
-
-    static GameObject Item(PlayerInventory inventory, string name, StoreCard.ItemType type)
-    {
-        PlayerItem item = new GameObject(name).AddComponent<PlayerItem>();
-        item.ItemType = type;
-        item.ObjectsToHide = new GameObject[0];
-        item.transform.parent = inventory.transform;
-        item.gameObject.SetActive(false);
-        return item.gameObject;
     }
 
     void Press(string button)
@@ -83,12 +58,12 @@ public class StoreTests
     public void BuyingAWeaponDeductsItsPriceEquipsSavesAndCountsAndAnOwnedOneEquipsForFree()
     {
         GameWorld.Fresh();
-        using (new KeptProgress(2, 700))
+        using (KeptProgress kept = new KeptProgress(2, 700))
         {
             GameManager.Instance.CurrentWeapon = WeaponTypes.Standard;
             GameManager.Instance.WeaponStatus = new bool[17];
             GameManager.Instance.WeaponStatus[0] = true;
-            OpenStore();
+            OpenStore(kept);
             Assert.True(map.CameraPerseo.activeSelf);
             Assert.Equal("700", Store.CurrentVinyls.text);
             Assert.Equal("Weapon_Title_0", Shown.NameA.text);
@@ -136,12 +111,12 @@ public class StoreTests
     public void AnItemAboveTheHeroLevelShowsItsLevelAndTooFewVinylsRefuse()
     {
         GameWorld.Fresh();
-        using (new KeptProgress(3, 150))
+        using (KeptProgress kept = new KeptProgress(3, 150))
         {
             GameManager.Instance.CurrentHelmet = HelmetTypes.Standard;
             GameManager.Instance.HelmetStatus = new bool[12];
             GameManager.Instance.HelmetStatus[0] = true;
-            OpenStore();
+            OpenStore(kept);
             EngineHost.SetAxis("LT", 1f);
             EngineHost.Frame();
             EngineHost.SetAxis("LT", 0f);
@@ -179,9 +154,9 @@ public class StoreTests
     public void VinylPacksAdd99299And599AndSave()
     {
         GameWorld.Fresh();
-        using (new KeptProgress(1, 10))
+        using (KeptProgress kept = new KeptProgress(1, 10))
         {
-            OpenStore();
+            OpenStore(kept);
             GameObject.Find("VinylsTab").SendMessage("OnClick");
             EngineHost.RunSeconds(0.5f);
             int[] packs = { 99, 299, 599 };
@@ -204,13 +179,13 @@ public class StoreTests
     public void PurchasesCountTowardBuy5WhileSteamCountsTheOwnedItems()
     {
         GameWorld.Fresh();
-        using (new KeptProgress(9, 5000))
+        using (KeptProgress kept = new KeptProgress(9, 5000))
         {
             GameManager.Instance.HelmetStatus = new bool[12];
             GameManager.Instance.WeaponStatus = new bool[17];
             GameManager.Instance.HelmetStatus[0] = GameManager.Instance.WeaponStatus[0] = true;
             for (int i = 1; i <= 3; i++) GameManager.Instance.HelmetStatus[i] = true;
-            OpenStore();
+            OpenStore(kept);
             Press("RB");
             Press("Jump");
             Assert.Equal(4, SteamManager.Instance.Stats["items_bought"]);
@@ -223,34 +198,5 @@ public class StoreTests
             Assert.Equal(2, AchievementManager.GetAchivements()[(int)AchievementTypes.BUY_5_ITEMS].iCounter);
             Assert.False(AchievementManager.GetAchivements()[(int)AchievementTypes.BUY_5_ITEMS].Completed);
         }
-    }
-}
-
-/// <summary>
-/// The menu root over the level map's 3D part (the map, store and Zeus cameras, Zeus), with the level panel up.
-/// </summary>
-static class LevelMap
-{
-    public static MenuManager3D Open()
-    {
-        EngineHost.LoadScene(GameHost.MenuScene);
-        EngineHost.RunSeconds(1);
-        MenuManager3D map = null;
-        EngineHost.Construct(() =>
-        {
-            map = new GameObject("MenuManager3D").AddComponent<MenuManager3D>();
-            map.CameraMap = new GameObject("CameraMap"); map.CameraMap.AddComponent<Camera>();
-            map.CameraPerseo = new GameObject("CameraPerseo"); map.CameraPerseo.SetActive(false);
-            map.CameraZeus = new GameObject("CameraZeus").AddComponent<TweenTransform>(); map.CameraZeus.enabled = false; map.CameraZeus.duration = 2f;
-            map.CameraZeus.to = new GameObject("ZeusView").transform;
-            map.CameraZeus.gameObject.SetActive(false);
-            map.ZeusMissions = new GameObject("Zeus").AddComponent<Animator>();
-            map.ZeusMissionsParticles = new GameObject("ZeusParticles"); map.ZeusMissionsParticles.SetActive(false);
-            map.PerseoMap = new GameObject("PerseoMap");
-        });
-        GameManager.Instance.MenuManager.SplashScreenPanel.Hide();
-        GameManager.Instance.MenuManager.SelectLevelPanel.Show();
-        EngineHost.RunSeconds(1);
-        return map;
     }
 }

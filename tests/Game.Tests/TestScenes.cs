@@ -10,7 +10,8 @@ public static class TestScenes
     public const int Levels = 15;
 
     /// <summary>
-    /// "mundo-N": MenuManager3D with selectLevelManager, the map camera on its camera path, level buttons
+    /// "mundo-N": MenuManager3D with selectLevelManager, the map camera on its camera path, the store's view of
+    /// Perseo with his helmets and weapons, Zeus's camera tween, level buttons
     /// "pulsador1".."pulsador15" and, left of level 1, the NPC buttons "pulsadorZeus", "pulsadorAretha" and
     /// "pulsadorHercules" (Hercules first in reign 3), all linked left to right; each NPC has its DialogManager,
     /// holding that reign's lines dealt out in turn from the first NPC, and is clicked to talk.
@@ -36,9 +37,10 @@ public static class TestScenes
         MenuManager3D map = new GameObject("MenuManager3D").AddComponent<MenuManager3D>();
         map.CameraMap = cameraMap;
         map.CameraPerseo = new GameObject("CameraPerseo");
-        map.CameraZeus = map.gameObject.AddComponent<TweenTransform>();
+        map.CameraZeus = new GameObject("CameraZeus").AddComponent<TweenTransform>();
         map.CameraZeus.enabled = false;
-        map.PerseoInventories = new PlayerInventory[0];
+        map.CameraZeus.gameObject.SetActive(false);
+        map.PerseoInventories = new[] { Inventory() };
         selectLevelManager select = map.gameObject.AddComponent<selectLevelManager>();
         select.cam = cameraMap.camera;
         select.CameraController = cameraSelect;
@@ -91,6 +93,31 @@ public static class TestScenes
         }
         MenuScene.Fill(map);
         MenuScene.Fill(select);
+    }
+
+    // Perseo in the store with his animator and a model holder per helmet (but the standard one) and weapon, named
+    // after the item, which loads its model from Resources by that name.
+    static PlayerInventory Inventory()
+    {
+        PlayerInventory inventory = new GameObject("PerseoStore").AddComponent<PlayerInventory>();
+        new GameObject("Perseo").AddComponent<Animator>().transform.parent = inventory.transform;
+        inventory.Helmets = new GameObject[11];
+        for (int i = 0; i < inventory.Helmets.Length; i++)
+            inventory.Helmets[i] = Item(inventory, ((HelmetTypes)(i + 1)).ToString(), StoreCard.ItemType.Helmet);
+        inventory.Weapons = new GameObject[17];
+        for (int i = 0; i < inventory.Weapons.Length; i++)
+            inventory.Weapons[i] = Item(inventory, ((WeaponTypes)i).ToString(), StoreCard.ItemType.Weapon);
+        return inventory;
+    }
+
+    static GameObject Item(PlayerInventory inventory, string name, StoreCard.ItemType type)
+    {
+        PlayerItem item = new GameObject(name).AddComponent<PlayerItem>();
+        item.ItemType = type;
+        item.ObjectsToHide = new GameObject[0];
+        item.transform.parent = inventory.transform;
+        item.gameObject.SetActive(false);
+        return item.gameObject;
     }
 
     // A level button: its look, its place for Perseo and its camera, and a collider to be tapped.
