@@ -84,6 +84,7 @@ public class StoreTests
             Assert.True(File.Exists(GameWorld.SaveFile));
             Assert.Equal("Cardboard(Clone)", WornWeapon());
             Assert.Equal(1, AchievementManager.GetAchivements()[(int)AchievementTypes.BUY_5_ITEMS].iCounter);
+            Assert.Equal(1, AchievementManager.GetAchivements()[(int)AchievementTypes.BUY_25_ITEMS].iCounter);
             Assert.Equal(1, SteamManager.Instance.Stats["items_bought"]);
             Assert.False(BuyButtonShown);
 
@@ -144,6 +145,7 @@ public class StoreTests
             Assert.NotEqual(Color.white, Shown.PriceLabel.color);
 
             Shown.TryBuyEquip();
+            Assert.Contains("Error: NO HAY PASTA!!!!!", EngineHost.Log);
             Assert.Equal(150, GameManager.Instance.VinylsCollected);
             Assert.False(GameManager.Instance.HelmetStatus[8]);
             Assert.Equal(HelmetTypes.Standard, GameManager.Instance.CurrentHelmet);
