@@ -90,10 +90,10 @@ public class SaveStruct : System.Runtime.Serialization.ISerializable
 		
 		missions = MissionsManager.Instance.missionsData;
 		missions.LoadGame(ref info);
-		AchivementsList = AchievementManager.GetAchivements();
-		for (int i = 0; i < (int)info.GetValue("AchivementsList.Length", typeof(int)); i++)
+		AchivementsList = new Achievement[(int)info.GetValue("AchivementsList.Length", typeof(int))];
+		for (int i = 0; i < AchivementsList.Length; i++)
 		{
-			AchievementManager.GetAchivements()[i].LoadGame(ref info, i);
+			AchivementsList[i].LoadGame(ref info, i);
 		}
 		
 		FxOn = (bool)info.GetValue("FxOn", typeof(bool));
