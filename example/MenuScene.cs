@@ -86,6 +86,11 @@ public static class MenuScene
         PauseWindow pauseOuendan = Window<PauseWindow>(root, "PausePanelOuendan");
         PauseWindow retry = Window<PauseWindow>(root, "RetryPanel");
         pause.menuManager = pauseOuendan.menuManager = retry.menuManager = menu;
+        PauseButtons(pause);
+        PauseButtons(pauseOuendan);
+        PauseButtons(retry);
+        pause.Options = Options(pause.transform);
+        pauseOuendan.Options = Options(pauseOuendan.transform);
         pauseOuendan.OuendanMode = true;
         retry.IsRetryPanel = true;
         menu.PausePanel = pause;
@@ -191,10 +196,54 @@ public static class MenuScene
         reign.DefaultExitButton = Button(box, "Yes", reign, "CloseGame", "YES");
         Button(box, "No", reign, "HideConfirmationBox", "NO");
 
-        reign.Options = Window<OptionsWindow>(reign.transform, "Options");
+        reign.Options = Options(reign.transform);
         reign.Blocker = Child(reign.transform, "Blocker", false);
         reign.UnlockClip = EngineHost.AudioClip("UnlockWorld", 1f);
         return reign;
+    }
+
+    // The options: a button for each row (the pad's left/right on the selected row does the same), the key binding
+    // rows, the credits, and the prompt before the progress is erased.
+    static OptionsWindow Options(Transform parent)
+    {
+        OptionsWindow options = Window<OptionsWindow>(parent, "Options");
+        options.OptionsPanel = Child(options.transform, "OptionsPanel");
+        Transform panel = options.OptionsPanel.transform;
+        options.MusicButton = options.DefaultButton = Button(panel, "MusicButton", options, "ToggleMusic");
+        options.MusicLabel = Label(options.MusicButton.transform, "MusicLabel");
+        options.FxButton = Button(panel, "FxButton", options, "ToggleFx");
+        options.FxLabel = Label(options.FxButton.transform, "FxLabel");
+        options.Languajebutton = Button(panel, "Languajebutton", options, "NextLanguaje");
+        options.LanguajeLabel = Label(options.Languajebutton.transform, "LanguajeLabel");
+        options.ResolutionButton = Button(panel, "ResolutionButton", options, "NextResolution");
+        options.ResolutionLabel = Label(options.ResolutionButton.transform, "ResolutionLabel");
+        options.FullScreenButton = Button(panel, "FullScreenButton", options, "ToggleFullScreen");
+        options.FullScreenLabel = Label(options.FullScreenButton.transform, "FullScreenLabel");
+        options.CreditsButton = Button(panel, "CreditsButton", options, "ShowCredits", "CREDITS");
+        options.CreditsPanel = Child(options.transform, "CreditsPanel", false);
+        options.CreditsList = Tween<TweenPosition>(options.CreditsPanel.transform, "CreditsList");
+
+        KeyboardConfig keys = Add<KeyboardConfig>(panel, "KeyboardConfig");
+        keys.jumpButton = Button(keys.transform, "JumpKeyButton", keys, "ConfigureJumpButton");
+        keys.jumpLabel = Label(keys.jumpButton.transform, "JumpKey");
+        keys.jumpSelector = Child(keys.jumpButton.transform, "JumpSelector", false);
+        keys.attackButton = Button(keys.transform, "AttackKeyButton", keys, "ConfigureAttackButton");
+        keys.attackLabel = Label(keys.attackButton.transform, "AttackKey");
+        keys.attackSelector = Child(keys.attackButton.transform, "AttackSelector", false);
+
+        options.ConfirmationBox = Child(options.transform, "ConfirmationBox", false);
+        Label(options.ConfirmationBox.transform, "Question", "DELETE PROGRESS?");
+        Button(options.ConfirmationBox.transform, "Yes", options, "DeleteProgress", "YES");
+        options.NoButton = Button(options.ConfirmationBox.transform, "No", options, "HideBox", "NO");
+        return options;
+    }
+
+    // The pause window's buttons, each trying its action.
+    static void PauseButtons(PauseWindow pause)
+    {
+        pause.ResumeButton = Button(pause.transform, "ResumeButton", pause, "TryResume", "RESUME").AddComponent<UIButtonKeys>();
+        pause.RetryButton = Button(pause.transform, "RetryButton", pause, "TryRetry", "RETRY").AddComponent<UIButtonKeys>();
+        pause.ExitButton = Button(pause.transform, "ExitButton", pause, "TryExit", "EXIT").AddComponent<UIButtonKeys>();
     }
 
     static SelectLevelWindow SelectLevel(Transform root, MainMenuManager menu)

@@ -1,3 +1,4 @@
+#pragma warning disable SYSLIB0050 // the save is written with BinaryFormatter, as the game writes it
 using System;
 using System.IO;
 using System.Runtime.Serialization;
@@ -109,11 +110,13 @@ public class SaveTests
     }
 
     /// <summary>
-    /// Runs a test that writes its own save, then puts the run's save back and loads it again.
+    /// Runs a test that writes its own save, then puts the run's save back and loads it again, with the keys the
+    /// run had (the game sets its default keys after loading).
     /// </summary>
     internal static void KeepingTheSave(Action test)
     {
         byte[] save = File.ReadAllBytes(GameWorld.SaveFile);
+        KeyCode jump = GameManager.Instance.jumpKey, attack = GameManager.Instance.attackKey;
         try
         {
             test();
@@ -122,7 +125,17 @@ public class SaveTests
         {
             File.WriteAllBytes(GameWorld.SaveFile, save);
             PlayerProgression.LoadData();
+            GameManager.Instance.jumpKey = jump;
+            GameManager.Instance.attackKey = attack;
         }
+    }
+
+    /// <summary>
+    /// What the save file holds, read as the game reads it.
+    /// </summary>
+    internal static SaveStruct Saved()
+    {
+        using (FileStream file = File.OpenRead(GameWorld.SaveFile)) return (SaveStruct)new BinaryFormatter().Deserialize(file);
     }
 
     /// <summary>

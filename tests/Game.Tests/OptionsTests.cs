@@ -1,0 +1,155 @@
+using UnityEngine;
+using Xunit;
+
+[Collection("Game")]
+public class OptionsTests
+{
+    [Fact]
+    public void OptionsFromTheReignWindowTurnOffTheSoundsAndChangeTheLanguageAndSaveThem()
+    {
+        GameWorld.Fresh();
+        SaveTests.KeepingTheSave(() =>
+        {
+            MainMenuManager menu = MenuRun.ToReignWindow();
+            EngineHost.TapButton("Y");
+            EngineHost.RunSeconds(0.5f);
+            OptionsWindow options = (OptionsWindow)((SelectReignWindow)menu.SelectReignPanel).Options;
+            Assert.True(options.IsActive);
+
+            // Music is the row selected first: the stick toggles it.
+            EngineHost.SetAxis("Horizontal", 1f);
+            EngineHost.Frame();
+            EngineHost.SetAxis("Horizontal", 0f);
+            Assert.False(GameManager.Instance.MusicOn);
+            Assert.Equal(0f, MasterAudio.Instance.masterPlaylistVolume);
+            Assert.All(Object.FindObjectsOfType<PlaylistController>(), p => Assert.Equal(0f, p.PlaylistVolume));
+            Assert.Equal("OFF", options.MusicLabel.text);
+
+            options.FxButton.SendMessage("OnClick");
+            Assert.False(GameManager.Instance.FxOn);
+            Assert.Equal(0f, NGUITools.soundVolume);
+            Assert.Equal(0f, GameManager.Instance.AudioManager.PlayFX(menu.GetFxEmitteR(), "Notification").volume);
+
+            // The language row is hidden while the window is open; its calls cycle the languages.
+            options.PrevLanguaje();
+            Assert.Equal(Languajes.Italian, GameManager.Instance.CurrentLanguaje);
+            Assert.Equal("Italian", Localization.language);
+            Assert.Equal("ITALIANO", options.LanguajeLabel.text);
+            Assert.Equal("NO", options.MusicLabel.text);
+            Assert.Equal(Languajes.Italian, (Languajes)SaveTests.Saved().CurrentLanguaje);
+            options.NextLanguaje();
+            Assert.Equal("English", Localization.language);
+            Assert.Equal("ENGLISH", options.LanguajeLabel.text);
+
+            SaveStruct saved = SaveTests.Saved();
+            Assert.False(saved.MusicOn);
+            Assert.False(saved.FxOn);
+            Assert.Equal(Languajes.English, (Languajes)saved.CurrentLanguaje);
+        });
+    }
+
+    [Fact]
+    public void ResolutionAndFullScreenApplyThroughTheScreenOnY()
+    {
+        GameWorld.Fresh();
+        MainMenuManager menu = MenuRun.ToReignWindow();
+        EngineHost.TapButton("Y");
+        EngineHost.RunSeconds(0.5f);
+        OptionsWindow options = (OptionsWindow)((SelectReignWindow)menu.SelectReignPanel).Options;
+        Assert.Equal("1280 X 720", options.ResolutionLabel.text);
+
+        options.ResolutionButton.SendMessage("OnClick");
+        options.FullScreenButton.SendMessage("OnClick");
+        Assert.Equal("1920 X 1080", options.ResolutionLabel.text);
+        Assert.Equal("ON", options.FullScreenLabel.text);
+        Assert.Equal(1280, Screen.width);
+
+        EngineHost.TapButton("Y");
+        Assert.Equal(1920, Screen.width);
+        Assert.Equal(1080, Screen.height);
+        Assert.True(Screen.fullScreen);
+        Screen.SetResolution(1280, 720, false);
+    }
+
+    [Fact]
+    public void AKeyPressBindsJumpAndAttackAndSavesThem()
+    {
+        GameWorld.Fresh();
+        SaveTests.KeepingTheSave(() =>
+        {
+            KeyboardConfig keys = OpenKeyboardConfig();
+            keys.jumpButton.SendMessage("OnClick");
+            EngineHost.TapKey(KeyCode.J);
+            EngineHost.Frame();
+            keys.attackButton.SendMessage("OnClick");
+            EngineHost.TapKey(KeyCode.K);
+            EngineHost.Frame();
+
+            Assert.Equal(KeyCode.J, GameManager.Instance.jumpKey);
+            Assert.Equal(KeyCode.K, GameManager.Instance.attackKey);
+            Assert.Equal("J", keys.jumpLabel.text);
+            Assert.Equal("K", keys.attackLabel.text);
+            Assert.Equal((int)KeyCode.J, SaveTests.Saved().JumpKey);
+            Assert.Equal((int)KeyCode.K, SaveTests.Saved().AttackKey);
+        });
+    }
+
+    [Fact]
+    public void ArrowsEscapeAndTheOtherActionsKeyAreRefused()
+    {
+        GameWorld.Fresh();
+        SaveTests.KeepingTheSave(() =>
+        {
+            KeyboardConfig keys = OpenKeyboardConfig();
+            KeyCode attack = GameManager.Instance.attackKey;
+            keys.jumpButton.SendMessage("OnClick");
+            foreach (KeyCode refused in new[] { KeyCode.UpArrow, KeyCode.LeftArrow, attack })
+            {
+                EngineHost.TapKey(refused);
+                EngineHost.Frame();
+                Assert.Equal(KeyCode.Space, GameManager.Instance.jumpKey);
+            }
+
+            // The row waits until it is chosen again; then an accepted key binds it.
+            keys.jumpButton.SendMessage("OnClick");
+            keys.jumpButton.SendMessage("OnClick");
+            EngineHost.TapKey(KeyCode.W);
+            EngineHost.Frame();
+            Assert.Equal(KeyCode.W, GameManager.Instance.jumpKey);
+
+            // Escape is refused too (and closes the options).
+            keys.attackButton.SendMessage("OnClick");
+            EngineHost.TapKey(KeyCode.Escape);
+            EngineHost.Frame();
+            Assert.Equal(attack, GameManager.Instance.attackKey);
+            Assert.Equal(attack, (KeyCode)SaveTests.Saved().AttackKey);
+        });
+    }
+
+    static KeyboardConfig OpenKeyboardConfig()
+    {
+        MainMenuManager menu = MenuRun.ToReignWindow();
+        EngineHost.TapButton("Y");
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(KeyCode.Space, GameManager.Instance.jumpKey);
+        return ((SelectReignWindow)menu.SelectReignPanel).Options.GetComponentInChildren<KeyboardConfig>();
+    }
+}
+
+/// <summary>
+/// Starts the game at scene 0 and goes through the splash to the reign window, as the player does.
+/// </summary>
+static class MenuRun
+{
+    public static MainMenuManager ToReignWindow()
+    {
+        EngineHost.LoadScene(GameHost.MenuScene);
+        EngineHost.RunSeconds(1);
+        EngineHost.TapKey(KeyCode.Space);
+        EngineHost.Frame();
+        EngineHost.TapButton("A");
+        EngineHost.RunSeconds(1);
+        Assert.True(GameManager.Instance.MenuManager.SelectReignPanel.IsActive);
+        return GameManager.Instance.MenuManager;
+    }
+}
