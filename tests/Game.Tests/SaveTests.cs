@@ -109,6 +109,40 @@ public class SaveTests
         });
     }
 
+    [Fact]
+    public void DeleteProgressAfterItsPromptErasesTheProgressSavesItAndRestartsFromScene0()
+    {
+        GameWorld.Fresh();
+        KeepingTheSave(() =>
+        {
+            MainMenuManager menu = MenuRun.ToReignWindow();
+            GameManager.Instance.VinylsCollected = 99;
+            GameManager.Instance.HeroLevel = 5;
+            GameManager.Instance.GetLevelScore(1, 1).Completed = true;
+            GameManager.Instance.SaveGame();
+            EngineHost.TapButton("Y");
+            EngineHost.RunSeconds(0.5f);
+            OptionsWindow options = (OptionsWindow)((SelectReignWindow)menu.SelectReignPanel).Options;
+
+            // The erase row opens the prompt (a scene binding); its "Yes" erases.
+            options.ConfirmationBox.SetActive(true);
+            options.ConfirmationBox.transform.Find("Yes").gameObject.SendMessage("OnClick");
+
+            Assert.Equal(0, GameManager.Instance.VinylsCollected);
+            Assert.Equal(1, GameManager.Instance.HeroLevel);
+            Assert.False(GameManager.Instance.GetLevelScore(1, 1).Completed);
+            SaveStruct saved = Saved();
+            Assert.Equal(0, saved.TotalVynils);
+            Assert.Equal(1, saved.HeroLevel);
+            Assert.False(saved.GameLevelProgression[0, 0].Completed);
+            Assert.Equal(0, Application.loadedLevel);
+            Assert.True(menu == null);
+            EngineHost.RunSeconds(1);
+            Assert.True(GameManager.Instance.MenuManager.SplashScreenPanel.IsActive);
+            Assert.Empty(EngineHost.Errors);
+        });
+    }
+
     /// <summary>
     /// Runs a test that writes its own save, then puts the run's save back and loads it again, with the keys the
     /// run had (the game sets its default keys after loading).
