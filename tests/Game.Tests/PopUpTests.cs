@@ -1,0 +1,47 @@
+using UnityEngine;
+using Xunit;
+
+[Collection("Game")]
+public class PopUpTests
+{
+    [Fact]
+    public void CompletedMissionsPopUpOneAfterAnother()
+    {
+        GameWorld.Fresh();
+        MissionsProgresionData missions = MissionsManager.Instance.missionsData;
+        SaveTests.KeepingTheSave(() =>
+        {
+            EngineHost.LoadScene(GameHost.MenuScene);
+            EngineHost.RunSeconds(1f);
+            MainMenuManager menu = GameManager.Instance.MenuManager;
+            UIWindow popUp = menu.MissionPopUp.transform.parent.parent.GetComponent<UIWindow>();
+            MissionsManager.Instance.missionsData = new MissionsProgresionData { missionPack = new MissionPack() };
+            string[] names = { "FIRST JUMP", "ONE MORE JUMP" };
+            for (int i = 0; i < 2; i++)
+            {
+                Mission mission = MissionsManager.Instance.missionsData.missionPack.Missions[i];
+                mission.mission_type = MissionCategories.MissionType.Jump_X_times;
+                mission.value = 1;
+                mission.ID_Description = names[i];
+            }
+
+            // One jump completes both missions: the first pop-up shows, the second waits for it.
+            MissionsManager.Instance.Setter_Jump_X_times();
+            EngineHost.Frame();
+            Assert.True(popUp.IsActive);
+            Assert.Equal("FIRST JUMP", menu.MissionPopUp.MissionName.text);
+            EngineHost.RunSeconds(3.5f);
+            Assert.False(popUp.gameObject.activeSelf);
+            Assert.True(menu.IsShowingPopUps());
+
+            EngineHost.RunSeconds(3.6f);
+            Assert.True(popUp.IsActive);
+            Assert.Equal("ONE MORE JUMP", menu.MissionPopUp.MissionName.text);
+            EngineHost.RunSeconds(7f);
+            Assert.False(popUp.gameObject.activeSelf);
+            Assert.False(menu.IsShowingPopUps());
+            Assert.Empty(EngineHost.Errors);
+        });
+        MissionsManager.Instance.missionsData = missions;
+    }
+}
