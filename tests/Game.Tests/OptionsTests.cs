@@ -10,7 +10,7 @@ public class OptionsTests
         GameWorld.Fresh();
         SaveTests.KeepingTheSave(() =>
         {
-            MainMenuManager menu = MenuRun.ToReignWindow();
+            MainMenuManager menu = ToReignWindow();
             EngineHost.TapButton("Y");
             EngineHost.RunSeconds(0.5f);
             OptionsWindow options = (OptionsWindow)((SelectReignWindow)menu.SelectReignPanel).Options;
@@ -52,7 +52,7 @@ public class OptionsTests
     public void ResolutionAndFullScreenApplyThroughTheScreenOnY()
     {
         GameWorld.Fresh();
-        MainMenuManager menu = MenuRun.ToReignWindow();
+        MainMenuManager menu = ToReignWindow();
         EngineHost.TapButton("Y");
         EngineHost.RunSeconds(0.5f);
         OptionsWindow options = (OptionsWindow)((SelectReignWindow)menu.SelectReignPanel).Options;
@@ -78,12 +78,7 @@ public class OptionsTests
         SaveTests.KeepingTheSave(() =>
         {
             KeyboardConfig keys = OpenKeyboardConfig();
-            keys.jumpButton.SendMessage("OnClick");
-            EngineHost.TapKey(KeyCode.J);
-            EngineHost.Frame();
-            keys.attackButton.SendMessage("OnClick");
-            EngineHost.TapKey(KeyCode.K);
-            EngineHost.Frame();
+            BindJAndK(keys);
 
             Assert.Equal(KeyCode.J, GameManager.Instance.jumpKey);
             Assert.Equal(KeyCode.K, GameManager.Instance.attackKey);
@@ -126,30 +121,32 @@ public class OptionsTests
         });
     }
 
+    // From the start to the reign window, as the player goes.
+    internal static MainMenuManager ToReignWindow()
+    {
+        MainMenuManager menu = TestScenes.Boot();
+        TestScenes.ToReignWindow();
+        Assert.True(menu.SelectReignPanel.IsActive);
+        return menu;
+    }
+
+    // Jump bound to J and attack to K: each row clicked, then its key pressed.
+    internal static void BindJAndK(KeyboardConfig keys)
+    {
+        keys.jumpButton.SendMessage("OnClick");
+        EngineHost.TapKey(KeyCode.J);
+        EngineHost.Frame();
+        keys.attackButton.SendMessage("OnClick");
+        EngineHost.TapKey(KeyCode.K);
+        EngineHost.Frame();
+    }
+
     static KeyboardConfig OpenKeyboardConfig()
     {
-        MainMenuManager menu = MenuRun.ToReignWindow();
+        MainMenuManager menu = ToReignWindow();
         EngineHost.TapButton("Y");
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(KeyCode.Space, GameManager.Instance.jumpKey);
         return ((SelectReignWindow)menu.SelectReignPanel).Options.GetComponentInChildren<KeyboardConfig>();
-    }
-}
-
-/// <summary>
-/// Starts the game at scene 0 and goes through the splash to the reign window, as the player does.
-/// </summary>
-static class MenuRun
-{
-    public static MainMenuManager ToReignWindow()
-    {
-        EngineHost.LoadScene(GameHost.MenuScene);
-        EngineHost.RunSeconds(1);
-        EngineHost.TapKey(KeyCode.Space);
-        EngineHost.Frame();
-        EngineHost.TapButton("A");
-        EngineHost.RunSeconds(1);
-        Assert.True(GameManager.Instance.MenuManager.SelectReignPanel.IsActive);
-        return GameManager.Instance.MenuManager;
     }
 }

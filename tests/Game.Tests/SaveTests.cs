@@ -115,7 +115,7 @@ public class SaveTests
         GameWorld.Fresh();
         KeepingTheSave(() =>
         {
-            MainMenuManager menu = MenuRun.ToReignWindow();
+            MainMenuManager menu = OptionsTests.ToReignWindow();
             GameManager.Instance.VinylsCollected = 99;
             GameManager.Instance.HeroLevel = 5;
             GameManager.Instance.GetLevelScore(1, 1).Completed = true;
