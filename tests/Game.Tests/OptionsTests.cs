@@ -45,6 +45,7 @@ public class OptionsTests
             Assert.False(saved.MusicOn);
             Assert.False(saved.FxOn);
             Assert.Equal(Languajes.English, (Languajes)saved.CurrentLanguaje);
+            Assert.Empty(EngineHost.Errors);
         });
     }
 

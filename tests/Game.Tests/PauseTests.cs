@@ -114,7 +114,7 @@ public class PauseTests
     }
 
     // From the start, through reign 1's map and its level panel, into level 1 with the HUD up and the hero in control.
-    static MainMenuManager InLevel()
+    internal static MainMenuManager InLevel()
     {
         GameWorld.Fresh();
         TestScenes.FreshProgress(0);

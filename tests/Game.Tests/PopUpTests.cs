@@ -44,4 +44,41 @@ public class PopUpTests
         });
         MissionsManager.Instance.missionsData = missions;
     }
+
+    [Fact]
+    public void TheKeyHintsShowTheBoundKeysWhileTheLastInputIsTheKeyboard()
+    {
+        PauseTests.InLevel();
+        IngameKeyTutorial jump = null, attack = null;
+        EngineHost.Construct(() =>
+        {
+            jump = Hint("JumpHint", true);
+            attack = Hint("AttackHint", false);
+        });
+        EngineHost.Frame();
+        Assert.False(jump.label.enabled || jump.sprite.enabled || attack.label.enabled);
+
+        EngineHost.TapKey(KeyCode.Space);
+        EngineHost.Frame();
+        Assert.True(jump.label.enabled && jump.sprite.enabled && attack.label.enabled && attack.sprite.enabled);
+        Assert.Equal("Space", jump.label.text);
+        Assert.Equal("LeftControl", attack.label.text);
+
+        EngineHost.TapButton("Jump");
+        EngineHost.Frame();
+        Assert.False(jump.label.enabled || jump.sprite.enabled || attack.label.enabled);
+        Assert.Empty(EngineHost.Errors);
+        TestScenes.FreshProgress();
+    }
+
+    // A tutorial prompt of the level with the key beside it.
+    static IngameKeyTutorial Hint(string name, bool jump)
+    {
+        IngameKeyTutorial hint = new GameObject(name).AddComponent<IngameKeyTutorial>();
+        hint.jumpButton = jump;
+        hint.label = new GameObject("Key").AddComponent<UILabel>();
+        hint.sprite = new GameObject("KeyFrame").AddComponent<UISprite>();
+        hint.label.transform.parent = hint.sprite.transform.parent = hint.transform;
+        return hint;
+    }
 }
