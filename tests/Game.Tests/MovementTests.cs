@@ -79,14 +79,17 @@ public class MovementTests
             EngineHost.RunSeconds(0.4f);
             Assert.True(level.Physics.IsSliding() && level.Hero.rigidbody.velocity.y < -2f);
 
-            // A jump off the slope ends the slide, and the controller leaves Slide for Jumping.
-            level.Hero.DoJump = true;
+            // On the flat ground at the slope's foot the slide ends, the controller runs again, the slide's meters
+            // are counted and an attack is accepted.
+            Assert.True(TestLevel.RunUntil(() => !level.Physics.IsSliding(), 2f));
+            Assert.False(level.Animator.GetBool("Slide"));
+            Assert.True(level.HeroAt.x > 5f);
+            level.Animator.CrossFade("Running", 0.1f);
             EngineHost.Frame();
-            Assert.False(level.Physics.IsSliding());
-            Assert.True(level.Animator.GetBool("Jump"));
-            level.Animator.CrossFade("Jumping", 0.1f);
+            Assert.InRange(level.Counters.total_meters_slide_mission, 0.5f, 3f);
+            level.Hero.DoAttack = true;
             EngineHost.Frame();
-            Assert.InRange(level.Counters.total_meters_slide_mission, 0.3f, 2f);
+            Assert.True(level.Animator.GetBool("Attack"));
         }
     }
 
