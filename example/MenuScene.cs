@@ -94,6 +94,8 @@ public static class MenuScene
         EndLevelWindow endLevel = Window<EndLevelWindow>(root, "EndLevelPanel");
         menu.EndLevelOuendanPanel = Window<EndLevelWindow>(root, "EndLevelOuendanPanel");
         endLevel.mainMenuManager = menu.EndLevelOuendanPanel.mainMenuManager = menu;
+        EndLevelParts(endLevel);
+        EndLevelParts(menu.EndLevelOuendanPanel);
         menu.EndLevelPanel = endLevel;
         menu.PegasusEndLevelPanel = Window<EndLevelPegasus>(root, "PegasusEndLevelPanel");
         menu.TutorialPegasusPanel = Window<TutorialPegasus>(root, "TutorialPegasusPanel");
@@ -241,6 +243,19 @@ public static class MenuScene
         loading.ExtraBackGround = Child(loading.transform, "ExtraBackGround", false);
         loading.BlackSquares = new UISprite[0];
         return loading;
+    }
+
+    // The end-level window's vinyl counter, on a panel of its own, and its buttons (play Pegasus, back to the map,
+    // retry), on a panel that slides in with the Pegasus medal.
+    static void EndLevelParts(EndLevelWindow window)
+    {
+        UILabel count = Label(Child(window.transform, "VinylsCount").transform, "EndLevelVinilusCollectedText", "0");
+        count.gameObject.AddComponent<TweenScale>().enabled = false;
+        window.EndLevelVinilusCollectedText = count;
+        Transform buttons = Tween<TweenPosition>(window.transform, "Buttons").transform;
+        window.EndLevelPlayPegasusButton = Button(buttons, "EndLevelPlayPegasusButton", window, "TryPlayPegasus", "PEGASUS");
+        window.EndLevelGoToMenuButton = Button(buttons, "EndLevelGoToMenuButton", window.mainMenuManager, "EndLevelGoToMenu", "MAP");
+        window.RetryButton = Button(buttons, "RetryButton", window.mainMenuManager, "EndLevelGoToRetry", "RETRY");
     }
 
     static DialogWindow DialogPanel(Transform root, MainMenuManager menu)

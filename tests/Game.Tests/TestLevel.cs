@@ -29,8 +29,8 @@ public class TestLevel : IDisposable
 
     /// <summary>
     /// The level with the hero's feet at heroAt, facing right, and ground under y = 0 from x = -20 to 200; with
-    /// menu, the start's menu root is loaded first, as it stays through the levels. Counted missions get targets no
-    /// run reaches, so their counters show every count.
+    /// menu, the start's menu root is loaded first, as it stays through the levels, and loads the level as reign 1's
+    /// level 1. Counted missions get targets no run reaches, so their counters show every count.
     /// </summary>
     public TestLevel(Vector3 heroAt, bool menu, params MissionCategories.MissionType[] counted)
     {
@@ -46,7 +46,7 @@ public class TestLevel : IDisposable
             MissionsManager.Instance.missionsData.missionPack.Missions[i].mission_type = counted[i];
             MissionsManager.Instance.missionsData.missionPack.Missions[i].value = 100000;
         }
-        EngineHost.Construct(() =>
+        Action build = () =>
         {
             Manager = new GameObject("LevelManager").AddComponent<LevelManager>();
             Fx = new GameObject("Fx");
@@ -59,7 +59,18 @@ public class TestLevel : IDisposable
             view.AddComponent<Camera>();
             Camera = view.AddComponent<CameraController>();
             Camera.Target = Hero.transform;
-        });
+        };
+        if (menu)
+        {
+            // The menu loads reign 1, level 1: the scene "R1L1", which a retry builds again.
+            EngineHost.RegisterScene("R1L1", build);
+            GameManager.Instance.LoadLevelAsync(1, 1);
+            EngineHost.Frame();
+        }
+        else
+        {
+            EngineHost.Construct(build);
+        }
     }
 
     void BuildHero(Vector3 at)
@@ -134,12 +145,20 @@ public class TestLevel : IDisposable
     }
 
     /// <summary>
-    /// The level starts as the menu starts it after the load (PrepareStartLevel), then hands the hero control.
+    /// The level starts as the menu starts it after the load (FinishedLoadingLevel, or PrepareStartLevel without the
+    /// menu), then hands the hero control.
     /// </summary>
     public TestLevel Play()
     {
         EngineHost.Frame();
-        Manager.PrepareStartLevel();
+        if (GameManager.Instance.MenuManager)
+        {
+            GameManager.Instance.MenuManager.FinishedLoadingLevel();
+        }
+        else
+        {
+            Manager.PrepareStartLevel();
+        }
         Hero.GiveControl();
         return this;
     }
