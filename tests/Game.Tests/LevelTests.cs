@@ -57,11 +57,7 @@ public class LevelTests
         int total = GameManager.Instance.VinylsCollected;
         using (TestLevel level = new TestLevel(Vector3.zero))
         {
-            EngineHost.Construct(() =>
-            {
-                Vinyl(level, 2f);
-                Vinyl(level, 6f);
-            });
+            EngineHost.Construct(() => Vinyl(level, 2f));
             level.Play();
             EngineHost.Construct(() => TestLevel.Box("VinylMagnet", new Vector3(2f, 1f, 0f), Vector3.one, "Untagged", true).AddComponent<Rigidbody>().isKinematic = true);
             EngineHost.Frame();
