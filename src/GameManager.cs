@@ -254,8 +254,8 @@ public class GameManager
 
     /// <summary>
     /// Order matters: the progression table and dialog array must exist before LoadData fills them,
-    /// and audio is set up after loading so saved sound settings are applied. Default keys are only
-    /// assigned when the save left them unset.
+    /// and localization and audio are set up after loading so the saved language and sound settings
+    /// are applied. Default keys are only assigned when the save left them unset.
     /// </summary>
     void Start()
     {
@@ -341,9 +341,8 @@ public class GameManager
 
         MissionsManager.Instance.InitialValues();
 
-        InitializeLocalization();
-
         LoadGame();
+        InitializeLocalization();
         InitializeAudio(false);
 
         if (jumpKey == KeyCode.None) jumpKey = KeyCode.Space;

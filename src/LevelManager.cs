@@ -56,8 +56,8 @@ public class LevelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts the run: a fresh score for the level's vinyls, the level objects back to their start state, and
-    /// the player alive and armoured.
+    /// Starts the run: a fresh score for the level's vinyls, the level objects back to their start state, the
+    /// per-level mission counters cleared, and the player alive and armoured.
     /// </summary>
     public void PrepareStartLevel()
     {
@@ -81,6 +81,7 @@ public class LevelManager : MonoBehaviour
         }
 
         GameManager.Instance.Armored = true;
+        MissionsManager.Instance.ResetLevelMissionstatus();
         if (GetCharController() != null)
         {
             GetCharController().PrepareStartLevel();

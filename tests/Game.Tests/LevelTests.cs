@@ -143,10 +143,14 @@ public class LevelTests
     }
 
     [Fact]
-    public void RegisteredObjectsAreResetEachTimeTheLevelStartsAgain()
+    public void RegisteredObjectsAndTheLevelsMissionCountersAreResetEachTimeTheLevelStartsAgain()
     {
-        using (TestLevel level = new TestLevel(Vector3.zero).Play())
+        using (TestLevel level = new TestLevel(Vector3.zero, MissionCategories.MissionType.Jump_X_times_over_a_level).Play())
         {
+            level.Counters.total_jumps_in_level_for_mission = 4;
+            level.Manager.PrepareStartLevel();
+            Assert.Equal(0, level.Counters.total_jumps_in_level_for_mission);
+
             Vessel vessel = null;
             EngineHost.Construct(() => vessel = Vessel(level, 3f).GetComponent<Vessel>());
             Assert.True(TestLevel.RunUntil(() => level.HeroAt.x >= 2.2f, 1f));
