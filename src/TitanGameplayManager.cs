@@ -809,11 +809,15 @@ public class TitanGameplayManager : MonoBehaviour {
 		actual_time = actual_time_x_secuence;
 	}
 	
+	void OnGUI()
+	{
+		drawGUI();
+	}
+	
 	// Draws the gameGUI
     public void drawGUI()
 	{
-		// drawGUI is public and is not called from within this class. It only draws buttons while
-		// choosing a difficulty.
+		// It only draws buttons while choosing a difficulty.
 		if(showGUI != false)
 		{
 			if(currentGameplayState == Titan_Gameplay_State.Select_Attack || currentGameplayState == Titan_Gameplay_State.Intro)

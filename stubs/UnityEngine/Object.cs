@@ -94,9 +94,13 @@ namespace UnityEngine
             return null;
         }
 
+        // The array's element type is the type asked for, as in Unity, so callers may cast it to that type's array.
         public static Object[] FindObjectsOfType(Type type)
         {
-            return new List<Object>(Engine.FindActive(type)).ToArray();
+            List<Object> found = new List<Object>(Engine.FindActive(type));
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
