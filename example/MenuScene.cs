@@ -88,6 +88,8 @@ public static class MenuScene
         pause.menuManager = pauseOuendan.menuManager = retry.menuManager = menu;
         pauseOuendan.OuendanMode = true;
         retry.IsRetryPanel = true;
+        // The rhythm game's pause opens its options on Y; while they are closed, "Start" and the back keys resume.
+        pauseOuendan.Options = Window<OptionsWindow>(pauseOuendan.transform, "Options");
         menu.PausePanel = pause;
         menu.PausePanelOuendan = pauseOuendan;
         menu.RetryPanel = retry;

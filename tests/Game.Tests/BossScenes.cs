@@ -1,4 +1,6 @@
+using System;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
 /// The boss scenes' objects, as the scenes hold them: the rhythm HUD (OuendanManager, its score window and its
@@ -193,9 +195,12 @@ public static class BossScenes
         TitanManager manager = root.AddComponent<TitanManager>();
         manager.ouendanManager = m;
         manager.cController = Walker();
+        Node<BoxCollider>("Path", t).size = new Vector3(40f, 1f, 4f);
         TitanTrigger stop = Node<TitanTrigger>("StopPerseo", t);
-        stop.transform.position = new Vector3(4f, 1f, 0f);
-        stop.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        stop.transform.position = new Vector3(3f, 1f, 0f);
+        BoxCollider across = stop.gameObject.AddComponent<BoxCollider>();
+        across.isTrigger = true;
+        across.size = new Vector3(1f, 20f, 4f);
         stop.introManager = manager;
         stop.TriggerType = TitanTrigger.TitanTriggerTypes.StopPerseo;
 
@@ -240,8 +245,16 @@ public static class BossScenes
         hero.transform.position = new Vector3(0f, 1f, 0f);
         hero.AddComponent<BoxCollider>();
         hero.AddComponent<Rigidbody>().useGravity = false;
+        hero.AddComponent<FxEmitter>();
         CharController c = hero.AddComponent<CharController>();
+        c.AttackBox = Node("AttackBox", hero.transform);
         hero.AddComponent<PlatformerPhysics>();
+        AnimationController a = hero.AddComponent<AnimationController>();
+        a.animatedPlayerModel = Node<Animator>("Model", hero.transform).transform;
+        Node("Bip01", a.animatedPlayerModel);
+        a.GetHitEffect = Node("GetHitEffect", hero.transform, false);
+        a.GroundedParticles = Node("GroundedParticles", hero.transform, false);
+        c.aController = a;
         return c;
     }
     /// <summary>
@@ -307,5 +320,91 @@ public static class BossScenes
         Node<MeshRenderer>("Tick", piece.ExternalSphere.transform);
         Node<BoxCollider>("Hit", piece.transform);
         return piece;
+    }
+    // ---- a player's way through the menu and the fights ----
+
+    // Runs frames until the condition holds, at most the given game seconds.
+    public static void RunUntil(Func<bool> condition, float seconds = 30f)
+    {
+        for (int i = 0; i < seconds * 60f && !condition(); i++)
+        {
+            EngineHost.Frame();
+        }
+        Assert.True(condition(), "waited " + seconds + " s");
+    }
+
+    // Every level before the given one done and none from it on, as a player who reached it has them.
+    public static void Progress(int reign, int level)
+    {
+        for (int r = 1; r <= 3; r++)
+        {
+            for (int l = 1; l <= 15; l++)
+            {
+                LevelScore score = GameManager.Instance.GetLevelScore(r, l);
+                score.Completed = r < reign || (r == reign && l < level);
+                score.Intact = score.AllVinyls = score.PegasusFound = false;
+                score.VinylsInLevel = 1;
+            }
+        }
+        GameManager.Instance.SaveGame();
+    }
+
+    /// <summary>
+    /// The way to a boss level: scene 0, past the splash to the reign window, into the reign's map, the level picked
+    /// as the map's button does once the levels before it are done, and PLAY. The host builds the level's scene.
+    /// </summary>
+    public static MainMenuManager PlayLevel(int reign, int level, string scene, Action build)
+    {
+        GameWorld.Fresh();
+        Progress(reign, level);
+        EngineHost.RegisterScene(scene, build);
+        EngineHost.LoadScene(GameHost.MenuScene);
+        EngineHost.RunSeconds(1);
+        EngineHost.TapKey(KeyCode.Space);
+        EngineHost.Frame();
+        EngineHost.TapButton("A");
+        EngineHost.RunSeconds(1);
+        GameObject.Find("World" + reign).SendMessage("OnClick");
+        MainMenuManager menu = GameManager.Instance.MenuManager;
+        RunUntil(() => menu.SelectLevelPanel.IsActive);
+        menu.ShowSelectLevelBottomPanel(level, null);
+        EngineHost.RunSeconds(1);
+        menu.SelectLevelPanel.PlayLevelButton.SendMessage("OnClick");
+        RunUntil(() => Application.loadedLevelName == scene && !menu.LoadingLevelPanel.gameObject.activeSelf);
+        EngineHost.RunSeconds(1);
+        // The loading window's end gives control to the level's character; the grunt's level has none.
+        Assert.All(EngineHost.Errors, e => Assert.Contains("MainMenuManager.LoadingLevelTweened", e.StackTrace));
+        EngineHost.Errors.Clear();
+        return menu;
+    }
+
+    /// <summary>
+    /// Waits for the button to show on its beat, then presses it: its pad button, its arrow key, or a touch on it.
+    /// </summary>
+    public static void Hit(TapButton button, int way = 0)
+    {
+        RunUntil(() => button.gameObject.activeSelf);
+        if (way == 1)
+        {
+            EngineHost.TapKey(button.boton == TapButton.button_tap.A ? KeyCode.DownArrow : button.boton == TapButton.button_tap.B ? KeyCode.RightArrow : button.boton == TapButton.button_tap.X ? KeyCode.LeftArrow : KeyCode.UpArrow);
+        }
+        else if (way == 2)
+        {
+            button.transform.Find("Touch").SendMessage("OnPress", true);
+            EngineHost.Frame();
+        }
+        else
+        {
+            EngineHost.TapButton(button.boton.ToString());
+        }
+        EngineHost.Frame();
+    }
+
+    public static void Play(TapButton[] sequence)
+    {
+        foreach (TapButton button in sequence)
+        {
+            Hit(button);
+        }
     }
 }

@@ -1,0 +1,108 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The rhythm game (OuendanManager and its buttons) on the grunt's level, started and subscribed to as a fight does.
+[Collection("Game")]
+public class RhythmTests
+{
+    // A fight listening to the rhythm game.
+    class Subscriber : MonoBehaviour
+    {
+        public int finished;
+
+        void OuendanSequenceFinished(OuendanManager.OuendanFighters fighter)
+        {
+            finished++;
+        }
+    }
+
+    static OuendanManager Start(out Subscriber subscriber)
+    {
+        GruntController grunt = null;
+        BossScenes.PlayLevel(1, 14, "GRUNT", () => grunt = BossScenes.Grunt());
+        subscriber = new GameObject("Fight").AddComponent<Subscriber>();
+        grunt.ouendanManager.ActivatePerseo1();
+        grunt.ouendanManager.StartGame(subscriber.gameObject, true);
+        return grunt.ouendanManager;
+    }
+
+    [Fact]
+    public void StartGameShowsEachButtonOnItsBeatAndRightPressesScoreAPerfectHundred()
+    {
+        OuendanManager m = Start(out Subscriber subscriber);
+        Assert.Same(GameManager.Instance.MenuManager.transform.parent, m.transform.parent);
+
+        // Pad buttons, arrow keys and touches all hit; each button shows on its own tick, the next ones wait.
+        TapButton[] buttons = m.ouendanButtonsP1;
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            BossScenes.RunUntil(() => buttons[i].gameObject.activeSelf);
+            Assert.Equal((m.start_tick_P1 + i).ToString(), m.label.text);
+            Assert.DoesNotContain(buttons.Skip(i + 1), b => b.gameObject.activeSelf);
+            BossScenes.Hit(buttons[i], i % 3);
+            Assert.Equal(60f + 10 * i, m.GetPerseoScore());
+        }
+
+        Assert.True(OuendanManager.SequencePerfet);
+        Assert.Equal(1, subscriber.finished);
+        EngineHost.RunSeconds(1);
+        Assert.DoesNotContain(buttons, b => b.gameObject.activeSelf);
+        Assert.Equal("100 / 50", m.scorelabel.text);
+        Assert.Empty(EngineHost.Errors);
+    }
+    [Fact]
+    public void AMissOrAPressWithNoTargetCostsAPointAndKeepsTheSequenceAtMostNinetyEight()
+    {
+        OuendanManager m = Start(out Subscriber subscriber);
+        BossScenes.Play(m.ouendanButtonsP1);
+        m.ActivatePerseo2();
+        BossScenes.Play(m.ouendanButtonsP2);
+        Assert.Equal(100f, m.GetPerseoScore());
+        Assert.True(OuendanManager.SequencePerfet);
+
+        // B with only A on screen, then A left to pass: one point each, and the cap drops to 98.
+        m.ActivatePerseo3();
+        TapButton[] third = m.ouendanButtonsP3;
+        BossScenes.RunUntil(() => third[0].gameObject.activeSelf);
+        EngineHost.TapButton("B");
+        Assert.Equal(98f, m.GetPerseoScore());
+        BossScenes.RunUntil(() => !third[0].gameObject.activeSelf);
+        Assert.Equal(97f, m.GetPerseoScore());
+        foreach (TapButton button in third.Skip(1))
+        {
+            BossScenes.Hit(button);
+        }
+        Assert.Equal(98f, m.GetPerseoScore());
+        Assert.False(OuendanManager.SequencePerfet);
+        Assert.Equal(3, subscriber.finished);
+    }
+
+    [Fact]
+    public void StartPausesTheBeatAndTheMusicAndStartAgainResumesThem()
+    {
+        OuendanManager m = Start(out Subscriber subscriber);
+        MainMenuManager menu = GameManager.Instance.MenuManager;
+        AudioSource music = m.GetComponent<AudioSource>();
+        BossScenes.RunUntil(() => m.ouendanButtonsP1[0].gameObject.activeSelf);
+        Assert.True(music.isPlaying);
+
+        EngineHost.TapButton("Start");
+        EngineHost.Frame();
+        Assert.True(menu.PausePanelOuendan.IsActive);
+        Assert.False(music.isPlaying);
+        string tick = m.label.text;
+        float at = music.time;
+        EngineHost.RunSeconds(2);
+        Assert.Equal(tick, m.label.text);
+        Assert.True(m.ouendanButtonsP1[0].gameObject.activeSelf);
+
+        EngineHost.TapButton("Start");
+        EngineHost.RunFrames(2);
+        Assert.False(menu.PausePanelOuendan.IsActive);
+        Assert.True(music.isPlaying);
+        Assert.Equal(at, music.time, 1);
+        BossScenes.Play(m.ouendanButtonsP1);
+        Assert.Equal(100f, m.GetPerseoScore());
+    }
+}
