@@ -93,10 +93,8 @@ public static class MenuScene
         menu.PausePanel = pause;
         menu.PausePanelOuendan = pauseOuendan;
         menu.RetryPanel = retry;
-        EndLevelWindow endLevel = Window<EndLevelWindow>(root, "EndLevelPanel");
-        menu.EndLevelOuendanPanel = Window<EndLevelWindow>(root, "EndLevelOuendanPanel");
-        endLevel.mainMenuManager = menu.EndLevelOuendanPanel.mainMenuManager = menu;
-        menu.EndLevelPanel = endLevel;
+        menu.EndLevelPanel = EndLevel(root, menu, "EndLevelPanel");
+        menu.EndLevelOuendanPanel = EndLevel(root, menu, "EndLevelOuendanPanel");
         menu.PegasusEndLevelPanel = Window<EndLevelPegasus>(root, "PegasusEndLevelPanel");
         menu.TutorialPegasusPanel = Window<TutorialPegasus>(root, "TutorialPegasusPanel");
         menu.OutroPanel = Window<OutroWindow>(root, "OutroPanel");
@@ -243,6 +241,21 @@ public static class MenuScene
         loading.ExtraBackGround = Child(loading.transform, "ExtraBackGround", false);
         loading.BlackSquares = new UISprite[0];
         return loading;
+    }
+
+    // A result window: the vinyl count on a panel of its own, which it pops with a tween when the count ends; the
+    // buttons on a panel that slides in; the default button goes back to the map.
+    static EndLevelWindow EndLevel(Transform root, MainMenuManager menu, string name)
+    {
+        EndLevelWindow end = Window<EndLevelWindow>(root, name);
+        end.mainMenuManager = menu;
+        end.EndLevelVinilusCollectedText = Tween<TweenScale>(Child(end.transform, "VinylsCollected").transform, "EndLevelVinilusCollectedText").gameObject.AddComponent<UILabel>();
+        Transform buttons = Tween<TweenPosition>(end.transform, "Buttons").transform;
+        end.EndLevelPlayPegasusButton = Button(buttons, "EndLevelPlayPegasusButton", end, "TryPlayPegasus", "PEGASUS");
+        end.EndLevelGoToMenuButton = Button(buttons, "EndLevelGoToMenuButton", menu, "EndLevelGoToMenu", "MENU");
+        end.RetryButton = Button(buttons, "RetryButton", menu, "EndLevelGoToRetry", "RETRY");
+        end.DefaultButton = end.EndLevelGoToMenuButton;
+        return end;
     }
 
     static DialogWindow DialogPanel(Transform root, MainMenuManager menu)
