@@ -98,6 +98,9 @@ public static class MenuScene
         menu.PegasusEndLevelPanel = Window<EndLevelPegasus>(root, "PegasusEndLevelPanel");
         menu.TutorialPegasusPanel = Window<TutorialPegasus>(root, "TutorialPegasusPanel");
         menu.OutroPanel = Window<OutroWindow>(root, "OutroPanel");
+        // The credits roll for half a minute.
+        menu.OutroPanel.creditsTween = Tween<TweenPosition>(menu.OutroPanel.transform, "Credits");
+        menu.OutroPanel.creditsTween.duration = 30f;
         menu.SavePopUp = Window<SavingPopUpWindow>(root, "SavePopUp");
         menu.ControlerLost = Window<UIWindow>(root, "ControlerLost");
         menu.UserLost = Window<UIWindow>(root, "UserLost");

@@ -183,7 +183,7 @@ public static class BossScenes
     }
 
     /// <summary>
-    /// A Titan scene: the walker on the intro path with the StopPerseo trigger ahead, the Titan and Perseo with
+    /// A Titan scene: the walker on the intro path with the StopPerseo trigger across it, the Titan and Perseo with
     /// their dialogs, the cameras, and the rhythm HUD. The Titan plays its sequences from ticks 2, 60 and 118,
     /// Perseo answers from ticks 22, 80 and 138.
     /// </summary>
@@ -197,10 +197,10 @@ public static class BossScenes
         manager.cController = Walker();
         Node<BoxCollider>("Path", t).size = new Vector3(40f, 1f, 4f);
         TitanTrigger stop = Node<TitanTrigger>("StopPerseo", t);
-        stop.transform.position = new Vector3(3f, 1f, 0f);
+        stop.transform.position = new Vector3(12f, 1f, 0f);
         BoxCollider across = stop.gameObject.AddComponent<BoxCollider>();
         across.isTrigger = true;
-        across.size = new Vector3(1f, 20f, 4f);
+        across.size = new Vector3(1f, 400f, 4f);
         stop.introManager = manager;
         stop.TriggerType = TitanTrigger.TitanTriggerTypes.StopPerseo;
 
@@ -371,7 +371,6 @@ public static class BossScenes
         EngineHost.RunSeconds(1);
         menu.SelectLevelPanel.PlayLevelButton.SendMessage("OnClick");
         RunUntil(() => Application.loadedLevelName == scene && !menu.LoadingLevelPanel.gameObject.activeSelf);
-        EngineHost.RunSeconds(1);
         // The loading window's end gives control to the level's character; the grunt's level has none.
         Assert.All(EngineHost.Errors, e => Assert.Contains("MainMenuManager.LoadingLevelTweened", e.StackTrace));
         EngineHost.Errors.Clear();

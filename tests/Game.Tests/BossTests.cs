@@ -177,4 +177,154 @@ public class BossTests
         Assert.Empty(EngineHost.Errors);
         game.SaveLevelInfo(before, 1, 15);
     }
+    static TitanManager Titan(int reign, string scene, DialogManager.Actors actor, int titanScore = 75)
+    {
+        TitanManager titan = null;
+        BossScenes.PlayLevel(reign, 15, scene, () =>
+        {
+            titan = BossScenes.Titan(actor);
+            titan.ouendanManager.TitanAvgScore = titanScore;
+        });
+        AchievementManager.GetAchivements()[(int)AchievementTypes.WIN_TITAN].Completed = false;
+        return titan;
+    }
+
+    // Perseo answers each of the Titan's three sequences without a miss, and wins.
+    static EndLevelWindow WinRounds(TitanManager titan)
+    {
+        OuendanManager m = titan.ouendanManager;
+        foreach (TapButton[] sequence in new[] { m.ouendanButtonsP1, m.ouendanButtonsP2, m.ouendanButtonsP3 })
+        {
+            BossScenes.Play(sequence);
+        }
+        EndLevelWindow end = GameManager.Instance.MenuManager.EndLevelOuendanPanel;
+        BossScenes.RunUntil(() => end.IsActive);
+        Assert.Equal(EndLevelWindow.EndLevelType.Titan, end.CurrentType);
+        Assert.Equal("TITAN_DEFEATED", end.OuendanHeader.text);
+        Assert.True(titan.Score.Completed && titan.Score.Intact && titan.Score.AllVinyls && titan.Score.PegasusFound);
+        Assert.All(m.endLevelTitan.MedalStates, state => Assert.Equal("ok", state.spriteName));
+        Assert.True(Achievement(AchievementTypes.WIN_TITAN).Completed);
+        return end;
+    }
+
+    [Fact]
+    public void TitanBattleAfterTheWalkAndTheDialogsThreeWonRoundsFinishTheReignAndOpenTheNext()
+    {
+        TitanManager titan = Titan(1, "Titan1Gaga", DialogManager.Actors.Gaga);
+        MainMenuManager menu = GameManager.Instance.MenuManager;
+        AchievementManager.GetAchivements()[(int)AchievementTypes.FINISH_REIGN1].Completed = false;
+
+        // "Start" pauses and does not skip the walk; the walker goes on to the trigger that stops him.
+        EngineHost.TapButton("Start");
+        Assert.True(menu.PausePanelOuendan.IsActive);
+        EngineHost.RunFrames(30);
+        EngineHost.TapButton("Start");
+        Assert.True(titan.cController);
+        BossScenes.RunUntil(() => !titan.cController);
+        Assert.True(titan.TitanIntroCameras.activeSelf);
+
+        // The Titan's talk clip starts its dialog, Perseo replies; Return closes each, and the fight begins.
+        titan.TitanController.GetComponentInChildren<TitanDialog>().StartDialog();
+        BossScenes.RunUntil(() => menu.DialogPanel.IsActive);
+        Assert.Equal("ACTOR_HEADER_GAGA", menu.DialogPanel.ActorNameLabel.text);
+        EngineHost.TapKey(KeyCode.Return);
+        BossScenes.RunUntil(() => menu.DialogPanel.IsActive && titan.PerseoDialogCamera.activeSelf);
+        Assert.Equal("ACTOR_HEADER_PERSEO", menu.DialogPanel.ActorNameLabel.text);
+        EngineHost.TapKey(KeyCode.Return);
+        EndLevelWindow end = WinRounds(titan);
+
+        PlayerProgression.LoadData();
+        LevelScore best = GameManager.Instance.GetLevelScore(1, 15);
+        Assert.True(best.Completed && best.Intact && best.AllVinyls && best.PegasusFound);
+        Assert.True(Achievement(AchievementTypes.FINISH_REIGN1).Completed);
+        Assert.True(menu.UnlockWorld);
+        Assert.False(menu.ShowOutro);
+
+        // Back on the map, the second world opens.
+        EngineHost.RunSeconds(4);
+        EngineHost.TapKey(KeyCode.Return);
+        BossScenes.RunUntil(() => menu.SelectReignPanel.IsActive);
+        WorldButton second = GameObject.Find("World2").GetComponent<WorldButton>();
+        BossScenes.RunUntil(() => second.UnlockedState.activeSelf && !menu.UnlockWorld);
+        Assert.Empty(EngineHost.Errors);
+        BossScenes.Progress(1, 1);
+    }
+
+    [Fact]
+    public void TitanBattleSkippedWithAKeyAndLostShowsTheRetryPanel()
+    {
+        TitanManager titan = Titan(2, "Titan2Pitbull", DialogManager.Actors.Pitbul);
+        MainMenuManager menu = GameManager.Instance.MenuManager;
+        EngineHost.TapKey(KeyCode.Space);
+        Assert.False(titan.cController);
+
+        // No dialog: the Titan plays at once, and Perseo lets every button pass.
+        BossScenes.RunUntil(() => titan.ouendanManager.ouendanButtonsT1[0].gameObject.activeSelf, 10);
+        Assert.False(menu.DialogPanel.gameObject.activeSelf);
+        BossScenes.RunUntil(() => menu.RetryPanel.IsActive, 120);
+        Assert.All(titan.ouendanManager.endLevelTitan.MedalStates, state => Assert.Equal("ko", state.spriteName));
+        Assert.True(titan.LooseBackGround.activeSelf);
+        Assert.False(menu.EndLevelOuendanPanel.gameObject.activeSelf);
+        Assert.False(GameManager.Instance.GetLevelScore(2, 15).Completed || menu.UnlockWorld);
+        Assert.Empty(EngineHost.Errors);
+        BossScenes.Progress(1, 1);
+    }
+
+    [Fact]
+    public void TitanRoundTiedGoesToPerseoButItsMedalNeedsExactlyAHundred()
+    {
+        TitanManager titan = Titan(1, "Titan1Gaga", DialogManager.Actors.Gaga, 95);
+        OuendanManager m = titan.ouendanManager;
+
+        // The Titan's buttons, then Perseo's, report their scores: both end at 100.
+        m.ActivateTitan1();
+        for (int i = 0; i < 10; i++)
+        {
+            OuendanManager.ScoreValue(-10);
+        }
+        m.ActivatePerseo1();
+        for (int i = 0; i < 5; i++)
+        {
+            OuendanManager.ScoreValue(10);
+        }
+        Assert.Equal(100, m.GetTitanScore());
+        Assert.Equal(100f, m.GetPerseoScore());
+
+        titan.OuendanSequenceFinished(OuendanManager.OuendanFighters.Perseo);
+        EngineHost.RunSeconds(6);
+        Assert.Equal(101f, m.GetPerseoScore());
+        Assert.Equal("ok", m.endLevelTitan.MedalStates[0].spriteName);
+        Assert.False(titan.Score.Intact);
+        Assert.Equal("medalla-1", m.Medals[0].spriteName);
+        BossScenes.Progress(1, 1);
+    }
+
+    [Fact]
+    public void OutroAfterTheReignThreeTitanRollsTheCreditsUntilAKeyAfterThreeSecondsThenShowsTheReigns()
+    {
+        TitanManager titan = Titan(3, "Titan3Rocker", DialogManager.Actors.Rocker);
+        MainMenuManager menu = GameManager.Instance.MenuManager;
+        EngineHost.TapKey(KeyCode.Space);
+        WinRounds(titan);
+        Assert.True(menu.ShowOutro);
+        Assert.False(menu.UnlockWorld);
+
+        // Back to the map: the outro and its music instead of the map.
+        EngineHost.RunSeconds(4);
+        EngineHost.TapKey(KeyCode.Return);
+        BossScenes.RunUntil(() => menu.OutroPanel.IsActive);
+        EngineHost.RunSeconds(1);
+        PlaylistController music = GameObject.Find("MusicControl").GetComponent<PlaylistController>();
+        Assert.Equal("funk_titans_ending_with_loop_1", music.CurrentClipName);
+        Assert.NotNull(menu.OutroPanel.transform.Find("OutroScene(Clone)"));
+        EngineHost.TapKey(KeyCode.Space);
+        EngineHost.RunSeconds(2);
+        Assert.True(menu.OutroPanel.IsActive);
+        EngineHost.TapKey(KeyCode.Space);
+        BossScenes.RunUntil(() => menu.SelectReignPanel.IsActive && !menu.OutroPanel.gameObject.activeSelf);
+        Assert.Equal("FUNK_MENU_110bpm", music.CurrentClipName);
+        Assert.Null(menu.OutroPanel.transform.Find("OutroScene(Clone)"));
+        Assert.Empty(EngineHost.Errors);
+        BossScenes.Progress(1, 1);
+    }
 }
