@@ -10,6 +10,7 @@ public static class BossScenes
 {
     public static readonly TapButton.button_tap[] Keys = { TapButton.button_tap.A, TapButton.button_tap.B, TapButton.button_tap.X, TapButton.button_tap.Y, TapButton.button_tap.A };
     static readonly int[] Beats = { 0, 1, 2, 3, 4 };
+    static readonly KeyCode[] Arrows = { KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.UpArrow };
 
     static GameObject Node(string name, Transform parent, bool active = true)
     {
@@ -385,7 +386,7 @@ public static class BossScenes
         RunUntil(() => button.gameObject.activeSelf);
         if (way == 1)
         {
-            EngineHost.TapKey(button.boton == TapButton.button_tap.A ? KeyCode.DownArrow : button.boton == TapButton.button_tap.B ? KeyCode.RightArrow : button.boton == TapButton.button_tap.X ? KeyCode.LeftArrow : KeyCode.UpArrow);
+            EngineHost.TapKey(Arrows[(int)button.boton - 1]);
         }
         else if (way == 2)
         {

@@ -4,8 +4,14 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Game")]
-public class BossTests
+public class BossTests : IDisposable
 {
+    // The fights leave their levels' progress behind; each test starts from the progress it sets.
+    public void Dispose()
+    {
+        BossScenes.Progress(1, 1);
+    }
+
     static Achievement Achievement(AchievementTypes type)
     {
         return AchievementManager.GetAchivements()[(int)type];
@@ -59,7 +65,6 @@ public class BossTests
         Assert.True(Achievement(AchievementTypes.WIN_GRUNT).Completed);
         Assert.Equal(perfectWins + 1, Achievement(AchievementTypes.WIN_GRUNT_3_TIMES_3_MEDALS).iCounter);
         Assert.Empty(EngineHost.Errors);
-        BossScenes.Progress(1, 1);
     }
 
     [Fact]
@@ -91,7 +96,6 @@ public class BossTests
         Assert.True(best.Completed && best.Intact && best.PegasusFound);
         Assert.False(best.AllVinyls);
         Assert.Equal(perfectWins, Achievement(AchievementTypes.WIN_GRUNT_3_TIMES_3_MEDALS).iCounter);
-        BossScenes.Progress(1, 1);
     }
 
     [Fact]
@@ -119,7 +123,6 @@ public class BossTests
         Assert.False(menu.EndLevelOuendanPanel.gameObject.activeSelf);
         Assert.False(GameManager.Instance.GetLevelScore(1, 14).Completed);
         Assert.Empty(EngineHost.Errors);
-        BossScenes.Progress(1, 1);
     }
 
     static bool Lit(TitanTouch piece)
@@ -134,8 +137,7 @@ public class BossTests
         GameManager game = GameManager.Instance;
         game.CurrentReign = 1;
         game.CurrentLevel = 15;
-        LevelScore before = game.GetLevelScore(1, 15);
-        game.SaveLevelInfo(new LevelScore(), 1, 15);
+        BossScenes.Progress(1, 15);
         TitanGameplayManager battle = null;
         EngineHost.Construct(() => battle = BossScenes.TouchBattle());
         TitanTouch[] pieces = battle.Tablero.GetComponentsInChildren<TitanTouch>(true);
@@ -150,8 +152,7 @@ public class BossTests
         BossScenes.RunUntil(() => EngineHost.GuiText.Contains("HARD"));
         Assert.InRange(battle.titan_funkometer_points, 9.9f, 25f);
 
-        // Perseo picks HARD and touches each piece as it lights; a click on the board before then misses nothing.
-        EngineHost.ClickGui("HARD");
+        // Perseo picks HARD on each of his turns and touches each piece as it lights, until his meter is full.
         while (battle.perseus_funkometer_points < battle.total_funkometer_points)
         {
             BossScenes.RunUntil(() => pieces.Any(Lit) || EngineHost.GuiText.Contains("HARD"));
@@ -175,9 +176,10 @@ public class BossTests
         Assert.Equal(0, battle.total_missed_totuches);
         Assert.True(game.GetLevelScore(1, 15).Completed);
         Assert.Empty(EngineHost.Errors);
-        game.SaveLevelInfo(before, 1, 15);
     }
-    static TitanManager Titan(int reign, string scene, DialogManager.Actors actor, int titanScore = 75)
+
+    // A Titan's level as the player reaches it; with skip, a key skips the intro walk.
+    static TitanManager Titan(int reign, string scene, DialogManager.Actors actor, bool skip, int titanScore = 75)
     {
         TitanManager titan = null;
         BossScenes.PlayLevel(reign, 15, scene, () =>
@@ -186,6 +188,11 @@ public class BossTests
             titan.ouendanManager.TitanAvgScore = titanScore;
         });
         AchievementManager.GetAchivements()[(int)AchievementTypes.WIN_TITAN].Completed = false;
+        if (skip)
+        {
+            EngineHost.TapKey(KeyCode.Space);
+            Assert.False(titan.cController);
+        }
         return titan;
     }
 
@@ -210,7 +217,7 @@ public class BossTests
     [Fact]
     public void TitanBattleAfterTheWalkAndTheDialogsThreeWonRoundsFinishTheReignAndOpenTheNext()
     {
-        TitanManager titan = Titan(1, "Titan1Gaga", DialogManager.Actors.Gaga);
+        TitanManager titan = Titan(1, "Titan1Gaga", DialogManager.Actors.Gaga, false);
         MainMenuManager menu = GameManager.Instance.MenuManager;
         AchievementManager.GetAchivements()[(int)AchievementTypes.FINISH_REIGN1].Completed = false;
 
@@ -247,16 +254,13 @@ public class BossTests
         WorldButton second = GameObject.Find("World2").GetComponent<WorldButton>();
         BossScenes.RunUntil(() => second.UnlockedState.activeSelf && !menu.UnlockWorld);
         Assert.Empty(EngineHost.Errors);
-        BossScenes.Progress(1, 1);
     }
 
     [Fact]
     public void TitanBattleSkippedWithAKeyAndLostShowsTheRetryPanel()
     {
-        TitanManager titan = Titan(2, "Titan2Pitbull", DialogManager.Actors.Pitbul);
+        TitanManager titan = Titan(2, "Titan2Pitbull", DialogManager.Actors.Pitbul, true);
         MainMenuManager menu = GameManager.Instance.MenuManager;
-        EngineHost.TapKey(KeyCode.Space);
-        Assert.False(titan.cController);
 
         // No dialog: the Titan plays at once, and Perseo lets every button pass.
         BossScenes.RunUntil(() => titan.ouendanManager.ouendanButtonsT1[0].gameObject.activeSelf, 10);
@@ -267,13 +271,12 @@ public class BossTests
         Assert.False(menu.EndLevelOuendanPanel.gameObject.activeSelf);
         Assert.False(GameManager.Instance.GetLevelScore(2, 15).Completed || menu.UnlockWorld);
         Assert.Empty(EngineHost.Errors);
-        BossScenes.Progress(1, 1);
     }
 
     [Fact]
     public void TitanRoundTiedGoesToPerseoButItsMedalNeedsExactlyAHundred()
     {
-        TitanManager titan = Titan(1, "Titan1Gaga", DialogManager.Actors.Gaga, 95);
+        TitanManager titan = Titan(1, "Titan1Gaga", DialogManager.Actors.Gaga, false, 95);
         OuendanManager m = titan.ouendanManager;
 
         // The Titan's buttons, then Perseo's, report their scores: both end at 100.
@@ -296,15 +299,13 @@ public class BossTests
         Assert.Equal("ok", m.endLevelTitan.MedalStates[0].spriteName);
         Assert.False(titan.Score.Intact);
         Assert.Equal("medalla-1", m.Medals[0].spriteName);
-        BossScenes.Progress(1, 1);
     }
 
     [Fact]
     public void OutroAfterTheReignThreeTitanRollsTheCreditsUntilAKeyAfterThreeSecondsThenShowsTheReigns()
     {
-        TitanManager titan = Titan(3, "Titan3Rocker", DialogManager.Actors.Rocker);
+        TitanManager titan = Titan(3, "Titan3Rocker", DialogManager.Actors.Rocker, true);
         MainMenuManager menu = GameManager.Instance.MenuManager;
-        EngineHost.TapKey(KeyCode.Space);
         WinRounds(titan);
         Assert.True(menu.ShowOutro);
         Assert.False(menu.UnlockWorld);
@@ -325,6 +326,5 @@ public class BossTests
         Assert.Equal("FUNK_MENU_110bpm", music.CurrentClipName);
         Assert.Null(menu.OutroPanel.transform.Find("OutroScene(Clone)"));
         Assert.Empty(EngineHost.Errors);
-        BossScenes.Progress(1, 1);
     }
 }

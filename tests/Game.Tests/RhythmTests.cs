@@ -1,11 +1,17 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // The rhythm game (OuendanManager and its buttons) on the grunt's level, started and subscribed to as a fight does.
 [Collection("Game")]
-public class RhythmTests
+public class RhythmTests : IDisposable
 {
+    public void Dispose()
+    {
+        BossScenes.Progress(1, 1);
+    }
+
     // A fight listening to the rhythm game.
     class Subscriber : MonoBehaviour
     {
