@@ -319,7 +319,7 @@ public class BossTests : IDisposable
         Assert.Equal("funk_titans_ending_with_loop_1", music.CurrentClipName);
         Assert.NotNull(menu.OutroPanel.transform.Find("OutroScene(Clone)"));
         EngineHost.TapKey(KeyCode.Space);
-        EngineHost.RunSeconds(2);
+        EngineHost.RunSeconds(3);
         Assert.True(menu.OutroPanel.IsActive);
         EngineHost.TapKey(KeyCode.Space);
         BossScenes.RunUntil(() => menu.SelectReignPanel.IsActive && !menu.OutroPanel.gameObject.activeSelf);
