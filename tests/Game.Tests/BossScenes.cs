@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -334,43 +335,22 @@ public static class BossScenes
         Assert.True(condition(), "waited " + seconds + " s");
     }
 
-    // Every level before the given one done and none from it on, as a player who reached it has them.
-    public static void Progress(int reign, int level)
-    {
-        for (int r = 1; r <= 3; r++)
-        {
-            for (int l = 1; l <= 15; l++)
-            {
-                LevelScore score = GameManager.Instance.GetLevelScore(r, l);
-                score.Completed = r < reign || (r == reign && l < level);
-                score.Intact = score.AllVinyls = score.PegasusFound = false;
-                score.VinylsInLevel = 1;
-            }
-        }
-        GameManager.Instance.SaveGame();
-    }
-
     /// <summary>
-    /// The way to a boss level: scene 0, past the splash to the reign window, into the reign's map, the level picked
-    /// as the map's button does once the levels before it are done, and PLAY. The host builds the level's scene.
+    /// The way to a boss level: every level before it done, and every reign before it, with each reign's first line
+    /// seen; the reign's map opened from the start on that level, and A. The host builds the level's scene.
     /// </summary>
     public static MainMenuManager PlayLevel(int reign, int level, string scene, Action build)
     {
         GameWorld.Fresh();
-        Progress(reign, level);
+        TestScenes.FreshProgress(0, 9, 18);
+        for (int r = 1; r <= reign; r++)
+        {
+            TestScenes.Complete(r, Enumerable.Range(1, r < reign ? 15 : level - 1).ToArray());
+        }
+        GameManager.Instance.LastPlayedLevel[reign - 1] = level;
         EngineHost.RegisterScene(scene, build);
-        EngineHost.LoadScene(GameHost.MenuScene);
-        EngineHost.RunSeconds(1);
-        EngineHost.TapKey(KeyCode.Space);
-        EngineHost.Frame();
+        MainMenuManager menu = TestScenes.ToMap(reign);
         EngineHost.TapButton("A");
-        EngineHost.RunSeconds(1);
-        GameObject.Find("World" + reign).SendMessage("OnClick");
-        MainMenuManager menu = GameManager.Instance.MenuManager;
-        RunUntil(() => menu.SelectLevelPanel.IsActive);
-        menu.ShowSelectLevelBottomPanel(level, null);
-        EngineHost.RunSeconds(1);
-        menu.SelectLevelPanel.PlayLevelButton.SendMessage("OnClick");
         RunUntil(() => Application.loadedLevelName == scene && !menu.LoadingLevelPanel.gameObject.activeSelf);
         // The loading window's end gives control to the level's character; the grunt's level has none.
         Assert.All(EngineHost.Errors, e => Assert.Contains("MainMenuManager.LoadingLevelTweened", e.StackTrace));

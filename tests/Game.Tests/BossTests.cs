@@ -6,10 +6,10 @@ using Xunit;
 [Collection("Game")]
 public class BossTests : IDisposable
 {
-    // The fights leave their levels' progress behind; each test starts from the progress it sets.
+    // Each test starts from the progress it sets and leaves none behind.
     public void Dispose()
     {
-        BossScenes.Progress(1, 1);
+        TestScenes.FreshProgress();
     }
 
     static Achievement Achievement(AchievementTypes type)
@@ -137,7 +137,7 @@ public class BossTests : IDisposable
         GameManager game = GameManager.Instance;
         game.CurrentReign = 1;
         game.CurrentLevel = 15;
-        BossScenes.Progress(1, 15);
+        TestScenes.FreshProgress();
         TitanGameplayManager battle = null;
         EngineHost.Construct(() => battle = BossScenes.TouchBattle());
         TitanTouch[] pieces = battle.Tablero.GetComponentsInChildren<TitanTouch>(true);

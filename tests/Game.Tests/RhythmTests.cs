@@ -9,7 +9,7 @@ public class RhythmTests : IDisposable
 {
     public void Dispose()
     {
-        BossScenes.Progress(1, 1);
+        TestScenes.FreshProgress();
     }
 
     // A fight listening to the rhythm game.
