@@ -185,7 +185,7 @@ public static class BossScenes
     }
 
     /// <summary>
-    /// A Titan scene: the walker on the intro path with the StopPerseo trigger across it, the Titan and Perseo with
+    /// A Titan scene: the walker on the intro path with the StopPerseo trigger ahead, the Titan and Perseo with
     /// their dialogs, the cameras, and the rhythm HUD. The Titan plays its sequences from ticks 2, 60 and 118,
     /// Perseo answers from ticks 22, 80 and 138.
     /// </summary>
@@ -200,9 +200,7 @@ public static class BossScenes
         Node<BoxCollider>("Path", t).size = new Vector3(40f, 1f, 4f);
         TitanTrigger stop = Node<TitanTrigger>("StopPerseo", t);
         stop.transform.position = new Vector3(12f, 1f, 0f);
-        BoxCollider across = stop.gameObject.AddComponent<BoxCollider>();
-        across.isTrigger = true;
-        across.size = new Vector3(1f, 400f, 4f);
+        stop.gameObject.AddComponent<BoxCollider>().isTrigger = true;
         stop.introManager = manager;
         stop.TriggerType = TitanTrigger.TitanTriggerTypes.StopPerseo;
 
