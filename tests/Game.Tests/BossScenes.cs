@@ -5,11 +5,12 @@ using Xunit;
 
 /// <summary>
 /// The boss scenes' objects, as the scenes hold them: the rhythm HUD (OuendanManager, its score window and its
-/// buttons), "GRUNT" and a Titan fight. Each sequence has five buttons, one a beat, pressed with A, B, X, Y, A.
+/// buttons), "GRUNT", a Titan fight and the older touch battle; and a player's way to them and through the rhythm
+/// game. Each sequence has five buttons, one a beat, pressed with A, B, X, Y, A.
 /// </summary>
 public static class BossScenes
 {
-    public static readonly TapButton.button_tap[] Keys = { TapButton.button_tap.A, TapButton.button_tap.B, TapButton.button_tap.X, TapButton.button_tap.Y, TapButton.button_tap.A };
+    static readonly TapButton.button_tap[] Keys = { TapButton.button_tap.A, TapButton.button_tap.B, TapButton.button_tap.X, TapButton.button_tap.Y, TapButton.button_tap.A };
     static readonly int[] Beats = { 0, 1, 2, 3, 4 };
     static readonly KeyCode[] Arrows = { KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.UpArrow };
 
@@ -257,6 +258,7 @@ public static class BossScenes
         c.aController = a;
         return c;
     }
+
     /// <summary>
     /// The older touch battle: Perseo, the Titan and their funkometer plates far off the board, the cameras, and the
     /// board "Tablero" with pieces 1 to 8 in a row before the camera, played as one sequence over all of them.
@@ -321,6 +323,7 @@ public static class BossScenes
         Node<BoxCollider>("Hit", piece.transform);
         return piece;
     }
+
     // ---- a player's way through the menu and the fights ----
 
     // Runs frames until the condition holds, at most the given game seconds.

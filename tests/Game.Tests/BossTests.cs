@@ -72,6 +72,7 @@ public class BossTests : IDisposable
     {
         GruntController grunt = Grunt(true, 1);
         OuendanManager m = grunt.ouendanManager;
+        // An earlier win's medal.
         GameManager.Instance.GetLevelScore(1, 14).PegasusFound = true;
         int perfectWins = Achievement(AchievementTypes.WIN_GRUNT_3_TIMES_3_MEDALS).iCounter;
 

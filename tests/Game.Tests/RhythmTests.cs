@@ -23,7 +23,7 @@ public class RhythmTests : IDisposable
         }
     }
 
-    static OuendanManager Start(out Subscriber subscriber)
+    static OuendanManager Started(out Subscriber subscriber)
     {
         GruntController grunt = null;
         BossScenes.PlayLevel(1, 14, "GRUNT", () => grunt = BossScenes.Grunt());
@@ -36,7 +36,7 @@ public class RhythmTests : IDisposable
     [Fact]
     public void StartGameShowsEachButtonOnItsBeatAndRightPressesScoreAPerfectHundred()
     {
-        OuendanManager m = Start(out Subscriber subscriber);
+        OuendanManager m = Started(out Subscriber subscriber);
         Assert.Same(GameManager.Instance.MenuManager.transform.parent, m.transform.parent);
 
         // Pad buttons, arrow keys and touches all hit; each button shows on its own tick, the next ones wait.
@@ -60,7 +60,7 @@ public class RhythmTests : IDisposable
     [Fact]
     public void AMissOrAPressWithNoTargetCostsAPointAndKeepsTheSequenceAtMostNinetyEight()
     {
-        OuendanManager m = Start(out Subscriber subscriber);
+        OuendanManager m = Started(out Subscriber subscriber);
         BossScenes.Play(m.ouendanButtonsP1);
         m.ActivatePerseo2();
         BossScenes.Play(m.ouendanButtonsP2);
@@ -87,7 +87,7 @@ public class RhythmTests : IDisposable
     [Fact]
     public void StartPausesTheBeatAndTheMusicAndStartAgainResumesThem()
     {
-        OuendanManager m = Start(out Subscriber subscriber);
+        OuendanManager m = Started(out Subscriber subscriber);
         MainMenuManager menu = GameManager.Instance.MenuManager;
         AudioSource music = m.GetComponent<AudioSource>();
         BossScenes.RunUntil(() => m.ouendanButtonsP1[0].gameObject.activeSelf);
