@@ -96,6 +96,7 @@ public static class MenuScene
         menu.EndLevelPanel = EndLevel(root, menu, "EndLevelPanel");
         menu.EndLevelOuendanPanel = EndLevel(root, menu, "EndLevelOuendanPanel");
         menu.PegasusEndLevelPanel = Window<EndLevelPegasus>(root, "PegasusEndLevelPanel");
+        menu.PegasusEndLevelPanel.DefaultButton = Button(menu.PegasusEndLevelPanel.transform, "GoToMenuButton", menu, "EndLevelGoToMenu", "OK");
         menu.TutorialPegasusPanel = Window<TutorialPegasus>(root, "TutorialPegasusPanel");
         menu.OutroPanel = Window<OutroWindow>(root, "OutroPanel");
         // The credits roll for half a minute.
