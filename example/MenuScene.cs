@@ -86,15 +86,22 @@ public static class MenuScene
         PauseWindow pauseOuendan = Window<PauseWindow>(root, "PausePanelOuendan");
         PauseWindow retry = Window<PauseWindow>(root, "RetryPanel");
         pause.menuManager = pauseOuendan.menuManager = retry.menuManager = menu;
+        PauseButtons(pause);
+        PauseButtons(pauseOuendan);
+        PauseButtons(retry);
+        pause.Options = Options(pause.transform);
+        pauseOuendan.Options = Options(pauseOuendan.transform);
         pauseOuendan.OuendanMode = true;
         retry.IsRetryPanel = true;
-        // The rhythm game's pause opens its options on Y; while they are closed, "Start" and the back keys resume.
-        pauseOuendan.Options = Window<OptionsWindow>(pauseOuendan.transform, "Options");
         menu.PausePanel = pause;
         menu.PausePanelOuendan = pauseOuendan;
         menu.RetryPanel = retry;
-        menu.EndLevelPanel = EndLevel(root, menu, "EndLevelPanel");
-        menu.EndLevelOuendanPanel = EndLevel(root, menu, "EndLevelOuendanPanel");
+        EndLevelWindow endLevel = Window<EndLevelWindow>(root, "EndLevelPanel");
+        menu.EndLevelOuendanPanel = Window<EndLevelWindow>(root, "EndLevelOuendanPanel");
+        endLevel.mainMenuManager = menu.EndLevelOuendanPanel.mainMenuManager = menu;
+        EndLevelParts(endLevel);
+        EndLevelParts(menu.EndLevelOuendanPanel);
+        menu.EndLevelPanel = endLevel;
         menu.PegasusEndLevelPanel = Window<EndLevelPegasus>(root, "PegasusEndLevelPanel");
         menu.PegasusEndLevelPanel.DefaultButton = Button(menu.PegasusEndLevelPanel.transform, "GoToMenuButton", menu, "EndLevelGoToMenu", "OK");
         menu.TutorialPegasusPanel = Window<TutorialPegasus>(root, "TutorialPegasusPanel");
@@ -204,10 +211,54 @@ public static class MenuScene
         reign.DefaultExitButton = Button(box, "Yes", reign, "CloseGame", "YES");
         Button(box, "No", reign, "HideConfirmationBox", "NO");
 
-        reign.Options = Window<OptionsWindow>(reign.transform, "Options");
+        reign.Options = Options(reign.transform);
         reign.Blocker = Child(reign.transform, "Blocker", false);
         reign.UnlockClip = EngineHost.AudioClip("UnlockWorld", 1f);
         return reign;
+    }
+
+    // The options: a button for each row (the pad's left/right on the selected row does the same), the key binding
+    // rows, the credits, and the prompt before the progress is erased.
+    static OptionsWindow Options(Transform parent)
+    {
+        OptionsWindow options = Window<OptionsWindow>(parent, "Options");
+        options.OptionsPanel = Child(options.transform, "OptionsPanel");
+        Transform panel = options.OptionsPanel.transform;
+        options.MusicButton = options.DefaultButton = Button(panel, "MusicButton", options, "ToggleMusic");
+        options.MusicLabel = Label(options.MusicButton.transform, "MusicLabel");
+        options.FxButton = Button(panel, "FxButton", options, "ToggleFx");
+        options.FxLabel = Label(options.FxButton.transform, "FxLabel");
+        options.Languajebutton = Button(panel, "Languajebutton", options, "NextLanguaje");
+        options.LanguajeLabel = Label(options.Languajebutton.transform, "LanguajeLabel");
+        options.ResolutionButton = Button(panel, "ResolutionButton", options, "NextResolution");
+        options.ResolutionLabel = Label(options.ResolutionButton.transform, "ResolutionLabel");
+        options.FullScreenButton = Button(panel, "FullScreenButton", options, "ToggleFullScreen");
+        options.FullScreenLabel = Label(options.FullScreenButton.transform, "FullScreenLabel");
+        options.CreditsButton = Button(panel, "CreditsButton", options, "ShowCredits", "CREDITS");
+        options.CreditsPanel = Child(options.transform, "CreditsPanel", false);
+        options.CreditsList = Tween<TweenPosition>(options.CreditsPanel.transform, "CreditsList");
+
+        KeyboardConfig keys = Add<KeyboardConfig>(panel, "KeyboardConfig");
+        keys.jumpButton = Button(keys.transform, "JumpKeyButton", keys, "ConfigureJumpButton");
+        keys.jumpLabel = Label(keys.jumpButton.transform, "JumpKey");
+        keys.jumpSelector = Child(keys.jumpButton.transform, "JumpSelector", false);
+        keys.attackButton = Button(keys.transform, "AttackKeyButton", keys, "ConfigureAttackButton");
+        keys.attackLabel = Label(keys.attackButton.transform, "AttackKey");
+        keys.attackSelector = Child(keys.attackButton.transform, "AttackSelector", false);
+
+        options.ConfirmationBox = Child(options.transform, "ConfirmationBox", false);
+        Label(options.ConfirmationBox.transform, "Question", "DELETE PROGRESS?");
+        Button(options.ConfirmationBox.transform, "Yes", options, "DeleteProgress", "YES");
+        options.NoButton = Button(options.ConfirmationBox.transform, "No", options, "HideBox", "NO");
+        return options;
+    }
+
+    // The pause window's buttons, each trying its action.
+    static void PauseButtons(PauseWindow pause)
+    {
+        pause.ResumeButton = Button(pause.transform, "ResumeButton", pause, "TryResume", "RESUME").AddComponent<UIButtonKeys>();
+        pause.RetryButton = Button(pause.transform, "RetryButton", pause, "TryRetry", "RETRY").AddComponent<UIButtonKeys>();
+        pause.ExitButton = Button(pause.transform, "ExitButton", pause, "TryExit", "EXIT").AddComponent<UIButtonKeys>();
     }
 
     static SelectLevelWindow SelectLevel(Transform root, MainMenuManager menu)
@@ -258,19 +309,19 @@ public static class MenuScene
         return loading;
     }
 
-    // A result window: the vinyl count on a panel of its own, which it pops with a tween when the count ends; the
-    // buttons on a panel that slides in; the default button goes back to the map.
-    static EndLevelWindow EndLevel(Transform root, MainMenuManager menu, string name)
+    // The end-level window's vinyl counter, on a panel of its own, and its buttons (play Pegasus, back to the map,
+    // retry), on a panel that slides in with the Pegasus medal; back to the map is the default, which a level's
+    // result changes.
+    static void EndLevelParts(EndLevelWindow window)
     {
-        EndLevelWindow end = Window<EndLevelWindow>(root, name);
-        end.mainMenuManager = menu;
-        end.EndLevelVinilusCollectedText = Tween<TweenScale>(Child(end.transform, "VinylsCollected").transform, "EndLevelVinilusCollectedText").gameObject.AddComponent<UILabel>();
-        Transform buttons = Tween<TweenPosition>(end.transform, "Buttons").transform;
-        end.EndLevelPlayPegasusButton = Button(buttons, "EndLevelPlayPegasusButton", end, "TryPlayPegasus", "PEGASUS");
-        end.EndLevelGoToMenuButton = Button(buttons, "EndLevelGoToMenuButton", menu, "EndLevelGoToMenu", "MENU");
-        end.RetryButton = Button(buttons, "RetryButton", menu, "EndLevelGoToRetry", "RETRY");
-        end.DefaultButton = end.EndLevelGoToMenuButton;
-        return end;
+        UILabel count = Label(Child(window.transform, "VinylsCount").transform, "EndLevelVinilusCollectedText", "0");
+        count.gameObject.AddComponent<TweenScale>().enabled = false;
+        window.EndLevelVinilusCollectedText = count;
+        Transform buttons = Tween<TweenPosition>(window.transform, "Buttons").transform;
+        window.EndLevelPlayPegasusButton = Button(buttons, "EndLevelPlayPegasusButton", window, "TryPlayPegasus", "PEGASUS");
+        window.EndLevelGoToMenuButton = Button(buttons, "EndLevelGoToMenuButton", window.mainMenuManager, "EndLevelGoToMenu", "MAP");
+        window.RetryButton = Button(buttons, "RetryButton", window.mainMenuManager, "EndLevelGoToRetry", "RETRY");
+        window.DefaultButton = window.EndLevelGoToMenuButton;
     }
 
     static DialogWindow DialogPanel(Transform root, MainMenuManager menu)
