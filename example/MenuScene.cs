@@ -106,6 +106,9 @@ public static class MenuScene
         menu.PegasusEndLevelPanel.DefaultButton = Button(menu.PegasusEndLevelPanel.transform, "GoToMenuButton", menu, "EndLevelGoToMenu", "OK");
         menu.TutorialPegasusPanel = Window<TutorialPegasus>(root, "TutorialPegasusPanel");
         menu.OutroPanel = Window<OutroWindow>(root, "OutroPanel");
+        // The credits roll for half a minute.
+        menu.OutroPanel.creditsTween = Tween<TweenPosition>(menu.OutroPanel.transform, "Credits");
+        menu.OutroPanel.creditsTween.duration = 30f;
         menu.SavePopUp = Window<SavingPopUpWindow>(root, "SavePopUp");
         menu.ControlerLost = Window<UIWindow>(root, "ControlerLost");
         menu.UserLost = Window<UIWindow>(root, "UserLost");
@@ -307,7 +310,8 @@ public static class MenuScene
     }
 
     // The end-level window's vinyl counter, on a panel of its own, and its buttons (play Pegasus, back to the map,
-    // retry), on a panel that slides in with the Pegasus medal.
+    // retry), on a panel that slides in with the Pegasus medal; back to the map is the default, which a level's
+    // result changes.
     static void EndLevelParts(EndLevelWindow window)
     {
         UILabel count = Label(Child(window.transform, "VinylsCount").transform, "EndLevelVinilusCollectedText", "0");
@@ -317,6 +321,7 @@ public static class MenuScene
         window.EndLevelPlayPegasusButton = Button(buttons, "EndLevelPlayPegasusButton", window, "TryPlayPegasus", "PEGASUS");
         window.EndLevelGoToMenuButton = Button(buttons, "EndLevelGoToMenuButton", window.mainMenuManager, "EndLevelGoToMenu", "MAP");
         window.RetryButton = Button(buttons, "RetryButton", window.mainMenuManager, "EndLevelGoToRetry", "RETRY");
+        window.DefaultButton = window.EndLevelGoToMenuButton;
     }
 
     static DialogWindow DialogPanel(Transform root, MainMenuManager menu)
