@@ -9,6 +9,27 @@ using static MissionCategories.MissionType;
 public class EnemyTests
 {
     [Fact]
+    public void TheThirdAttackSpeaksAVoiceLineAndShowsItsPhraseForAWhile()
+    {
+        using (TestLevel level = new TestLevel(Vector3.zero).Play())
+        {
+            PhraseManager voice = level.Hero.GetComponent<PhraseManager>();
+            EngineHost.RunSeconds(0.3f);
+            for (int i = 1; i <= 3; i++)
+            {
+                Assert.False(voice.IsPlayingSound);
+                level.Attack();
+                EngineHost.RunSeconds(0.3f);
+                level.Animator.CrossFade("Running", 0.1f);
+                EngineHost.RunSeconds(0.3f);
+            }
+            Assert.True(voice.IsPlayingSound);
+            EngineHost.RunSeconds(1.2f);
+            Assert.False(voice.IsPlayingSound);
+        }
+    }
+
+    [Fact]
     public void GroundComboChainsTheSecondAttack()
     {
         using (TestLevel level = new TestLevel(Vector3.zero).Play())

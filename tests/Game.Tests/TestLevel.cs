@@ -17,6 +17,7 @@ public class TestLevel : IDisposable
     public Animator Animator;
     public PerseoEventHandler Events;
     public CameraController Camera;
+    public UIPhraseManager Phrases;
     public GameObject Fx;
 
     readonly MissionsProgresionData missions = MissionsManager.Instance.missionsData;
@@ -55,10 +56,19 @@ public class TestLevel : IDisposable
             Box("Ground", new Vector3(90f, -1f, 0f), new Vector3(220f, 2f, 4f));
             BuildHero(heroAt);
             GameObject view = new GameObject("Main Camera");
+            view.tag = "MainCamera";
             view.transform.position = heroAt + new Vector3(0f, 2f, -10f);
             view.AddComponent<Camera>();
             Camera = view.AddComponent<CameraController>();
             Camera.Target = Hero.transform;
+            Phrases = new GameObject("Phrases").AddComponent<UIPhraseManager>();
+            Phrases.PhraseTweens = new UITweener[3];
+            for (int i = 0; i < 3; i++)
+            {
+                Phrases.PhraseTweens[i] = Child(Phrases.transform, "Phrase" + (i + 1), Vector3.zero).gameObject.AddComponent<TweenScale>();
+                Phrases.PhraseTweens[i].enabled = false;
+                Phrases.PhraseTweens[i].gameObject.SetActive(false);
+            }
         };
         if (menu)
         {
