@@ -7,12 +7,6 @@ public class UIButton : MonoBehaviour
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     // A disabled button ignores clicks.
-    public bool isEnabled
-    {
-        get { return enabled; }
-        set { enabled = value; }
-    }
-
     void OnClick()
     {
         if (enabled) EventDelegate.Execute(onClick);
@@ -22,11 +16,8 @@ public class UIButton : MonoBehaviour
 // Only what the game reads; the game moves the selection itself.
 public class UIButtonKeys : MonoBehaviour
 {
-    public bool startsSelected;
     public UIButtonKeys selectOnUp;
     public UIButtonKeys selectOnDown;
-    public UIButtonKeys selectOnLeft;
-    public UIButtonKeys selectOnRight;
 }
 
 public class UIPlaySound : MonoBehaviour

@@ -26,17 +26,6 @@ public abstract class UITweener : MonoBehaviour
     bool mStarted;
     float mStartTime;
 
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Mathf.Clamp01(value); }
-    }
-
-    public bool isForward
-    {
-        get { return mForward; }
-    }
-
     public void Play()
     {
         Play(true);

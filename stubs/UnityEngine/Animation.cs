@@ -64,7 +64,6 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         [SerializeField] AnimationClip m_Clip;
-        [SerializeField] List<AnimationClip> m_Clips = new List<AnimationClip>();
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
         public AnimationClip clip
@@ -88,24 +87,11 @@ namespace UnityEngine
             get { return State(name); }
         }
 
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            clip.name = newName;
-            m_Clips.RemoveAll(c => c.name == newName);
-            m_Clips.Add(clip);
-            states.Remove(newName);
-        }
-
-        public int GetClipCount()
-        {
-            return m_Clips.Count;
-        }
-
         AnimationState State(string name)
         {
             AnimationState state;
             if (states.TryGetValue(name, out state)) return state;
-            AnimationClip found = m_Clip != null && m_Clip.name == name ? m_Clip : m_Clips.Find(c => c.name == name);
+            AnimationClip found = m_Clip != null && m_Clip.name == name ? m_Clip : null;
             if (found == null)
             {
                 found = new AnimationClip();
@@ -192,11 +178,6 @@ namespace UnityEngine
         public int nameHash { get; internal set; }
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
-
-        public bool IsName(string name)
-        {
-            return nameHash == Animator.StringToHash(name) || nameHash == Animator.StringToHash("Base Layer." + name);
-        }
     }
 
     public class Animator : Behaviour
@@ -211,7 +192,6 @@ namespace UnityEngine
         float transitionLeft;
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public Vector3 lookAtPosition { get; private set; }
         public float lookAtWeight { get; private set; }
 
@@ -240,9 +220,8 @@ namespace UnityEngine
         public void SetInteger(string name, int value) { ints[name] = value; }
         public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
 
-        // A trigger stays set until something resets it: no transition here consumes it.
+        // A trigger stays set: no transition here consumes it.
         public void SetTrigger(string name) { bools[name] = true; }
-        public void ResetTrigger(string name) { bools[name] = false; }
 
         public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
         public void SetLookAtWeight(float weight) { lookAtWeight = weight; }

@@ -38,10 +38,8 @@ namespace UnityEngine
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static bool isLoadingLevel { get { return false; } }
         public static string loadedLevelName { get { return s_LoadedLevelName; } }
         public static int loadedLevel { get { return s_LoadedLevel; } }
-        public static int levelCount { get { return Engine.sceneNames.Count; } }
 
         // Set when the game asked to quit; the host reads it.
         public static bool quitRequested { get; internal set; }
@@ -73,7 +71,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class Screen
@@ -85,15 +82,10 @@ namespace UnityEngine
 
         public static Resolution[] resolutions { get; internal set; } =
         {
-            new Resolution { width = 1024, height = 768, refreshRate = 60 },
-            new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+            new Resolution { width = 1024, height = 768 },
+            new Resolution { width = 1280, height = 720 },
+            new Resolution { width = 1920, height = 1080 }
         };
-
-        public static Resolution currentResolution
-        {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
-        }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

@@ -81,10 +81,6 @@ namespace UnityEngine
         {
             get { return m_IsDone ? 1f : 0f; }
         }
-
-        public int priority { get; set; }
-
-        public bool allowSceneActivation { get; set; }
     }
 
     // Reads local files only ("file://" URLs); there is no network here.

@@ -650,11 +650,6 @@ namespace UnityEngine
             invokes.RemoveAll(e => e.owner == owner && (method == null || e.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(e => e.owner == owner && e.method == method);
-        }
-
         static void RunInvokes()
         {
             foreach (InvokeEntry e in invokes.ToArray())
@@ -809,7 +804,6 @@ namespace UnityEngine
                 if (!go.destroyed && go.transform.m_Parent == null && !go.keepOnLoad) DestroyNow(go);
             Application.s_LoadedLevelName = level;
             Application.s_LoadedLevel = sceneNames.IndexOf(level);
-            Time.levelLoadTime = Time.time;
             Action build;
             if (level != null && scenes.TryGetValue(level, out build)) Construct(build);
             SendToAll("OnLevelWasLoaded", Application.s_LoadedLevel, true);

@@ -119,7 +119,7 @@ namespace UnityEngine
 
         public static void Touch(Vector2 position, TouchPhase phase)
         {
-            Input.touchList.Add(new Touch { fingerId = Input.touchList.Count, position = position, phase = phase, tapCount = 1 });
+            Input.touchList.Add(new Touch { position = position, phase = phase });
         }
 
         // GUILayout.Button with this text reports a click during the next frame.
@@ -144,12 +144,6 @@ namespace UnityEngine
         {
             get { return Application.systemLanguage; }
             set { Application.systemLanguage = value; }
-        }
-
-        public static void SetScreen(int width, int height)
-        {
-            Screen.width = width;
-            Screen.height = height;
         }
 
         public static bool QuitRequested

@@ -231,12 +231,6 @@ namespace UnityEngine
         {
             return Vector3.Dot(m_Normal, inPt) + m_Distance;
         }
-
-        // True on the side the normal points to.
-        public bool GetSide(Vector3 inPt)
-        {
-            return GetDistanceToPoint(inPt) > 0f;
-        }
     }
 
     public struct Ray

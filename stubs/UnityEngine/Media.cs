@@ -320,7 +320,6 @@ namespace UnityEngine
 
         public float duration { get { return m_Duration; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
         public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
         public float startSize { get { return m_StartSize; } set { m_StartSize = value; } }
         public ParticleSystemSimulationSpace simulationSpace { get { return m_SimulationSpace; } set { m_SimulationSpace = value; } }

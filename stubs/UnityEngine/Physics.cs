@@ -156,12 +156,6 @@ namespace UnityEngine
             set { m_Velocity = value; }
         }
 
-        public Vector3 angularVelocity
-        {
-            get { return m_AngularVelocity; }
-            set { m_AngularVelocity = value; }
-        }
-
         public bool isKinematic
         {
             get { return m_IsKinematic; }
@@ -172,12 +166,6 @@ namespace UnityEngine
         {
             get { return m_UseGravity; }
             set { m_UseGravity = value; }
-        }
-
-        public float mass
-        {
-            get { return m_Mass; }
-            set { m_Mass = value; }
         }
 
         public void AddForce(Vector3 force)

@@ -9,7 +9,6 @@ namespace UnityEngine
         internal const float FrameStep = 1f / 60f;
         static float s_TimeScale = 1f;
         internal static bool inFixedStep;
-        internal static float levelLoadTime;
 
         public static int frameCount { get; internal set; }
         public static float time { get; internal set; }
@@ -28,11 +27,6 @@ namespace UnityEngine
             set { s_TimeScale = value < 0f ? 0f : value; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return time - levelLoadTime; }
-        }
-
         internal static void BeginFrame()
         {
             frameCount++;
@@ -47,7 +41,6 @@ namespace UnityEngine
             time = 0f;
             unscaledDeltaTime = 0f;
             realtimeSinceStartup = 0f;
-            levelLoadTime = 0f;
             s_TimeScale = 1f;
             fixedDeltaTime = FrameStep;
             inFixedStep = false;
@@ -65,11 +58,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     // Keys and buttons the host presses become "down" in the next frame, "held" until released, and "up" in the
@@ -86,8 +76,6 @@ namespace UnityEngine
         public void Release(T key) { pendingUp.Add(key); }
         public bool Held(T key) { return held.Contains(key); }
         public bool Down(T key) { return down.Contains(key); }
-        public bool Up(T key) { return up.Contains(key); }
-        public bool AnyHeld { get { return held.Count > 0; } }
         public bool AnyDown { get { return down.Count > 0; } }
         public IEnumerable<T> DownNow { get { return down; } }
 
@@ -131,28 +119,15 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return Live && keys.Held(key); }
         public static bool GetKeyDown(KeyCode key) { return Live && keys.Down(key); }
-        public static bool GetKeyUp(KeyCode key) { return Live && keys.Up(key); }
         public static bool GetButton(string buttonName) { return Live && buttons.Held(buttonName); }
         public static bool GetButtonDown(string buttonName) { return Live && buttons.Down(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return Live && buttons.Up(buttonName); }
         public static bool GetMouseButton(int button) { return Live && mouseButtons.Held(button); }
         public static bool GetMouseButtonDown(int button) { return Live && mouseButtons.Down(button); }
-        public static bool GetMouseButtonUp(int button) { return Live && mouseButtons.Up(button); }
 
         public static float GetAxis(string axisName)
         {
             float value;
             return Live && axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            return GetAxis(axisName);
-        }
-
-        public static bool anyKey
-        {
-            get { return Live && (keys.AnyHeld || buttons.AnyHeld || mouseButtons.AnyHeld); }
         }
 
         public static bool anyKeyDown
@@ -173,11 +148,6 @@ namespace UnityEngine
         public static Touch[] touches
         {
             get { return Live ? touchList.ToArray() : new Touch[0]; }
-        }
-
-        public static Touch GetTouch(int index)
-        {
-            return touchList[index];
         }
 
         // Everything reads as released, and the axes as 0, for the rest of this frame.
