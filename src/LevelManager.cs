@@ -24,6 +24,9 @@ public class LevelManager : MonoBehaviour
     private CharController charController;
     private PegasusController pegasusController;
 
+    // The HUD medals' sprite names when a level first started; the HUD is on the menu root, which outlives the levels.
+    private static string[] startMedals;
+
     public LevelScore Score
     {
         get { return score; }
@@ -57,7 +60,8 @@ public class LevelManager : MonoBehaviour
 
     /// <summary>
     /// Starts the run: a fresh score for the level's vinyls, the level objects back to their start state, the
-    /// per-level mission counters cleared, and the player alive and armoured.
+    /// per-level mission counters cleared, the HUD medals as they were and their effects hidden, and the player alive
+    /// and armoured.
     /// </summary>
     public void PrepareStartLevel()
     {
@@ -82,6 +86,19 @@ public class LevelManager : MonoBehaviour
 
         GameManager.Instance.Armored = true;
         MissionsManager.Instance.ResetLevelMissionstatus();
+        if (GameManager.Instance.MenuManager)
+        {
+            MainMenuManager menu = GameManager.Instance.MenuManager;
+            if (startMedals == null)
+            {
+                startMedals = System.Array.ConvertAll(menu.InGameMedals, medal => medal.spriteName);
+            }
+            for (int i = 0; i < startMedals.Length; i++)
+            {
+                menu.InGameMedals[i].spriteName = startMedals[i];
+                menu.InGameMedalsFx[i].SetActive(false);
+            }
+        }
         if (GetCharController() != null)
         {
             GetCharController().PrepareStartLevel();

@@ -27,6 +27,7 @@ public class LevelTests
                 Pickup<CollectableConsumable>(level, 8f).consumableType = CollectableConsumable.ConsumableType.Magnet;
             });
             level.Play();
+            string idol = menu.InGameMedals[2].spriteName;
             Assert.Equal(3, level.Manager.Score.VinylsInLevel);
 
             Assert.True(TestLevel.RunUntil(() => level.Manager.Score.VinylsCollected == 2, 2f));
@@ -44,8 +45,14 @@ public class LevelTests
             Assert.True(TestLevel.RunUntil(() => level.HeroAt.x >= 9f, 2f));
             Assert.True(level.Manager.Score.PegasusFound);
             Assert.Equal("medalla-caballo", menu.InGameMedals[2].spriteName);
+            Assert.True(menu.InGameMedalsFx[2].activeSelf);
             Assert.Equal(magnets + 1, GameManager.Instance.C_MagnetLeft);
             Assert.Equal("03", menu.currentTotalVinyls.text);
+
+            // The next start shows the idol's medal as before it was found.
+            level.Manager.PrepareStartLevel();
+            Assert.Equal(idol, menu.InGameMedals[2].spriteName);
+            Assert.False(menu.InGameMedalsFx[2].activeSelf);
         }
         GameManager.Instance.VinylsCollected = total;
         GameManager.Instance.C_MagnetLeft = magnets;
@@ -78,9 +85,11 @@ public class LevelTests
             MainMenuManager menu = GameManager.Instance.MenuManager;
             EngineHost.Construct(() => Spikes(3f));
             level.Play();
+            string heart = menu.InGameMedals[0].spriteName;
             Assert.True(TestLevel.RunUntil(() => !GameManager.Instance.Armored, 2f));
             Assert.False(level.Manager.Score.Intact);
             Assert.Equal("medalla-corazon-black", menu.InGameMedals[0].spriteName);
+            Assert.True(menu.InGameMedalsFx[0].activeSelf);
             FlurryAgent.LoggedEvent hit = FlurryAgent.Instance.Events.Last();
             Assert.Equal("PLAYER HITTED", hit.Name);
             Assert.Equal("false", hit.Parameters["Killed"]);
@@ -101,6 +110,8 @@ public class LevelTests
             Assert.Same(level.Manager, GameManager.Instance.LevelManager);
             Assert.True(GameManager.Instance.Armored && level.Manager.Score.Intact && level.Manager.IsPlayerAlive());
             Assert.False(retry.gameObject.activeSelf);
+            Assert.Equal(heart, menu.InGameMedals[0].spriteName);
+            Assert.False(menu.InGameMedalsFx[0].activeSelf);
         }
     }
 
