@@ -425,8 +425,7 @@ public class CharController : MonoBehaviour
 
     public void GiveControl()
     {
-        // This condition is false only when both flags are set.
-        if (!this.dead || !this.onDeadAnimation)
+        if (!this.dead && !this.onDeadAnimation)
         {
             this.mHasControl = true;
             if ((transform.parent == null))

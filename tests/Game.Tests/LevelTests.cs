@@ -96,9 +96,14 @@ public class LevelTests
             Assert.True(level.Manager.IsPlayerAlive());
 
             EngineHost.RunSeconds(0.6f);
+            // The killing hit knocks him back into a wall, which gives a hit hero control back, but not a dying one.
+            EngineHost.Construct(() => TestLevel.Box("Wall", level.HeroAt + new Vector3(-2.5f, 5f, 0f), new Vector3(1f, 10f, 4f)));
             level.Hero.HitPlayer("Minion", level.HeroAt);
             Assert.False(level.Manager.IsPlayerAlive());
             Assert.Equal("true", FlurryAgent.Instance.Events.Last().Parameters["Killed"]);
+            level.Animator.CrossFade("Hit", 0.1f);
+            Assert.True(TestLevel.RunUntil(() => level.Physics.IsOnWall(), 1f));
+            Assert.False(level.Hero.HasControl());
 
             PauseWindow retry = (PauseWindow)menu.RetryPanel;
             Assert.True(TestLevel.RunUntil(() => retry.IsActive && !retry.tweens[0].enabled, 5f));
