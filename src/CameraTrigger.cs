@@ -211,11 +211,7 @@ public class CameraTrigger : MonoBehaviour
 
     private bool prevIsFixed;
 
-    /// <summary>
-    /// Never called by Unity, since the callback name is not Awake, so NewCamera stays enabled
-    /// unless disabled elsewhere.
-    /// </summary>
-    private void onAwake()
+    private void Awake()
     {
         NewCamera.enabled = false;
     }

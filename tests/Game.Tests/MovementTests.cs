@@ -266,15 +266,18 @@ public class MovementTests
     {
         using (TestLevel level = new TestLevel(Vector3.zero).Play())
         {
+            CameraTrigger trigger = null;
             EngineHost.Construct(() =>
             {
                 GameObject zone = TestLevel.Box("CameraZone", new Vector3(4f, 1f, 0f), new Vector3(1f, 2f, 2f), "Untagged", true);
-                CameraTrigger trigger = zone.AddComponent<CameraTrigger>();
+                trigger = zone.AddComponent<CameraTrigger>();
                 trigger.UseDefaultCamera = false;
                 trigger.Target = TestLevel.Child(zone.transform, "Target", Vector3.zero);
                 trigger.NewCamera = TestLevel.Child(zone.transform, "NewCamera", new Vector3(0f, 4f, -16f)).gameObject.AddComponent<Camera>();
                 trigger.NewCamera.fieldOfView = 30f;
             });
+            // The trigger's camera only holds the framing; the level camera alone shows the level.
+            Assert.False(trigger.NewCamera.enabled);
             Assert.True(TestLevel.RunUntil(() => level.Camera.GetFOV() == 30f, 2f));
             Assert.Equal(new Vector3(0f, 4f, -16f), level.Camera.GetDistanceToTarget());
 
