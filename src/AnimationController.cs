@@ -746,7 +746,7 @@ public class AnimationController : MonoBehaviour
 
         // Airborne direction changes flip the model right away, since no Turn clip plays there.
         if (!pPlayer.IsOnGround() ||
-            (pPlayer.IsOnGround() && currentBaseState.nameHash == attackingState && currentBaseState.nameHash == secondAttackState))
+            (pPlayer.IsOnGround() && (currentBaseState.nameHash == attackingState || currentBaseState.nameHash == secondAttackState)))
         {
 
             EndTurn();
@@ -762,7 +762,7 @@ public class AnimationController : MonoBehaviour
 
         turnLeft = false;
         if (!pPlayer.IsOnGround() ||
-            (pPlayer.IsOnGround() && currentBaseState.nameHash == attackingState && currentBaseState.nameHash == secondAttackState))
+            (pPlayer.IsOnGround() && (currentBaseState.nameHash == attackingState || currentBaseState.nameHash == secondAttackState)))
         {
 
             EndTurn();

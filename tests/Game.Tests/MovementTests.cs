@@ -258,6 +258,23 @@ public class MovementTests
             float turned = level.HeroAt.x;
             EngineHost.RunSeconds(1f);
             Assert.True(level.HeroAt.x < turned - 2f);
+
+            // The Turn clip turns the model on the ground; a turn while a ground attack blends out turns it at once.
+            Transform model = level.Anim.animatedPlayerModel;
+            level.Animator.CrossFade("Turn", 0.1f);
+            EngineHost.RunFrames(2);
+            Assert.True(model.localScale.z < 0f);
+            level.Animator.CrossFade("Running", 0.1f);
+            EngineHost.RunSeconds(0.3f);
+            EngineHost.Construct(() => TestLevel.Box("TurnBack", level.HeroAt + new Vector3(-1.5f, 1f, 0f), new Vector3(1f, 2f, 2f), "Untagged", true)
+                .AddComponent<ChangeDirection>().direction = ChangeDirection._direction.right);
+            level.Attack();
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(-1f, level.Hero.GetWalkDirection());
+            level.Animator.CrossFade("Running", 0.1f);
+            Assert.True(TestLevel.RunUntil(() => level.Hero.GetWalkDirection() > 0f, 0.2f));
+            EngineHost.Frame();
+            Assert.True(model.localScale.z > 0f);
         }
     }
 
