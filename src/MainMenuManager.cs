@@ -917,7 +917,7 @@ public class MainMenuManager : MonoBehaviour
 	public void LoadingLevelTweened()
 	{
 		// Called twice per load: the first call starts the async load, the second, after the
-		// screen tweens out, hands control to the character.
+		// screen tweens out, hands control to the character where the level has one.
 		if(pre_loading)
 		{
 			SelectLevelPanel.Hide();
@@ -937,7 +937,7 @@ public class MainMenuManager : MonoBehaviour
 		else
 		{
 			pre_loading=!pre_loading;
-			if(!pegasus)
+			if(!pegasus && cController != null)
 				cController.GiveControl();
 		}
 	}

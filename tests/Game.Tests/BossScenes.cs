@@ -353,9 +353,7 @@ public static class BossScenes
         MainMenuManager menu = TestScenes.ToMap(reign);
         EngineHost.TapButton("A");
         RunUntil(() => Application.loadedLevelName == scene && !menu.LoadingLevelPanel.gameObject.activeSelf);
-        // The loading window's end gives control to the level's character; the grunt's level has none.
-        Assert.All(EngineHost.Errors, e => Assert.Contains("MainMenuManager.LoadingLevelTweened", e.StackTrace));
-        EngineHost.Errors.Clear();
+        Assert.Empty(EngineHost.Errors);
         return menu;
     }
 

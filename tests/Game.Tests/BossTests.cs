@@ -123,6 +123,14 @@ public class BossTests : IDisposable
         Assert.True(menu.RetryPanel.IsActive);
         Assert.False(menu.EndLevelOuendanPanel.gameObject.activeSelf);
         Assert.False(GameManager.Instance.GetLevelScore(1, 14).Completed);
+
+        // Retry loads the fight again through the loading window.
+        PauseWindow retry = (PauseWindow)menu.RetryPanel;
+        BossScenes.RunUntil(() => !retry.tweens[0].enabled);
+        retry.TryRetry();
+        BossScenes.RunUntil(() => menu.LoadingLevelPanel.gameObject.activeSelf);
+        BossScenes.RunUntil(() => !menu.LoadingLevelPanel.gameObject.activeSelf);
+        Assert.NotSame(grunt, UnityEngine.Object.FindObjectOfType(typeof(GruntController)));
         Assert.Empty(EngineHost.Errors);
     }
 
