@@ -395,10 +395,11 @@ public class TitanGameplayManager : MonoBehaviour {
 				break;
 				case Titan_Gameplay_State.PrepareEnd:
 					showGUI = true;
-					// The no-miss mission is only granted when the player, not the titan, filled
-					// the meter.
+					// The level is completed, and the no-miss mission granted, only when the
+					// player, not the titan, filled the meter.
 					if(perseus_funkometer_points >= total_funkometer_points)
 					{
+						lvl.Score.Completed = true;
 						Debug.Log("MISSED: " + total_missed_totuches);
 						if(total_missed_totuches == 0)
 						{
@@ -409,7 +410,6 @@ public class TitanGameplayManager : MonoBehaviour {
 					Camara.transform.position = Vector3.zero;
 					Camara.transform.rotation = Quaternion.identity;	
 					
-					lvl.Score.Completed = true;
 					// The state moves to End right after, so the end-of-level calls run only once.
 					lvl.PrepareEndLevel();
 				

@@ -139,8 +139,8 @@ public class BossTests : IDisposable
         return piece.ExternalSphere.activeInHierarchy && piece.ExternalSphere.renderer.enabled;
     }
 
-    [Fact]
-    public void TouchBattleTitanPlaysItsPiecesThenPerseoTouchesHisLitPiecesUntilTheMeterIsFull()
+    // The older touch battle on reign 1's Titan level, two frames in.
+    static TitanGameplayManager TouchBattle()
     {
         GameWorld.Fresh();
         GameManager game = GameManager.Instance;
@@ -149,8 +149,32 @@ public class BossTests : IDisposable
         TestScenes.FreshProgress();
         TitanGameplayManager battle = null;
         EngineHost.Construct(() => battle = BossScenes.TouchBattle());
-        TitanTouch[] pieces = battle.Tablero.GetComponentsInChildren<TitanTouch>(true);
         EngineHost.RunFrames(2);
+        return battle;
+    }
+
+    [Fact]
+    public void TouchBattleTitanPlaysItsPiecesThenPerseoTouchesHisLitPiecesUntilTheMeterIsFull()
+    {
+        // Perseo picks HARD on each of his turns but never touches: the Titan fills its meter, and the level is lost.
+        TitanGameplayManager lost = TouchBattle();
+        while (lost.titan_funkometer_points < lost.total_funkometer_points)
+        {
+            BossScenes.RunUntil(() => EngineHost.GuiText.Contains("HARD") || lost.titan_funkometer_points >= lost.total_funkometer_points);
+            if (EngineHost.GuiText.Contains("HARD"))
+            {
+                EngineHost.ClickGui("HARD");
+                EngineHost.Frame();
+            }
+        }
+        EngineHost.RunFrames(2);
+        Assert.True(lost.perseus_funkometer_points < lost.total_funkometer_points);
+        Assert.True(GameManager.Instance.LevelManager.EndLevel);
+        Assert.False(GameManager.Instance.GetLevelScore(1, 15).Completed);
+
+        TitanGameplayManager battle = TouchBattle();
+        GameManager game = GameManager.Instance;
+        TitanTouch[] pieces = battle.Tablero.GetComponentsInChildren<TitanTouch>(true);
 
         // The Titan's turn: it picks a difficulty and its pieces light unseen, one after the other, scoring for it.
         Assert.Equal(GameManager.LevelType.TitanBattle, game.LevelManager.CurrentLevelType);
