@@ -271,16 +271,17 @@ public class PegasusController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Any collision kills the mount. Repeated contacts each start Die again, which repeats the
-	/// mission count and the explosion.
+	/// Any collision kills the mount; contacts after its death are ignored.
 	/// </summary>
 	void OnCollisionEnter (Collision other) {
-		StartCoroutine(Die());
+		if(!playerDead)
+			StartCoroutine(Die());
 	}
 	
 	public void KillPegasus() {
 		Debug.Log("kill");
-		StartCoroutine(Die());
+		if(!playerDead)
+			StartCoroutine(Die());
 	}
 
 	/// <summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 /// with its rigidbody, box, sounds, launcher, "Pegaso" model and rockets; the camera with pegasus_camera_limit; the
 /// "Emiters"; and the TramoManager with two segment prefabs. Segment A: floor, marker "1" (its emitter fires above
 /// the flight line) and a vinyl at x 9, y 1. Segment B: floor, marker "2" (its emitter fires at the flight line)
-/// and a column.
+/// and a column built of a front and a back half, both of which a crash touches.
 /// </summary>
 public static class PegasusScene
 {
@@ -76,7 +76,9 @@ public static class PegasusScene
         Box(launch, new Vector3(0.5f, 20f, 10f), true);
         if (vinylAt == null)
         {
-            Box(Child(tramo, "Column", new Vector3(5f, 0f, 0f)), new Vector3(1f, 40f, 10f), false);
+            GameObject column = Child(tramo, "Column", new Vector3(5f, 0f, 0f));
+            Box(Child(column, "Front", new Vector3(0f, 0f, -2.5f)), new Vector3(1f, 40f, 5f), false);
+            Box(Child(column, "Back", new Vector3(0f, 0f, 2.5f)), new Vector3(1f, 40f, 5f), false);
             return tramo;
         }
         GameObject holder = Child(tramo, "Vinyl", vinylAt.Value);
