@@ -27,6 +27,7 @@ public class TapButton : MonoBehaviour
 	
 	public float sphereScale;
 	private bool startToHold;
+	private bool padHold;
 	
 	public bool Fast;
 	
@@ -161,6 +162,7 @@ private Animator animator;
 		IamDead = false;
 		
 		startToHold = false;
+		padHold = false;
 		
 		sphereSprite.enabled = true;
 		
@@ -279,11 +281,12 @@ private Animator animator;
 				if(holdedState != 1 && ( (InputVELDANIA.GetButtonDown(boton.ToString())) || (InputVELDANIA.GetKeyDown(arrowKey))))
 				{
 					OnPress(true);
+					padHold = true;
 				}
 				
-				// GetButtonDown is true only on the press frame, so this releases on nearly every
-				// frame while holding unless Fast is set.
-				if(holdedState == 1 && ( (!InputVELDANIA.GetButtonDown(boton.ToString())) && (!InputVELDANIA.GetKeyDown(arrowKey))))
+				// A hold the pad or keyboard started ends when neither its button nor its arrow key is
+				// held; a touch hold ends with NGUI's OnPress(false).
+				if(holdedState == 1 && padHold && ( (!InputVELDANIA.GetButton(boton.ToString())) && (!Input.GetKey(arrowKey))))
 				{
 					OnPress(false);
 				}

@@ -6,7 +6,7 @@ using Xunit;
 /// <summary>
 /// The boss scenes' objects, as the scenes hold them: the rhythm HUD (OuendanManager, its score window and its
 /// buttons), "GRUNT", a Titan fight and the older touch battle; and a player's way to them and through the rhythm
-/// game. Each sequence has five buttons, one a beat, pressed with A, B, X, Y, A.
+/// game. Each sequence has five buttons, one a beat, pressed with A, B, X, Y, A; the last one is held.
 /// </summary>
 public static class BossScenes
 {
@@ -113,7 +113,7 @@ public static class BossScenes
         return m;
     }
 
-    // Keyboard and pad buttons score on the press: Fast.
+    // The first four score on the press (Fast); the last one scores once held for its beats.
     static TapButton[] Sequence(OuendanManager m, Transform parent, string name)
     {
         TapButton[] sequence = new TapButton[Keys.Length];
@@ -123,7 +123,7 @@ public static class BossScenes
             b.gameObject.AddComponent<Animator>();
             b.manager = m;
             b.boton = Keys[i];
-            b.Fast = true;
+            b.Fast = i < Keys.Length - 1;
             b.sphereSprite = Node<UISprite>("Sphere", b.transform);
             b.buttonSprite = Node<UISprite>("Button", b.transform);
             b.borderSprite = Node<UISprite>("Border", b.transform);
@@ -359,22 +359,36 @@ public static class BossScenes
 
     /// <summary>
     /// Waits for the button to show on its beat, then presses it: its pad button, its arrow key, or a touch on it.
+    /// A button that is not Fast is held until it scores and goes; NGUI sends no release to a hidden button.
     /// </summary>
     public static void Hit(TapButton button, int way = 0)
     {
         RunUntil(() => button.gameObject.activeSelf);
+        KeyCode key = Arrows[(int)button.boton - 1];
         if (way == 1)
         {
-            EngineHost.TapKey(Arrows[(int)button.boton - 1]);
+            EngineHost.PressKey(key);
         }
         else if (way == 2)
         {
             button.transform.Find("Touch").SendMessage("OnPress", true);
-            EngineHost.Frame();
         }
         else
         {
-            EngineHost.TapButton(button.boton.ToString());
+            EngineHost.PressButton(button.boton.ToString());
+        }
+        EngineHost.Frame();
+        if (!button.Fast)
+        {
+            RunUntil(() => !button.gameObject.activeSelf);
+        }
+        if (way == 1)
+        {
+            EngineHost.ReleaseKey(key);
+        }
+        else if (way == 0)
+        {
+            EngineHost.ReleaseButton(button.boton.ToString());
         }
         EngineHost.Frame();
     }

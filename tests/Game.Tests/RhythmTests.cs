@@ -39,7 +39,8 @@ public class RhythmTests : IDisposable
         OuendanManager m = Started(out Subscriber subscriber);
         Assert.Same(GameManager.Instance.MenuManager.transform.parent, m.transform.parent);
 
-        // Pad buttons, arrow keys and touches all hit; each button shows on its own tick, the next ones wait.
+        // Pad buttons, arrow keys and touches all hit, and the last, held on its arrow key, scores; each button shows
+        // on its own tick, the next ones wait.
         TapButton[] buttons = m.ouendanButtonsP1;
         for (int i = 0; i < buttons.Length; i++)
         {
@@ -63,7 +64,11 @@ public class RhythmTests : IDisposable
         OuendanManager m = Started(out Subscriber subscriber);
         BossScenes.Play(m.ouendanButtonsP1);
         m.ActivatePerseo2();
-        BossScenes.Play(m.ouendanButtonsP2);
+        // The second by touch: the held one scores too.
+        foreach (TapButton button in m.ouendanButtonsP2)
+        {
+            BossScenes.Hit(button, 2);
+        }
         Assert.Equal(100f, m.GetPerseoScore());
         Assert.True(OuendanManager.SequencePerfet);
 
@@ -75,11 +80,23 @@ public class RhythmTests : IDisposable
         Assert.Equal(98f, m.GetPerseoScore());
         BossScenes.RunUntil(() => !third[0].gameObject.activeSelf);
         Assert.Equal(97f, m.GetPerseoScore());
-        foreach (TapButton button in third.Skip(1))
+        foreach (TapButton button in third.Skip(1).Take(3))
         {
             BossScenes.Hit(button);
         }
         Assert.Equal(98f, m.GetPerseoScore());
+
+        // The held one, let go by touch before its beats are up, costs a point.
+        TapButton held = third[4];
+        BossScenes.RunUntil(() => held.gameObject.activeSelf);
+        Transform touch = held.transform.Find("Touch");
+        touch.SendMessage("OnPress", true);
+        EngineHost.RunSeconds(0.5f);
+        Assert.True(held.gameObject.activeSelf);
+        touch.SendMessage("OnPress", false);
+        EngineHost.RunFrames(2);
+        Assert.False(held.gameObject.activeSelf);
+        Assert.Equal(97f, m.GetPerseoScore());
         Assert.False(OuendanManager.SequencePerfet);
         Assert.Equal(3, subscriber.finished);
     }
