@@ -338,10 +338,9 @@ public class MissionsManager
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword)
             {
-                // The weapon's enum name is compared as a string with each mission's ID_Armor. A
-                // match on any of the three missions counts, not only the sword mission.
+                // The weapon's enum name is compared as a string with the sword mission's ID_Armor.
                 string text = GameManager.Instance.CurrentWeapon.ToString();
-                if (missionsData.missionPack.Mission1.ID_Armor == text || missionsData.missionPack.Mission2.ID_Armor == text || missionsData.missionPack.Mission3.ID_Armor == text)
+                if ((missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword && missionsData.missionPack.Mission1.ID_Armor == text) || (missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword && missionsData.missionPack.Mission2.ID_Armor == text) || (missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword && missionsData.missionPack.Mission3.ID_Armor == text))
                 {
                     missionsData.total_wimpies_for_mission_with_weapon++;
                     CheckMissionStatus(true);

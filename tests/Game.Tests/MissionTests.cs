@@ -243,6 +243,20 @@ public class MissionTests
             Assert.Equal(4, missions.missionsData.total_jumps_for_mission);
             Assert.Equal(0f, Current(1).progress_mission);
         }
+        // Pack 8 asks for 10 kills with the Cardboard sword; its other two missions carry the Standard armour.
+        using (new KeptProgress(3, 0, 7))
+        {
+            MissionsManager missions = MissionsManager.Instance;
+            Assert.Equal("Cardboard", Current(0).ID_Armor);
+            GameManager.Instance.CurrentWeapon = WeaponTypes.Standard;
+            missions.Setter_Beat_X_minions_with_your_Y_sword();
+            Assert.Equal(0, missions.missionsData.total_wimpies_for_mission_with_weapon);
+
+            GameManager.Instance.CurrentWeapon = WeaponTypes.Cardboard;
+            missions.Setter_Beat_X_minions_with_your_Y_sword();
+            Assert.Equal(1, missions.missionsData.total_wimpies_for_mission_with_weapon);
+            Assert.Equal(0.1f, Current(0).progress_mission, 3);
+        }
     }
 
     [Fact]
