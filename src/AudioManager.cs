@@ -13,6 +13,7 @@ public class AudioManager : MonoBehaviour
 
     GameObject Fx;
     Dictionary<FxEmitter, GameObject> loopingFX;
+    Dictionary<GameObject, float> loopVolumes;
 
     bool fadeIn;
     bool fadeOut;
@@ -38,6 +39,7 @@ public class AudioManager : MonoBehaviour
         Fx.transform.position = new Vector3(0, 0, 0);
         Fx.transform.parent = gameObject.transform;
         loopingFX = new Dictionary<FxEmitter, GameObject>();
+        loopVolumes = new Dictionary<GameObject, float>();
     }
 
     void Update()
@@ -244,6 +246,7 @@ public class AudioManager : MonoBehaviour
                 {
                     AS.Play();
                     loopingFX.Add(emitter, go);
+                    loopVolumes.Add(go, volume);
                 }
                 else
                 {
@@ -316,7 +319,7 @@ public class AudioManager : MonoBehaviour
     {
 
         // Nothing resumes outside play mode, while a loading panel is shown, or with FX turned
-        // off. Resumed loops get volume 1 rather than their sound's volume × fxVolume.
+        // off. Resumed loops get their sound's volume × fxVolume again.
         if (!Application.isPlaying ||
         (GameManager.Instance.MenuManager && (GameManager.Instance.MenuManager.LoadingLevelPanel.IsActive ||GameManager.Instance.MenuManager.LoadingWorldPanelDefault.IsActive)) ||!GameManager.Instance.FxOn )
         {
@@ -328,7 +331,7 @@ public class AudioManager : MonoBehaviour
         {
             if (emitter)
             {
-                emitter.audio.volume = 1;
+                emitter.audio.volume = loopVolumes[emitter] * fxVolume;
             }
         }
     }
@@ -356,6 +359,7 @@ public class AudioManager : MonoBehaviour
             // The entry is removed even when its object has already been destroyed, so the emitter
             // can loop again.
             loopingFX.Remove(emitter);
+            loopVolumes.Remove(emitterLoop);
         }
     }
 

@@ -28,7 +28,7 @@ public class AudioTests
         GameWorld.Fresh();
         AudioManager audio = GameManager.Instance.AudioManager;
         Assert.Same(audio, GameObject.Find("Audio Manager").GetComponent<AudioManager>());
-        FxEmitter emitter = Emitter("Door", Sound("Open", 0.5f, false, 0.8f), Sound("Hum", 2f, true), Sound("Buzz", 1f, true));
+        FxEmitter emitter = Emitter("Door", Sound("Open", 0.5f, false, 0.8f), Sound("Hum", 2f, true, 0.6f), Sound("Buzz", 1f, true));
 
         AudioSource open = audio.PlayFX(emitter, "Open");
         AudioSource hum = audio.PlayFX(emitter, "Hum");
@@ -50,7 +50,7 @@ public class AudioTests
         audio.PauseSounds();
         Assert.Equal(0f, hum.volume);
         audio.ResumeSounds();
-        Assert.Equal(1f, hum.volume);
+        Assert.Equal(0.6f, hum.volume);
 
         audio.StopFX(emitter, "Hum", true);
         EngineHost.Frame();
