@@ -546,10 +546,9 @@ public class GameManager
     {
         currentLevel = _level;
         currentReign = _reign;
+        actual_reign = _reign;
 
-        // Level 0 or below goes to the reign's town, and level 14 goes to the reign's titan fight;
-        // both use actual_reign, which is not updated on these paths, so the town or titan is the
-        // one of the last loaded regular level.
+        // Level 0 or below goes to the reign's town, and level 14 goes to the reign's titan fight.
         if (_level <= 0) LoadTown();
         else if (_level == 14) LoadTitan();
         else
@@ -558,7 +557,6 @@ public class GameManager
             // name set passes a null scene name on.
             string newLevel = level_name_list[_reign - 1, _level - 1];
             actual_level = _level;
-            actual_reign = _reign;
             LoadLevel(newLevel);
         }
     }
@@ -567,6 +565,7 @@ public class GameManager
     {
         currentLevel = _level;
         currentReign = _reign;
+        actual_reign = _reign;
         AsyncOperation unloadAssets = Resources.UnloadUnusedAssets();
 
         // This overload checks 16 for the titan, unlike the 14 used by LoadLevel. Town and titan
@@ -580,7 +579,6 @@ public class GameManager
         {
             string newLevel = level_name_list[_reign - 1, _level - 1];
             actual_level = _level;
-            actual_reign = _reign;
             return LoadLevelAsync(newLevel);
         }
         return null;

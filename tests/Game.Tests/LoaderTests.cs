@@ -69,15 +69,18 @@ public class LoaderTests
     }
 
     [Fact]
-    public void LevelFourteenLoadsTheTitanAndLevelZeroTheTownOfTheLastRegularLevelsReign()
+    public void LevelFourteenLoadsTheTitanAndLevelZeroTheTownOfTheReignAsked()
     {
         GameWorld.Fresh();
         RegisterLoadingScreen();
         GameManager game = GameManager.Instance;
 
         Assert.Equal("R2L3", SceneLoadedBy(() => game.LoadLevel(2, 3)));
-        Assert.Equal("Titan2Pitbull", SceneLoadedBy(() => game.LoadLevel(3, 14)));
-        Assert.Equal("Town2", SceneLoadedBy(() => game.LoadLevel(1, 0)));
+        Assert.Equal("Titan3Rocker", SceneLoadedBy(() => game.LoadLevel(3, 14)));
+        Assert.Equal("Town1", SceneLoadedBy(() => game.LoadLevel(1, 0)));
+        // The async overload takes 16 for the titan.
+        Assert.Equal("Titan3Rocker", SceneLoadedBy(() => game.LoadLevelAsync(3, 16)));
+        Assert.Equal("Town1", SceneLoadedBy(() => game.LoadLevelAsync(1, 0)));
         Assert.Equal("Titan1Gaga", SceneLoadedBy(() => { game.actual_reign = 1; game.LoadTitan(); }));
         Assert.Equal("Town3", SceneLoadedBy(() => { game.actual_reign = 3; game.LoadTown(); }));
         PutBackCurrentLevel();
