@@ -1159,6 +1159,7 @@ public class MainMenuManager : MonoBehaviour
 
 		HideWeaponPupUp();
 		
+		GameManager.Instance.retry = true;
 		PlaySelectedLevel ();
 	}
 

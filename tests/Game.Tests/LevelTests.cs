@@ -95,8 +95,10 @@ public class LevelTests
             Assert.True(TestLevel.RunUntil(() => retry.IsActive && !retry.tweens[0].enabled, 5f));
             Assert.True(level.Hero.IsDead());
             LevelManager first = level.Manager;
+            int events = FlurryAgent.Instance.Events.Count;
             retry.TryRetry();
             Assert.True(TestLevel.RunUntil(() => menu.InGamePanel.IsActive, 3f));
+            Assert.Equal("True", FlurryAgent.Instance.Events.Skip(events).Single(e => e.Name == "LEVEL LOAD").Parameters["Retry"]);
             Assert.NotSame(first, level.Manager);
             Assert.Same(level.Manager, GameManager.Instance.LevelManager);
             Assert.True(GameManager.Instance.Armored && level.Manager.Score.Intact && level.Manager.IsPlayerAlive());

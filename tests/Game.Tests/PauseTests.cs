@@ -51,9 +51,11 @@ public class PauseTests
         EngineHost.RunSeconds(0.5f);
         Assert.True(pause.RetryButton.gameObject.activeSelf);
 
+        int events = FlurryAgent.Instance.Events.Count;
         pause.RetryButton.SendMessage("OnClick");
         EngineHost.RunSeconds(1f);
         Assert.Equal("R1L1", Application.loadedLevelName);
+        Assert.Equal("True", FlurryAgent.Instance.Events.Skip(events).Single(e => e.Name == "LEVEL LOAD").Parameters["Retry"]);
         Assert.True(first == null);
         Assert.NotNull(menu.levelManager);
         Assert.True(menu.InGamePanel.IsActive);
