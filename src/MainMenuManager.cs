@@ -1274,5 +1274,11 @@ public class MainMenuManager : MonoBehaviour
 				ShowPauseIfPossible = false;
 			}
 		}
+		GameManager.Instance.flurryManager.OnApplicationFocus(focusStatus);
+	}
+
+	void OnApplicationQuit()
+	{
+		GameManager.Instance.flurryManager.OnApplicationQuit();
 	}
 }

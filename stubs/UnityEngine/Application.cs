@@ -61,8 +61,10 @@ namespace UnityEngine
             return Engine.RequestLoadAsync(levelName);
         }
 
+        // As in Unity, the active behaviours get OnApplicationQuit once, before the host ends the run.
         public static void Quit()
         {
+            if (!quitRequested) Engine.SendToAll("OnApplicationQuit", null, false);
             quitRequested = true;
         }
     }

@@ -81,12 +81,17 @@ public class MenuTests
         int vinyls = GameManager.Instance.VinylsCollected;
         EngineHost.TapKey(KeyCode.Escape);
         GameManager.Instance.VinylsCollected = vinyls + 5;
+        Assert.True(FlurryAgent.Instance.SessionOpen);
         reign.DefaultExitButton.SendMessage("OnClick");
         Assert.True(EngineHost.QuitRequested);
+        Assert.False(FlurryAgent.Instance.SessionOpen);
         GameManager.Instance.VinylsCollected = vinyls;
         PlayerProgression.LoadData();
         Assert.Equal(vinyls + 5, GameManager.Instance.VinylsCollected);
         GameManager.Instance.VinylsCollected = vinyls;
         GameManager.Instance.SaveGame();
+        // The tests play on after the quit: the focus starts the session again.
+        EngineHost.Focus(true);
+        Assert.True(FlurryAgent.Instance.SessionOpen);
     }
 }

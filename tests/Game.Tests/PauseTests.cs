@@ -24,6 +24,10 @@ public class PauseTests
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(0f, loop.volume);
             Assert.Equal("Game Paused", FlurryAgent.Instance.Events[events].Name);
+            // Losing the focus ends the analytics session; getting it back starts one and leaves the game paused.
+            Assert.Equal(resume != "Start", FlurryAgent.Instance.SessionOpen);
+            if (resume == "Start") EngineHost.Focus(true);
+            Assert.True(FlurryAgent.Instance.SessionOpen);
             float time = Time.time;
             EngineHost.RunSeconds(0.5f);
             Assert.Equal(time, Time.time);
