@@ -176,6 +176,8 @@ public class PegasusTests
         RunUntil(() => menu.PausePanel.IsActive, 1f);
         Assert.False(((PauseWindow)menu.PausePanel).RetryButton.gameObject.activeSelf);
         Assert.True(((PauseWindow)menu.PausePanel).ResumeButton.gameObject.activeSelf);
+        // The focus comes back, and with it the analytics session.
+        EngineHost.Focus(true);
     }
 
     [Fact]
