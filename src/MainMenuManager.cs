@@ -1159,6 +1159,7 @@ public class MainMenuManager : MonoBehaviour
 
 		HideWeaponPupUp();
 		
+		GameManager.Instance.retry = true;
 		PlaySelectedLevel ();
 	}
 
@@ -1273,5 +1274,11 @@ public class MainMenuManager : MonoBehaviour
 				ShowPauseIfPossible = false;
 			}
 		}
+		GameManager.Instance.flurryManager.OnApplicationFocus(focusStatus);
+	}
+
+	void OnApplicationQuit()
+	{
+		GameManager.Instance.flurryManager.OnApplicationQuit();
 	}
 }

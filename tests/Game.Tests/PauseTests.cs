@@ -24,6 +24,10 @@ public class PauseTests
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(0f, loop.volume);
             Assert.Equal("Game Paused", FlurryAgent.Instance.Events[events].Name);
+            // Losing the focus ends the analytics session; getting it back starts one and leaves the game paused.
+            Assert.Equal(resume != "Start", FlurryAgent.Instance.SessionOpen);
+            if (resume == "Start") EngineHost.Focus(true);
+            Assert.True(FlurryAgent.Instance.SessionOpen);
             float time = Time.time;
             EngineHost.RunSeconds(0.5f);
             Assert.Equal(time, Time.time);
@@ -51,9 +55,11 @@ public class PauseTests
         EngineHost.RunSeconds(0.5f);
         Assert.True(pause.RetryButton.gameObject.activeSelf);
 
+        int events = FlurryAgent.Instance.Events.Count;
         pause.RetryButton.SendMessage("OnClick");
         EngineHost.RunSeconds(1f);
         Assert.Equal("R1L1", Application.loadedLevelName);
+        Assert.Equal("True", FlurryAgent.Instance.Events.Skip(events).Single(e => e.Name == "LEVEL LOAD").Parameters["Retry"]);
         Assert.True(first == null);
         Assert.NotNull(menu.levelManager);
         Assert.True(menu.InGamePanel.IsActive);
