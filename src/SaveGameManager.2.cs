@@ -167,6 +167,7 @@ public class PlayerProgression
                 dataInstance.missions = saveData.missions;
                 dataInstance.FxOn = saveData.FxOn;
                 dataInstance.MusicOn = saveData.MusicOn;
+                dataInstance.CurrentLanguaje = (Languajes)saveData.CurrentLanguaje;
                 dataInstance.JumpKey = saveData.JumpKey;
                 dataInstance.AttackKey = saveData.AttackKey;
                 dataInstance.CurrentReign = saveData.CurrentReign;

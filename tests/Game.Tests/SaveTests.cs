@@ -19,6 +19,7 @@ public class SaveTests
             game.VinylsCollected = 77;
             game.HeroLevel = 4;
             game.PegasusRecordForce = 321;
+            game.CurrentLanguaje = Languajes.French;
             game.GetLevelScore(2, 3).Completed = true;
             MissionsManager.Instance.missionsData.total_jumps_for_mission = 9;
             MissionsManager.Instance.missionsData.total_pegasus_for_mission = 2;
@@ -35,6 +36,7 @@ public class SaveTests
             Assert.Equal(77, game.VinylsCollected);
             Assert.Equal(4, game.HeroLevel);
             Assert.Equal(321, game.PegasusRecord);
+            Assert.Equal(Languajes.French, game.CurrentLanguaje);
             Assert.True(game.GetLevelScore(2, 3).Completed);
             Assert.Equal(9, MissionsManager.Instance.missionsData.total_jumps_for_mission);
             Assert.Equal(2, MissionsManager.Instance.missionsData.total_pegasus_for_mission);
