@@ -166,6 +166,7 @@ public class MainMenuManager : MonoBehaviour
 	public void StartGame ()
 	{
 		AUDIO.SetActive(true);
+		GameManager.Instance.UpdateAudioSettings(false);
 		splashBackground.SetActive(true);
 		cameraIntroanimation.Play();
 		tweenfadeinicial.enabled = true;

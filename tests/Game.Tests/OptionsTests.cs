@@ -46,6 +46,13 @@ public class OptionsTests
             Assert.False(saved.FxOn);
             Assert.Equal(Languajes.English, (Languajes)saved.CurrentLanguaje);
             Assert.Empty(EngineHost.Errors);
+
+            // The next start loads the save: the menu music stays off once its playlists are switched on.
+            GameWorld.Fresh();
+            PlayerProgression.LoadData();
+            TestScenes.Boot();
+            Assert.Equal(0f, MasterAudio.Instance.masterPlaylistVolume);
+            Assert.All(Object.FindObjectsOfType<PlaylistController>(), p => Assert.Equal(0f, p.PlaylistVolume));
         });
     }
 
