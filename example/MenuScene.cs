@@ -93,6 +93,8 @@ public static class MenuScene
         pauseOuendan.Options = Options(pauseOuendan.transform);
         pauseOuendan.OuendanMode = true;
         retry.IsRetryPanel = true;
+        // The retry panel offers no resume: up from Retry goes nowhere.
+        retry.RetryButton.selectOnUp = null;
         menu.PausePanel = pause;
         menu.PausePanelOuendan = pauseOuendan;
         menu.RetryPanel = retry;
@@ -202,6 +204,8 @@ public static class MenuScene
             reign.Locks[i] = world.lockAnimation;
         }
         reign.DefaultButton = reign.ButtonKeys[0];
+        // The islands lie in a row: left and right move between them.
+        Link(true, reign.ButtonKeys);
 
         // The exit prompt: it fades and slides in; "Yes" saves and quits, "No" closes it.
         reign.ExitConfirmation = Child(reign.transform, "ExitConfirmation", false);
@@ -209,7 +213,8 @@ public static class MenuScene
         Transform box = Tween<TweenPosition>(reign.ExitConfirmation.transform, "Box").transform;
         Label(box, "Question", "EXIT GAME?");
         reign.DefaultExitButton = Button(box, "Yes", reign, "CloseGame", "YES");
-        Button(box, "No", reign, "HideConfirmationBox", "NO");
+        GameObject no = Button(box, "No", reign, "HideConfirmationBox", "NO");
+        Link(true, reign.DefaultExitButton.AddComponent<UIButtonKeys>(), no.AddComponent<UIButtonKeys>());
 
         reign.Options = Options(reign.transform);
         reign.Blocker = Child(reign.transform, "Blocker", false);
@@ -235,6 +240,10 @@ public static class MenuScene
         options.FullScreenButton = Button(panel, "FullScreenButton", options, "ToggleFullScreen");
         options.FullScreenLabel = Label(options.FullScreenButton.transform, "FullScreenLabel");
         options.CreditsButton = Button(panel, "CreditsButton", options, "ShowCredits", "CREDITS");
+        // The pad moves down the rows that change with left and right; the language row, which the window hides, is
+        // left out.
+        Link(false, options.MusicButton.AddComponent<UIButtonKeys>(), options.FxButton.AddComponent<UIButtonKeys>(),
+            options.ResolutionButton.AddComponent<UIButtonKeys>(), options.FullScreenButton.AddComponent<UIButtonKeys>());
         options.CreditsPanel = Child(options.transform, "CreditsPanel", false);
         options.CreditsList = Tween<TweenPosition>(options.CreditsPanel.transform, "CreditsList");
 
@@ -259,6 +268,7 @@ public static class MenuScene
         pause.ResumeButton = Button(pause.transform, "ResumeButton", pause, "TryResume", "RESUME").AddComponent<UIButtonKeys>();
         pause.RetryButton = Button(pause.transform, "RetryButton", pause, "TryRetry", "RETRY").AddComponent<UIButtonKeys>();
         pause.ExitButton = Button(pause.transform, "ExitButton", pause, "TryExit", "EXIT").AddComponent<UIButtonKeys>();
+        Link(false, pause.ResumeButton, pause.RetryButton, pause.ExitButton);
     }
 
     static SelectLevelWindow SelectLevel(Transform root, MainMenuManager menu)
@@ -391,6 +401,24 @@ public static class MenuScene
     }
 
     // ---- helpers ----
+
+    // Links each button's keys to the next one's, down the list or across it, and back, as the inspector sets them.
+    static void Link(bool across, params UIButtonKeys[] keys)
+    {
+        for (int i = 1; i < keys.Length; i++)
+        {
+            if (across)
+            {
+                keys[i - 1].selectOnRight = keys[i];
+                keys[i].selectOnLeft = keys[i - 1];
+            }
+            else
+            {
+                keys[i - 1].selectOnDown = keys[i];
+                keys[i].selectOnUp = keys[i - 1];
+            }
+        }
+    }
 
     static GameObject Child(Transform parent, string name, bool active = true)
     {

@@ -40,7 +40,12 @@ public class MenuTests
         Assert.True(menu.SelectReignPanel.IsActive);
         Assert.Null(menu.LoadingWorldPanel);
 
-        GameObject.Find("World2").SendMessage("OnClick");
+        // The stick moves from world 1 to world 2, and A loads it.
+        EngineHost.SetAxis("Horizontal", 1f);
+        EngineHost.Frame();
+        EngineHost.SetAxis("Horizontal", 0f);
+        Assert.Same(GameObject.Find("World2"), UICamera.selectedObject);
+        EngineHost.TapButton("A");
         EngineHost.RunSeconds(1f);
         Assert.Equal("LoadingWorld_2(Clone)", menu.LoadingWorldPanel.name);
         Assert.True(menu.LoadingWorldPanel.IsActive);
@@ -68,6 +73,10 @@ public class MenuTests
         EngineHost.TapButton("B");
         EngineHost.Frame();
         Assert.True(reign.ExitConfirmation.activeSelf);
+        Assert.Same(reign.DefaultExitButton, UICamera.selectedObject);
+        EngineHost.TapKey(KeyCode.RightArrow);
+        Assert.Same(reign.DefaultExitButton.transform.parent.Find("No").gameObject, UICamera.selectedObject);
+        EngineHost.TapKey(KeyCode.LeftArrow);
         Assert.Same(reign.DefaultExitButton, UICamera.selectedObject);
         EngineHost.TapButton("B");
         EngineHost.RunSeconds(0.5f);

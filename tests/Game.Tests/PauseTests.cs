@@ -51,7 +51,12 @@ public class PauseTests
         EngineHost.RunSeconds(0.5f);
         Assert.True(pause.RetryButton.gameObject.activeSelf);
 
-        pause.RetryButton.SendMessage("OnClick");
+        // Down from Resume to Retry, and A.
+        EngineHost.SetAxis("Vertical", -1f);
+        EngineHost.Frame();
+        EngineHost.SetAxis("Vertical", 0f);
+        Assert.Same(pause.RetryButton.gameObject, UICamera.selectedObject);
+        EngineHost.TapButton("A");
         EngineHost.RunSeconds(1f);
         Assert.Equal("R1L1", Application.loadedLevelName);
         Assert.True(first == null);
@@ -62,7 +67,12 @@ public class PauseTests
 
         menu.InGamePause();
         EngineHost.RunSeconds(0.5f);
-        pause.ExitButton.SendMessage("OnClick");
+        // The arrow keys down twice to Exit, and Return.
+        EngineHost.TapKey(KeyCode.DownArrow);
+        EngineHost.Frame();
+        EngineHost.TapKey(KeyCode.DownArrow);
+        Assert.Same(pause.ExitButton.gameObject, UICamera.selectedObject);
+        EngineHost.TapKey(KeyCode.Return);
         EngineHost.RunSeconds(5f);
         Assert.Equal("mundo-1", Application.loadedLevelName);
         Assert.True(menu.SelectLevelPanel.IsActive);
