@@ -287,9 +287,9 @@ public class OptionsWindow : UIWindow
                     NGUITools.SetActiveSelf(ResolutionSelected, false);
                     NGUITools.SetActiveSelf(FullScreenSelected, false);
                 }
-                // && binds tighter than ||, so a push to the right toggles even with the stick
-                // tilted vertically; only a push to the left must keep vertical within ±0.2.
-                if (InputVELDANIA.GetAxis("Horizontal") > 0.2f || InputVELDANIA.GetAxis("Horizontal") < -0.2f && InputVELDANIA.GetAxis("Vertical") > -0.2f && InputVELDANIA.GetAxis("Vertical") < 0.2f)
+                // A push left or right toggles, with the stick kept within ±0.2 vertically so moving
+                // between rows does not.
+                if ((InputVELDANIA.GetAxis("Horizontal") > 0.2f || InputVELDANIA.GetAxis("Horizontal") < -0.2f) && InputVELDANIA.GetAxis("Vertical") > -0.2f && InputVELDANIA.GetAxis("Vertical") < 0.2f)
                 {
                     AllowInput = false;
                     NGUITools.PlaySound(GameManager.Instance.MenuManager.ClipConfirm);
@@ -306,7 +306,7 @@ public class OptionsWindow : UIWindow
                     NGUITools.SetActiveSelf(ResolutionSelected, false);
                     NGUITools.SetActiveSelf(FullScreenSelected, false);
                 }
-                if (InputVELDANIA.GetAxis("Horizontal") > 0.2f || InputVELDANIA.GetAxis("Horizontal") < -0.2f && InputVELDANIA.GetAxis("Vertical") > -0.2f && InputVELDANIA.GetAxis("Vertical") < 0.2f)
+                if ((InputVELDANIA.GetAxis("Horizontal") > 0.2f || InputVELDANIA.GetAxis("Horizontal") < -0.2f) && InputVELDANIA.GetAxis("Vertical") > -0.2f && InputVELDANIA.GetAxis("Vertical") < 0.2f)
                 {
                     AllowInput = false;
                     NGUITools.PlaySound(GameManager.Instance.MenuManager.ClipConfirm);
@@ -341,7 +341,7 @@ public class OptionsWindow : UIWindow
 			}
             if (UICamera.selectedObject == ResolutionButton)
             {
-                if (!LangSelected.activeSelf)
+                if (!ResolutionSelected.activeSelf)
                 {
                     NGUITools.SetActiveSelf(MusicSelected, false);
                     NGUITools.SetActiveSelf(FxSelected, false);
@@ -364,7 +364,7 @@ public class OptionsWindow : UIWindow
             }
             if (UICamera.selectedObject == FullScreenButton)
             {
-                if(!FxSelected.activeSelf)
+                if(!FullScreenSelected.activeSelf)
                 {
                     NGUITools.SetActiveSelf(MusicSelected, false);
                     NGUITools.SetActiveSelf(FxSelected, false);
@@ -372,7 +372,7 @@ public class OptionsWindow : UIWindow
                     NGUITools.SetActiveSelf(ResolutionSelected, false);
                     NGUITools.SetActiveSelf(FullScreenSelected, true);
                 }
-                if (InputVELDANIA.GetAxis("Horizontal") > 0.2f || InputVELDANIA.GetAxis("Horizontal") < -0.2f && InputVELDANIA.GetAxis("Vertical") > -0.2f && InputVELDANIA.GetAxis("Vertical") < 0.2f)
+                if ((InputVELDANIA.GetAxis("Horizontal") > 0.2f || InputVELDANIA.GetAxis("Horizontal") < -0.2f) && InputVELDANIA.GetAxis("Vertical") > -0.2f && InputVELDANIA.GetAxis("Vertical") < 0.2f)
                 {
                     AllowInput = false;
                     NGUITools.PlaySound(GameManager.Instance.MenuManager.ClipConfirm);

@@ -25,10 +25,38 @@ public class OptionsTests
             Assert.All(Object.FindObjectsOfType<PlaylistController>(), p => Assert.Equal(0f, p.PlaylistVolume));
             Assert.Equal("OFF", options.MusicLabel.text);
 
-            options.FxButton.SendMessage("OnClick");
+            // The stick pushed down and right moves to the FX row without toggling it; right alone toggles it.
+            EngineHost.RunSeconds(0.5f);
+            EngineHost.SetAxis("Vertical", -1f);
+            EngineHost.SetAxis("Horizontal", 1f);
+            EngineHost.Frame();
+            Assert.Same(options.FxButton, UICamera.selectedObject);
+            Assert.True(options.FxSelected.activeSelf);
+            Assert.False(options.MusicSelected.activeSelf);
+            Assert.True(GameManager.Instance.FxOn);
+            EngineHost.SetAxis("Vertical", 0f);
+            EngineHost.SetAxis("Horizontal", 0f);
+            EngineHost.Frame();
+            EngineHost.SetAxis("Horizontal", 1f);
+            EngineHost.Frame();
+            EngineHost.SetAxis("Horizontal", 0f);
             Assert.False(GameManager.Instance.FxOn);
             Assert.Equal(0f, NGUITools.soundVolume);
             Assert.Equal(0f, GameManager.Instance.AudioManager.PlayFX(menu.GetFxEmitteR(), "Notification").volume);
+
+            // A row selected another way (a pointer press; the language row is hidden, only the game could select
+            // it) is lit, and the row left is not.
+            EngineHost.RunSeconds(0.5f);
+            UICamera.selectedObject = options.FullScreenButton;
+            EngineHost.Frame();
+            Assert.True(options.FullScreenSelected.activeSelf);
+            Assert.False(options.FxSelected.activeSelf);
+            UICamera.selectedObject = options.Languajebutton;
+            EngineHost.Frame();
+            UICamera.selectedObject = options.ResolutionButton;
+            EngineHost.Frame();
+            Assert.True(options.ResolutionSelected.activeSelf);
+            Assert.False(options.LangSelected.activeSelf);
 
             // The language row is hidden while the window is open; its calls cycle the languages.
             options.PrevLanguaje();
