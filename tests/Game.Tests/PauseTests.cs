@@ -56,7 +56,12 @@ public class PauseTests
         Assert.True(pause.RetryButton.gameObject.activeSelf);
 
         int events = FlurryAgent.Instance.Events.Count;
-        pause.RetryButton.SendMessage("OnClick");
+        // Down from Resume to Retry, and A.
+        EngineHost.SetAxis("Vertical", -1f);
+        EngineHost.Frame();
+        EngineHost.SetAxis("Vertical", 0f);
+        Assert.Same(pause.RetryButton.gameObject, UICamera.selectedObject);
+        EngineHost.TapButton("A");
         EngineHost.RunSeconds(1f);
         Assert.Equal("R1L1", Application.loadedLevelName);
         Assert.Equal("True", FlurryAgent.Instance.Events.Skip(events).Single(e => e.Name == "LEVEL LOAD").Parameters["Retry"]);
@@ -68,7 +73,12 @@ public class PauseTests
 
         menu.InGamePause();
         EngineHost.RunSeconds(0.5f);
-        pause.ExitButton.SendMessage("OnClick");
+        // The arrow keys down twice to Exit, and Return.
+        EngineHost.TapKey(KeyCode.DownArrow);
+        EngineHost.Frame();
+        EngineHost.TapKey(KeyCode.DownArrow);
+        Assert.Same(pause.ExitButton.gameObject, UICamera.selectedObject);
+        EngineHost.TapKey(KeyCode.Return);
         EngineHost.RunSeconds(5f);
         Assert.Equal("mundo-1", Application.loadedLevelName);
         Assert.True(menu.SelectLevelPanel.IsActive);
