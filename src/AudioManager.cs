@@ -56,7 +56,7 @@ public class AudioManager : MonoBehaviour
             else
             {
                 musicVolume -= fadeSpeed * Time.deltaTime;
-                musicSource.volume = (musicVolume * maxMusicVolume);
+                musicSource.volume = musicVolume;
             }
         }
 
@@ -173,13 +173,13 @@ public class AudioManager : MonoBehaviour
 
     public void PlayFX(AudioClip clip, Vector3 point, float volume, float pitch)
     {
-        // Unparented and placed at the world point. Its volume follows musicVolume.
+        // Unparented and placed at the world point. Its volume follows fxVolume.
         GameObject go = new GameObject("Audio: " + clip.name);
         go.transform.position = point;
 
         AudioSource AS = go.AddComponent<AudioSource>();
         AS.clip = clip;
-        AS.volume = (volume * musicVolume);
+        AS.volume = (volume * fxVolume);
         AS.pitch = pitch;
         AS.Play();
         Destroy(go, clip.length);

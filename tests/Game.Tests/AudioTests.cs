@@ -65,6 +65,26 @@ public class AudioTests
     }
 
     [Fact]
+    public void TheMusicFadesFromItsCurrentVolumeAndEffectsAtAPointKeepTheFxVolume()
+    {
+        GameWorld.Fresh();
+        AudioManager audio = GameManager.Instance.AudioManager;
+        AudioSource music = audio.transform.Find("Music").GetComponent<AudioSource>();
+        audio.SetMusicVolume(0.2f, 0.8f);
+        audio.PlayMusic(EngineHost.AudioClip("theme", 60f), true);
+        Assert.Equal(0.8f, music.volume);
+
+        audio.SetMidVolume();
+        EngineHost.Frame();
+        Assert.InRange(music.volume, 0.78f, 0.8f);
+        EngineHost.RunSeconds(2);
+        Assert.Equal(0.2f, music.volume);
+
+        audio.PlayFX(EngineHost.AudioClip("Thunder", 1f), Vector3.up, 0.5f);
+        Assert.Equal(0.5f, GameObject.Find("Audio: Thunder").audio.volume);
+    }
+
+    [Fact]
     public void TheFxOptionMutesLoopsAndSilencesNewSoundsUntilTurnedBackOn()
     {
         GameWorld.Fresh();
