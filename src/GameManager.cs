@@ -409,8 +409,8 @@ public class GameManager
     }
 
     /// <summary>
-    /// Only builds an audio manager when none is referenced. Passing false during start-up avoids
-    /// saving straight after loading.
+    /// Only builds an audio manager when none is referenced or in the scene. Passing false during
+    /// start-up avoids saving straight after loading.
     /// </summary>
     public void InitializeAudio(bool save)
     {
@@ -419,8 +419,8 @@ public class GameManager
         // AUDIO MANAGER
         if (AudioManager == null)
         {
-            AudioManagerObj = UnityEngine.Object.FindObjectOfType(typeof(AudioManager)) as GameObject;
-            if (AudioManagerObj == null)
+            AudioManager = UnityEngine.Object.FindObjectOfType(typeof(AudioManager)) as AudioManager;
+            if (AudioManager == null)
             {
                 AudioManagerObj = new GameObject("Audio Manager");
                 AudioManagerObj.AddComponent("AudioManager");
@@ -830,7 +830,7 @@ public class GameManager
         int numCompleted = 0;
         for (int i = 0; i < MAXHEROLEVEL; i++)
         {
-            LevelScore l = Instance.GetLevelScore(WorldID, i);
+            LevelScore l = Instance.GetLevelScore(WorldID, i + 1);
             if (l.Completed && l.AllVinyls && l.Intact)
             {
                 numCompleted++;

@@ -128,6 +128,10 @@ public class AchievementTests
             Assert.Equal(14, SteamManager.Instance.Stats["levels_world_2"]);
             Assert.Equal(44, SteamManager.Instance.Stats["medals_world_1"]);
             Assert.Equal(15, SteamManager.Instance.Stats["hero_level"]);
+            Assert.True(game.IsWorldPerfect(1));
+            game.GameLevelProgression[0, 14].Intact = false;
+            Assert.False(game.IsWorldPerfect(1));
+            game.GameLevelProgression[0, 14].Intact = true;
 
             game.GameLevelProgression[0, 3].PegasusFound = true;
             AchievementManager.UpdateAchievementsState();

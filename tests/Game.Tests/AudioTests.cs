@@ -28,6 +28,11 @@ public class AudioTests
         GameWorld.Fresh();
         AudioManager audio = GameManager.Instance.AudioManager;
         Assert.Same(audio, GameObject.Find("Audio Manager").GetComponent<AudioManager>());
+        // With the manager already in the scene but not referenced, InitializeAudio takes that one.
+        GameManager.Instance.AudioManager = null;
+        GameManager.Instance.InitializeAudio(false);
+        Assert.Same(audio, GameManager.Instance.AudioManager);
+        Assert.Single(Object.FindObjectsOfType<AudioManager>());
         FxEmitter emitter = Emitter("Door", Sound("Open", 0.5f, false, 0.8f), Sound("Hum", 2f, true, 0.6f), Sound("Buzz", 1f, true));
 
         AudioSource open = audio.PlayFX(emitter, "Open");
