@@ -151,6 +151,9 @@ public class MissionCategories : MonoBehaviour
 	public void LoadToEditor()
 	{
 		Load ();		
+		// Nothing saved yet (no file, or an empty one) leaves the editor list as it is.
+		if (savedData == null)
+			return;
 		// The editor list is replaced with one pack per saved pack, and each mission is copied
 		// into a fresh Mission. Later edits therefore do not touch savedData.
 		mission_pack_list = new MissionPack[savedData.mission_pack_list.Length];

@@ -291,4 +291,26 @@ public class MissionTests
             Assert.Equal(200, missions.GetCurrentMissionPackReward());
         }
     }
+
+    [Fact]
+    public void TheEditorToolKeepsItsListWhenNoMissionValuesWereSavedYet()
+    {
+        GameWorld.Fresh();
+        MissionCategories kept = MissionsManager.Instance.missionCategories;
+        MissionCategories tool = null;
+        EngineHost.Construct(() => tool = new GameObject("Missions").AddComponent<MissionCategories>());
+        MissionPack[] list = tool.mission_pack_list;
+        File.Delete("SaveMissionsValues.xml");
+        try
+        {
+            tool.LoadToEditor();
+            Assert.Same(list, tool.mission_pack_list);
+        }
+        finally
+        {
+            File.Delete("SaveMissionsValues.xml");
+            UnityEngine.Object.DestroyImmediate(tool.gameObject);
+            MissionsManager.Instance.missionCategories = kept;
+        }
+    }
 }
