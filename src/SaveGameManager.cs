@@ -323,6 +323,7 @@ public class FotXboxStorage : MonoBehaviour
 		playerProgress.MusicOn = newSave.MusicOn;
 		playerProgress.JumpKey = newSave.JumpKey;
 		playerProgress.AttackKey = newSave.AttackKey;
+		playerProgress.CurrentLanguaje = (Languajes)newSave.CurrentLanguaje;
 		playerProgress.CurrentReign = newSave.CurrentReign;
 		playerProgress.CurrentLevel = newSave.CurrentLevel;
 		playerProgress.lastPlayedLevel = newSave.lastPlayedLevel;
@@ -369,7 +370,9 @@ public class FotXboxStorage : MonoBehaviour
 
 	static FotXboxStorage()
 	{
-		_instance = new FotXboxStorage();
+		GameObject storage = new GameObject("FotXboxStorage");
+		DontDestroyOnLoad(storage);
+		_instance = storage.AddComponent<FotXboxStorage>();
 	}
 
 }
