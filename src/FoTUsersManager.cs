@@ -171,7 +171,7 @@ public class FoTUsersManager  {
 	
 	void OnAsyncImageLoaded(uint hresult, System.IntPtr texture, int userId)
 	{
-		if (actualUser == userId)
+		if (actualUser == userId && (int)hresult >= 0)
 		{
 			HavePic = true;
 		

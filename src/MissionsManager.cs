@@ -798,11 +798,11 @@ public class MissionsManager
                     // Stored before the completion is handled, so XFinishMision counts this mission.
                     missionsData.missionPack.Missions[i].progress_mission = num;
                     // Shown marks a completion as already handled, so the event, the achievements
-                    // and the save happen once per mission per pack. If no listener is subscribed,
-                    // Shown stays false and the mission is handled again on a later check.
-                    if (OnMissionCompleted != null && !missionsData.missionPack.Missions[i].Shown)
+                    // and the save happen once per mission per pack. With no listener subscribed
+                    // the completion is still handled, without the event.
+                    if (!missionsData.missionPack.Missions[i].Shown)
                     {
-                        if (notify)
+                        if (notify && OnMissionCompleted != null)
                         {
                             OnMissionCompleted(missionsData.missionPack.Missions[i]);
                         }
@@ -850,20 +850,20 @@ public class MissionsManager
 
     public void CompleteMission1()
     {
-        missionsData.missionPack.Mission1.progress_mission = 1f;
         assignVariableMission(0);
+        missionsData.missionPack.Mission1.progress_mission = 1f;
     }
 
     public void CompleteMission2()
     {
-        missionsData.missionPack.Mission2.progress_mission = 1f;
         assignVariableMission(1);
+        missionsData.missionPack.Mission2.progress_mission = 1f;
     }
 
     public void CompleteMission3()
     {
-        missionsData.missionPack.Mission3.progress_mission = 1f;
         assignVariableMission(2);
+        missionsData.missionPack.Mission3.progress_mission = 1f;
     }
 
     /// <summary>

@@ -151,7 +151,16 @@ public class PlayerProgression
 			BinaryFormatter bf = new BinaryFormatter();
     		FileStream file = File.Open(Application.dataPath + "/SaveFiles/playerInfo.data", FileMode.Open);
             
-                SaveStruct saveData = (SaveStruct)bf.Deserialize(file);
+                SaveStruct saveData;
+                try
+                {
+                    saveData = (SaveStruct)bf.Deserialize(file);
+                }
+                catch
+                {
+                    file.Close();
+                    throw;
+                }
 			    #region Datos  
 			    dataInstance = new PlayerProgression();
                 dataInstance.TotalVynils = saveData.TotalVynils;
