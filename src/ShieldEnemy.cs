@@ -104,9 +104,9 @@ public class ShieldEnemy : MonoBehaviour
 						
 						Effect.gameObject.SetActive(true);
 						
-						// Removing the weak spot stops a second stomp; ResetState does not
-						// recreate it.
-						DestroyObject(WeakSpot.gameObject);
+						// Switching the weak spot off stops a second stomp; ResetState switches it
+						// on again.
+						WeakSpot.gameObject.SetActive(false);
 						
 						return;
 					}
@@ -187,6 +187,7 @@ public class ShieldEnemy : MonoBehaviour
 	    //registering in levelManager
 		levelManager.RegisterGameObject(this.gameObject);
 		pEffect.gameObject.SetActive(false);
+		WeakSpot.gameObject.SetActive(true);
 		aController.transform.position = initModelTransform;
 		
 		//state

@@ -145,6 +145,24 @@ public class EnemyTests
     }
 
     [Fact]
+    public void TheCartMinionCanBeStompedAgainAfterTheLevelStartsAgain()
+    {
+        using (TestLevel level = new TestLevel(Vector3.zero, Jump_Over_X_cart_minions).Play())
+        {
+            Animator minion = Minion(level, typeof(ShieldEnemy), 6f);
+            for (int run = 1; run <= 2; run++)
+            {
+                level.JumpAt(3f);
+                Assert.True(TestLevel.RunUntil(() => minion.GetBool("Dead Jump"), 2f));
+                Assert.Equal(run, level.Counters.total_cart_jumps_for_mission);
+                EngineHost.RunSeconds(0.5f);
+                level.Manager.PrepareStartLevel();
+                level.Hero.transform.position = Vector3.zero;
+            }
+        }
+    }
+
+    [Fact]
     public void MinionThatReachesTheHeroTakesHisArmourThenHisLife()
     {
         using (TestLevel level = new TestLevel(Vector3.zero, Get_naked_X_times).Play())
