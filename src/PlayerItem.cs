@@ -35,11 +35,10 @@ public class PlayerItem : MonoBehaviour {
             emmiter = aController.GetComponent<FxEmitter>();
         }
 
-        // Only the y component of the quaternion is overwritten, so attackRotation is not
-        // normalized; Lerp still blends toward it.
+        // The attack pose is the rest pose turned half a turn about y.
         defaultRotation = transform.parent.localRotation;
         attackRotation = defaultRotation;
-        attackRotation.y = Mathf.PI;
+        attackRotation *= Quaternion.Euler(0f, 180f, 0f);
     }
 
 
@@ -63,7 +62,7 @@ public class PlayerItem : MonoBehaviour {
 
             defaultRotation = transform.parent.localRotation;
             attackRotation = defaultRotation;
-            attackRotation.y = Mathf.PI;
+            attackRotation *= Quaternion.Euler(0f, 180f, 0f);
 
             initialized = true;
         }
@@ -73,12 +72,12 @@ public class PlayerItem : MonoBehaviour {
             case StoreCard.ItemType.Weapon:
                 // The prefab under Resources must share this GameObject's name exactly, otherwise
                 // Load returns null and PlaceItem skips it.
-                GameObject weapon = (GameObject)Instantiate(Resources.Load("Items/Weapons/" + name, typeof(GameObject)) as GameObject);
-                PlaceItem(weapon);
+                GameObject weapon = Resources.Load("Items/Weapons/" + name, typeof(GameObject)) as GameObject;
+                PlaceItem(weapon ? (GameObject)Instantiate(weapon) : null);
                 break;
             case StoreCard.ItemType.Helmet:
-                GameObject helmet = (GameObject)Instantiate(Resources.Load("Items/Helmets/" + name, typeof(GameObject)) as GameObject);
-                PlaceItem(helmet);
+                GameObject helmet = Resources.Load("Items/Helmets/" + name, typeof(GameObject)) as GameObject;
+                PlaceItem(helmet ? (GameObject)Instantiate(helmet) : null);
                 break;
         }
 

@@ -201,4 +201,25 @@ public class StoreTests
             Assert.False(AchievementManager.GetAchivements()[(int)AchievementTypes.BUY_5_ITEMS].Completed);
         }
     }
+
+    // In a level the equipped weapon hands the hero its sword effect, even when Resources holds no model by its name.
+    [Fact]
+    public void AWeaponWithoutItsModelStillGivesTheHeroItsSwordEffect()
+    {
+        using (TestLevel level = new TestLevel(Vector3.zero))
+        {
+            EngineHost.RegisterResource("Items/Weapons/Fish", () => null);
+            PlayerItem fish = null;
+            EngineHost.Construct(() =>
+            {
+                fish = new GameObject("Fish").AddComponent<PlayerItem>();
+                fish.transform.parent = level.Anim.lHand;
+                fish.ItemType = StoreCard.ItemType.Weapon;
+                fish.ObjectsToHide = new GameObject[0];
+                fish.SwordEffect = new GameObject("FishTrail");
+            });
+            Assert.Same(fish.SwordEffect, level.Anim.swordEffect);
+            Assert.Equal(0, fish.transform.childCount);
+        }
+    }
 }
