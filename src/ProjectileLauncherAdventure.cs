@@ -18,8 +18,8 @@ public class ProjectileLauncherAdventure : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		// At most four entries; inactive emitter children leave a null slot, and spawning from
-		// that row would fail.
+		// At most four entries; inactive emitter children leave a null slot, and that row fires
+		// nothing.
 		pSpawners = new Transform[4];
         for (int i = 0; i < emmiters.Length; i++)
         {
@@ -53,6 +53,10 @@ public class ProjectileLauncherAdventure : MonoBehaviour
 		
         for (int j = 0; j < emmiters.Length; j++)
         {
+            if (!pSpawners[j])
+            {
+                continue;
+            }
             int iter = (int)emmiters[j].x;
             for (int i = 1; i <= iter; i++)
             {

@@ -144,6 +144,37 @@ public class LevelTests
     }
 
     [Fact]
+    public void ALauncherFiresTheRowsOfItsActiveEmittersOnceAndItsRockHitsTheHero()
+    {
+        using (TestLevel level = new TestLevel(Vector3.zero).Play())
+        {
+            ProjectileLauncherAdventure launcher = null;
+            EngineHost.Construct(() =>
+            {
+                launcher = TestLevel.Box("Launcher", new Vector3(2f, 1f, 0f), new Vector3(1f, 2f, 2f), "Untagged", true).AddComponent<ProjectileLauncherAdventure>();
+                launcher.emiters_parent = TestLevel.Child(launcher.transform, "Emiters", Vector3.zero);
+                TestLevel.Child(launcher.emiters_parent, "Emmiter0", Vector3.zero).gameObject.SetActive(false);
+                TestLevel.Child(launcher.emiters_parent, "Emmiter1", new Vector3(10f, 0f, 0f));
+                launcher.emmiters = new[] { new Vector2(1f, 0.2f), new Vector2(2f, 0.2f) };
+                launcher.ProjectileVelocity = -10f;
+                launcher.emitter = launcher.gameObject.AddComponent<FxEmitter>();
+                EngineHost.RegisterResource("Test/Rock", () =>
+                {
+                    ProjectileAdventure rock = TestLevel.Box("Rock", Vector3.zero, Vector3.one * 0.5f, "Untagged", true).AddComponent<ProjectileAdventure>();
+                    rock.roca = TestLevel.Child(rock.transform, "Roca", Vector3.zero).gameObject;
+                    rock.roca.AddComponent<MeshRenderer>();
+                    TestLevel.Fill(rock, level.Fx, rock.transform);
+                    return rock.gameObject;
+                });
+                launcher.ProjectileBase = Resources.Load("Test/Rock") as GameObject;
+            });
+            Assert.True(TestLevel.RunUntil(() => !launcher.enabled, 1f));
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(ProjectileAdventure)).Length);
+            Assert.True(TestLevel.RunUntil(() => !GameManager.Instance.Armored, 2f));
+        }
+    }
+
+    [Fact]
     public void HitsInsideTheInvulnerabilityOrAfterTheLevelEndedAreIgnored()
     {
         using (TestLevel level = new TestLevel(Vector3.zero).Play())
