@@ -68,9 +68,9 @@ public class BootsPlatform : MonoBehaviour {
 		 	
 			if(!End_Platform)
 			{
-				// The walking direction is stored on the next pad, so by the end of the chain each
-				// pad holds the direction of the pad before it.
-				next.SetOldDirection(cController.GetWalkDirection());
+				// The walking direction is stored on the next pad; a pad the hero reached by teleport,
+				// where the first pad stopped him, passes on the direction it holds instead.
+				next.SetOldDirection(cController.GetWalkDirection() != 0 ? cController.GetWalkDirection() : old_direction);
 				cController.ForceDirection(0);
 			}
 			cController.aController.Push();

@@ -197,9 +197,14 @@ public class MovementTests
                 end.position = new Vector3(30f, 0f, 0f);
                 BootsPlatform last = Pad(level, end, new Vector3(30f, 0.25f, 0f));
                 last.End_Platform = true;
-                Pad(level, null, new Vector3(4f, 0.25f, 0f)).nextPlatform = end;
+                Transform middle = new GameObject("MiddlePad").transform;
+                middle.position = new Vector3(15f, 0f, 0f);
+                Pad(level, middle, new Vector3(15f, 0.25f, 0f)).nextPlatform = end;
+                Pad(level, null, new Vector3(4f, 0.25f, 0f)).nextPlatform = middle;
             });
             Assert.True(TestLevel.RunUntil(() => level.Hero.GetWalkDirection() == 0f, 2f));
+            Assert.True(TestLevel.RunUntil(() => level.HeroAt.x > 14f, 1.5f));
+            // The middle pad sends him on a second later, without a step of his own.
             Assert.True(TestLevel.RunUntil(() => level.HeroAt.x > 29f, 1.5f));
             Assert.InRange(level.Camera.transform.position.x, 29f, 31f);
             Assert.Equal(0f, level.Hero.GetWalkDirection());
