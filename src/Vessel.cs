@@ -81,6 +81,9 @@ public class Vessel : MonoBehaviour {
 	public void ResetState() {
 		levelManager.RegisterGameObject(gameObject);
 		enable = true;
+		for (int i = 0; i < transform.childCount; i++)
+			transform.GetChild(i).gameObject.SetActive(false);
+		StaticModel.SetActive(true);
 		gameObject.SampleAnimation(animation.clip, 0);
 		transform.position = initPosition;
 		transform.rotation = initRotation;

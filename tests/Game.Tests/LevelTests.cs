@@ -207,6 +207,8 @@ public class LevelTests
             Assert.True(TestLevel.RunUntil(() => !vessel.gameObject.activeSelf, 1f));
             level.Manager.PrepareStartLevel();
             Assert.True(vessel.gameObject.activeSelf);
+            Assert.True(vessel.StaticModel.activeSelf);
+            Assert.False(vessel.transform.Find("Pieces").gameObject.activeSelf);
 
             // Its reset registered it again, so the next start puts it back again.
             vessel.transform.position = Vector3.zero;
@@ -350,8 +352,8 @@ public class LevelTests
         return pickup;
     }
 
-    // A vessel: the jar with its model, dust and break, next to the "Culling" spot its vinyl rises from; the vinyl
-    // is a prefab.
+    // A vessel: the jar with its model, its broken pieces, dust and break, next to the "Culling" spot its vinyl rises
+    // from; the vinyl is a prefab.
     static GameObject Vessel(TestLevel level, float x)
     {
         Transform root = new GameObject("VesselRoot").transform;
@@ -363,6 +365,7 @@ public class LevelTests
         Vessel vessel = jar.AddComponent<Vessel>();
         vessel.HasVinyl = true;
         vessel.StaticModel = TestLevel.Child(jar.transform, "Model", Vector3.zero).gameObject;
+        TestLevel.Child(jar.transform, "Pieces", Vector3.zero).gameObject.SetActive(false);
         jar.AddComponent<FxEmitter>().sounds = Sounds("Break1");
         EngineHost.RegisterResource("Test/Vinyl", () => Vinyl(level, 0f));
         vessel.prefabVinyl = Resources.Load("Test/Vinyl") as GameObject;
