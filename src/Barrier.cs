@@ -218,6 +218,10 @@ public class Barrier : MonoBehaviour {
 		
 		pEffect.gameObject.SetActive(false);
 		model.collider.enabled=true;
+		if(collider_box)
+		{
+			collider_box.enabled=true;
+		}
 		broken=false;
 		
 		model.tag = "Untagged";

@@ -13,6 +13,9 @@ public class MechanismTests
         using (TestLevel level = new TestLevel(Vector3.zero, Break_X_objects, Break_X_objects_over_a_level).Play())
         {
             GameObject door = Door(WeaponTypes.Standard, false);
+            BoxCollider extra = TestLevel.Box("Extra", new Vector3(6f, 1.5f, 0f), new Vector3(0.5f, 3f, 2f)).GetComponent<BoxCollider>();
+            extra.transform.parent = door.transform;
+            door.GetComponent<Barrier>().collider_box = extra;
             Assert.True(TestLevel.RunUntil(() => level.Physics.IsOnWall(), 2f));
             EngineHost.RunSeconds(0.5f);
             Assert.InRange(level.HeroAt.x, 5.2f, 5.3f);
@@ -23,6 +26,10 @@ public class MechanismTests
             Assert.Equal(1, level.Counters.total_breaks_in_level_for_mission);
             EngineHost.RunSeconds(0.5f);
             Assert.True(level.HeroAt.x > 6.5f);
+
+            // The next start puts the door back with its colliders.
+            level.Manager.PrepareStartLevel();
+            Assert.True(door.activeSelf && door.transform.Find("Model").collider.enabled && extra.enabled);
         }
     }
 
