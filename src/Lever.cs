@@ -55,6 +55,8 @@ public class Lever : MonoBehaviour
         perseo_in = false;
         back = true;
         activated = false;
+        HitteableParticles.SetActive(true);
+        particles.SetActive(false);
         Pivot.animation.Stop();
         Pivot.rotation = initial_Pivot;
         levelManager.RegisterGameObject(gameObject);
