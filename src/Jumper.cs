@@ -71,7 +71,7 @@ public class Jumper : MonoBehaviour {
 									angle = special_angle.rotation;
 								}
 								else{
-									angle = this.gameObject.transform.localRotation;
+									angle = this.gameObject.transform.rotation;
 								}
 
 								physics.Jumper( angle, force, dir, spawn.position );
