@@ -132,7 +132,7 @@ public class pegasus_camera_limit : MonoBehaviour
                                       (Vector3.forward * -distance_z);
 
             // Only x follows the camera; the emitters keep their own y and z.
-            proyectiles_emiters.localPosition = (Vector3.right * (transform.localPosition + initial_emiters_offset).x)
+            proyectiles_emiters.localPosition = (Vector3.right * (transform.localPosition - initial_emiters_offset).x)
                                                 + (Vector3.up * proyectiles_emiters.localPosition.y)
                                                 + (Vector3.forward * proyectiles_emiters.localPosition.z);
 

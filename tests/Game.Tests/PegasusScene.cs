@@ -114,10 +114,9 @@ public static class PegasusScene
         launcher.ProjectileBase = Prefab("Pegasus/Projectile");
         launcher.ProjectileVelocity = -12f;
 
-        // pegasus_camera_limit sets the emitters' x to the camera's x plus (camera - emitters) at its start, so
-        // emitters set 12 behind the camera run 12 ahead of it.
+        // pegasus_camera_limit keeps the emitters' x at its start's distance from the camera: 12 ahead of it.
         GameObject emiters = new GameObject("Emiters");
-        emiters.transform.position = new Vector3(-12f, 0f, 0f);
+        emiters.transform.position = new Vector3(12f, 0f, 0f);
         float[] heights = { 30f, 0f, 3f, -3f };
         for (int i = 0; i < 4; i++)
         {

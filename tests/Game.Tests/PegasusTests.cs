@@ -80,6 +80,7 @@ public class PegasusTests
         Assert.Equal(3, Object.FindObjectsOfType(typeof(TramoPegaso)).Length);
         Assert.True(Pegasus.HorizontalSpeed > Pegasus.HorizontalSpeed_min);
         Assert.True(camera.position.x > cameraX + 10f);
+        Assert.Equal(12f, GameObject.Find("Emiters").transform.position.x - camera.position.x, 3);
         int meters = game.LevelManager.GetPegasusMeters();
         Assert.InRange(meters, 15, 18);
         Assert.Equal(meters, game.PegasusRecord);
