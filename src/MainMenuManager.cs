@@ -68,6 +68,8 @@ public class MainMenuManager : MonoBehaviour
 	private UIWindow missionPopUpWindow;
 	private Queue missionsToShow = new Queue();
 	private Queue messagesToShow = new Queue();
+	private bool showingMissions = false;
+	private bool showingMessages = false;
 
 	private MenuManager3D mMGR3D;
 
@@ -235,9 +237,8 @@ public class MainMenuManager : MonoBehaviour
 	{
 		messagesToShow.Enqueue(message);
 
-		// Only one drain coroutine is started per burst; while the window is open, a running loop
-		// will pick up the new message.
-		if(!NotificationWindow.gameObject.activeSelf)
+		// Only one drain coroutine runs at a time; a running loop will pick up the new message.
+		if(!showingMessages)
 		{
 			StartCoroutine(ShowNotificationPopUps());
 		}
@@ -312,7 +313,7 @@ public class MainMenuManager : MonoBehaviour
 			missionsToShow.Enqueue(m);
 		}
 		
-		if(!missionPopUpWindow.gameObject.activeSelf)
+		if(!showingMissions)
 		{
 			StartCoroutine(ShowPopUps());
 		}
@@ -320,6 +321,7 @@ public class MainMenuManager : MonoBehaviour
 
 	public IEnumerator ShowNotificationPopUps()
 	{
+		showingMessages = true;
 		while (messagesToShow.Count > 0)
 		{
 			
@@ -359,10 +361,12 @@ public class MainMenuManager : MonoBehaviour
 				yield return new WaitForSeconds(2);
 			}
 		}
+		showingMessages = false;
 	}
 
 	public IEnumerator ShowPopUps()
 	{
+		showingMissions = true;
 		while (missionsToShow.Count > 0)
 		{
 			
@@ -392,6 +396,7 @@ public class MainMenuManager : MonoBehaviour
 				yield return new WaitForSeconds(2);
 			}
 		}
+		showingMissions = false;
 	}
 
 	public IEnumerator ShowHideWindow (UIWindow window, float delay)

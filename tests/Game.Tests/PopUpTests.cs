@@ -5,7 +5,7 @@ using Xunit;
 public class PopUpTests
 {
     [Fact]
-    public void CompletedMissionsPopUpOneAfterAnother()
+    public void CompletedMissionsAndMessagesPopUpOneAfterAnother()
     {
         GameWorld.Fresh();
         MissionsProgresionData missions = MissionsManager.Instance.missionsData;
@@ -16,16 +16,16 @@ public class PopUpTests
             MainMenuManager menu = GameManager.Instance.MenuManager;
             UIWindow popUp = menu.MissionPopUp.transform.parent.parent.GetComponent<UIWindow>();
             MissionsManager.Instance.missionsData = new MissionsProgresionData { missionPack = new MissionPack() };
-            string[] names = { "FIRST JUMP", "ONE MORE JUMP" };
-            for (int i = 0; i < 2; i++)
+            string[] names = { "FIRST JUMP", "ONE MORE JUMP", "TWO JUMPS" };
+            for (int i = 0; i < 3; i++)
             {
                 Mission mission = MissionsManager.Instance.missionsData.missionPack.Missions[i];
                 mission.mission_type = MissionCategories.MissionType.Jump_X_times;
-                mission.value = 1;
+                mission.value = i < 2 ? 1 : 2;
                 mission.ID_Description = names[i];
             }
 
-            // One jump completes both missions: the first pop-up shows, the second waits for it.
+            // One jump completes two missions: the first pop-up shows, the second waits for it.
             MissionsManager.Instance.Setter_Jump_X_times();
             EngineHost.Frame();
             Assert.True(popUp.IsActive);
@@ -34,11 +34,31 @@ public class PopUpTests
             Assert.False(popUp.gameObject.activeSelf);
             Assert.True(menu.IsShowingPopUps());
 
+            // A mission completed while the first card is hidden but still queued waits its turn too.
+            MissionsManager.Instance.Setter_Jump_X_times();
+            EngineHost.Frame();
+            Assert.False(popUp.gameObject.activeSelf);
             EngineHost.RunSeconds(3.6f);
             Assert.True(popUp.IsActive);
             Assert.Equal("ONE MORE JUMP", menu.MissionPopUp.MissionName.text);
             EngineHost.RunSeconds(7f);
+            Assert.True(popUp.IsActive);
+            Assert.Equal("TWO JUMPS", menu.MissionPopUp.MissionName.text);
+            EngineHost.RunSeconds(7f);
             Assert.False(popUp.gameObject.activeSelf);
+            Assert.False(menu.IsShowingPopUps());
+
+            // So does a message sent while the one before it is hidden but still queued.
+            menu.ShowMessagePopUp("FIRST MESSAGE");
+            EngineHost.RunSeconds(3.5f);
+            Assert.False(menu.NotificationWindow.gameObject.activeSelf);
+            menu.ShowMessagePopUp("NEXT MESSAGE");
+            EngineHost.Frame();
+            Assert.False(menu.NotificationWindow.gameObject.activeSelf);
+            EngineHost.RunSeconds(3.6f);
+            Assert.True(menu.NotificationWindow.IsActive);
+            Assert.Equal("NEXT MESSAGE", menu.NotificationWindow.Message.text);
+            EngineHost.RunSeconds(7f);
             Assert.False(menu.IsShowingPopUps());
             Assert.Empty(EngineHost.Errors);
         });
