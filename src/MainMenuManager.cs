@@ -154,7 +154,7 @@ public class MainMenuManager : MonoBehaviour
 		// grandparent.
 		missionPopUpWindow = MissionPopUp.transform.parent.parent.GetComponent< UIWindow >();
 		
-		// Completed missions are queued from here on; the handler is never removed in this class.
+		// Completed missions are queued from here on; OnDestroy removes the handler.
 		MissionsManager.OnMissionCompleted += ShowMissionPopUp;
 		emitter = GetComponent<FxEmitter>();
 		
@@ -1263,6 +1263,7 @@ public class MainMenuManager : MonoBehaviour
 	void OnDestroy()
 	{
 		StopAllCoroutines();
+		MissionsManager.OnMissionCompleted -= ShowMissionPopUp;
 	}
 	
 	private void OnApplicationFocus(bool focusStatus) 

@@ -142,6 +142,18 @@ public class SaveTests
             EngineHost.RunSeconds(1);
             Assert.True(GameManager.Instance.MenuManager.SplashScreenPanel.IsActive);
             Assert.Empty(EngineHost.Errors);
+
+            // A mission completed now pops up on the new menu, and the old one hears nothing of it.
+            MissionsProgresionData missions = MissionsManager.Instance.missionsData;
+            MissionsManager.Instance.missionsData = new MissionsProgresionData { missionPack = new MissionPack() };
+            MissionsManager.Instance.missionsData.missionPack.Mission1.mission_type = MissionCategories.MissionType.Jump_X_times;
+            MissionsManager.Instance.missionsData.missionPack.Mission1.value = 1;
+            EngineHost.Log.Clear();
+            MissionsManager.Instance.Setter_Jump_X_times();
+            MissionsManager.Instance.missionsData = missions;
+            EngineHost.Frame();
+            Assert.True(GameManager.Instance.MenuManager.MissionPopUp.transform.parent.parent.gameObject.activeSelf);
+            Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error"));
         });
     }
 
