@@ -590,9 +590,8 @@ public class MainMenuManager : MonoBehaviour
 	
 	public void PegasusEndLevelGoToMenu()
 	{
-		// A Unity object is truthy while it exists, so this returns whenever a loading-level
-		// window is assigned.
-		if(LoadingLevelPanel)
+		// Returns while a loading-world window is still assigned, as EndLevelGoToMenu does.
+		if(LoadingWorldPanel)
 			return;
 
 		LoadingWorldPanel = LoadingWorldPanelDefault;

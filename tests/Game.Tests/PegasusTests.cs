@@ -146,7 +146,7 @@ public class PegasusTests
     }
 
     [Fact]
-    public void ThePegasusTutorialShowsOnTheFirstRideOnlyAndTheLevelHidesRetry()
+    public void ThePegasusTutorialShowsOnTheFirstRideOnlyItsResultsLeadToTheMapAndTheLevelHidesRetry()
     {
         MainMenuManager menu = OpenWorldMap();
         GameManager game = GameManager.Instance;
@@ -166,6 +166,12 @@ public class PegasusTests
         game.TutorialPegasusShown = false;
         PlayerProgression.LoadData();
         Assert.True(game.TutorialPegasusShown);
+
+        // Unpiloted, it falls; the results' way to the menu loads the map again.
+        RunUntil(() => Pegasus.IsDead(), 10f);
+        RunUntil(() => menu.PegasusEndLevelPanel.IsActive, 3f);
+        menu.PegasusEndLevelGoToMenu();
+        RunUntil(() => Application.loadedLevelName == "mundo-1" && menu.SelectLevelPanel.IsActive, 8f);
 
         menu = OpenWorldMap();
         menu.EndLevelGoToPegasus();
