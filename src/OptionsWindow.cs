@@ -502,8 +502,9 @@ public class OptionsWindow : UIWindow
     private void ApplyChanges()
     {
         Screen.fullScreen = fullScreen;
-        // resolutionIndex must be within Screen.resolutions here; it stays -1 until a resolution
-        // is picked or matched.
-        Screen.SetResolution(Screen.resolutions[resolutionIndex].width, Screen.resolutions[resolutionIndex].height, fullScreen);
+        // resolutionIndex stays -1 until a resolution is picked or matched; until then the window
+        // keeps its size.
+        if (resolutionIndex != -1)
+            Screen.SetResolution(Screen.resolutions[resolutionIndex].width, Screen.resolutions[resolutionIndex].height, fullScreen);
     }
 }

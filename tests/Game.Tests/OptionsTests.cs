@@ -104,6 +104,18 @@ public class OptionsTests
         Assert.Equal(1920, Screen.width);
         Assert.Equal(1080, Screen.height);
         Assert.True(Screen.fullScreen);
+
+        // A window size that no listed resolution matches is kept when none is chosen: Y applies the fullscreen.
+        GameWorld.Fresh();
+        Screen.SetResolution(800, 600, false);
+        menu = ToReignWindow();
+        EngineHost.TapButton("Y");
+        EngineHost.RunSeconds(0.5f);
+        ((OptionsWindow)((SelectReignWindow)menu.SelectReignPanel).Options).FullScreenButton.SendMessage("OnClick");
+        EngineHost.TapButton("Y");
+        Assert.Equal(800, Screen.width);
+        Assert.True(Screen.fullScreen);
+        Assert.Empty(EngineHost.Errors);
         Screen.SetResolution(1280, 720, false);
     }
 
