@@ -326,7 +326,7 @@ public class EndLevelWindow : UIWindow
 		int i = 0;
 		// The loop stops as soon as canSkip turns false. The counter then jumps to the real total
 		// below.
-		while (canSkip && i <= levelManager.Score.VinylsCollected)
+		while (canSkip && i < levelManager.Score.VinylsCollected)
 		{
 			i++;
 			// Pitch rises by 0.02 per counted vinyl. For example, 25 vinyls give a pitch of 1.5.

@@ -565,10 +565,9 @@ public class MainMenuManager : MonoBehaviour
 	
 	public void DoWhiteFlash (float duration)
 	{
-		// StopCoroutine by name has no effect on a coroutine started from an IEnumerator, so
-		// overlapping flashes can still stack.
+		// Started by name, so the StopCoroutine by name ends an earlier flash still running.
 		StopCoroutine ("FadeFlashWhite");
-		StartCoroutine (FadeFlashWhite (duration));
+		StartCoroutine ("FadeFlashWhite", duration);
 	}
 	
 	public void GoToPegasusEndLevel()

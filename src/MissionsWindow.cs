@@ -141,9 +141,9 @@ public class MissionsWindow : UIWindow {
 			yield return new WaitForEndOfFrame();
 		MedalTween.Play(false);
 		MedalFooterTween.Play(false);
-		// Spreads the counter over about 1.5 seconds of waits; with a reward of 300, each wait
-		// lasts 0.005 s.
-		float vinylTime = 1.5f / MissionsManager.Instance.GetCurrentMissionPackReward();
+		// Spreads the counter over about 1.5 seconds of waits, one per step of 21; with a reward of
+		// 300, each wait lasts 0.105 s.
+		float vinylTime = 21 * 1.5f / MissionsManager.Instance.GetCurrentMissionPackReward();
 
 		for(int i = 0; i < MissionsManager.Instance.GetCurrentMissionPackReward(); i++)
 		{

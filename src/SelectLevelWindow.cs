@@ -57,6 +57,8 @@ public class SelectLevelWindow : UIWindow
 	public bool LoadingLevel{get{return loadingLevel;}}
 
 	bool updatingInfo;
+	// The level info panel's configured duration, kept from the first swap; -1 until then.
+	float panelDuration = -1;
 
 	void Start()
 	{
@@ -151,8 +153,9 @@ public class SelectLevelWindow : UIWindow
 				GameManager.Instance.MenuManager.PlayCurrentDialog();
 
 
-			// The confirm sound plays even when the cancel sound above already played.
-			NGUITools.PlaySound(GameManager.Instance.MenuManager.ClipConfirm, 1, 1);
+			// The confirm sound plays unless the cancel sound above already played.
+			if(!PlayLevelPanel.activeSelf || PlayLevelButton.activeSelf)
+				NGUITools.PlaySound(GameManager.Instance.MenuManager.ClipConfirm, 1, 1);
 		}
 		else if(InputVELDANIA.GetButtonDown("Attack") && !loadingLevel)
 		{
@@ -357,7 +360,8 @@ public class SelectLevelWindow : UIWindow
 	{
 		updatingInfo = true;
 		// The configured duration is saved so the fixed 0.3 s swap does not change it permanently.
-		float panelDuration = levelInfoPanel.duration;
+		if(panelDuration < 0)
+			panelDuration = levelInfoPanel.duration;
 
 		levelInfoPanel.duration = 0.3f;
 		levelInfoPanel.Play(false);
@@ -369,8 +373,8 @@ public class SelectLevelWindow : UIWindow
 
 		levelInfoPanel.Play(true);
 		yield return new WaitForSeconds(levelInfoPanel.duration);
-		// If StopAllCoroutines interrupts before this point, the duration stays at 0.3 and
-		// updatingInfo stays set.
+		// If StopAllCoroutines interrupts before this point, the duration stays at 0.3 until the
+		// next swap ends, and updatingInfo stays set.
 		levelInfoPanel.duration = panelDuration;
 		updatingInfo = false;
 	}
@@ -405,7 +409,8 @@ public class SelectLevelWindow : UIWindow
 	public IEnumerator UpdateLevelInfo()
 	{
 		updatingInfo = true;
-		float panelDuration = levelInfoPanel.duration;
+		if(panelDuration < 0)
+			panelDuration = levelInfoPanel.duration;
 
 		levelInfoPanel.duration = 0.3f;
 		levelInfoPanel.Play(false);

@@ -51,6 +51,11 @@ public class StorageMainMenu : MonoBehaviour, IMenu {
 		}
 	}
 
+    void OnDestroy()
+    {
+        UnityPluginLog.PluginLogManager.OnLog -= OnLog;
+    }
+
     void OnLog(UnityPluginLog.LogChannels channels, string message)
     {
         Debug.LogError(message);

@@ -103,6 +103,7 @@ public class selectLevelManager : MonoBehaviour {
 		// Falls back to level 1 when no level reaches the else branch of CheckButtonState, which
 		// is the only place that writes levelToSelect.
 		levelToSelect = 1;
+		showPerfect = false;
 		
 		for (int i = 0; i < lista_botones.Length; i++)
 		{
@@ -236,8 +237,8 @@ public class selectLevelManager : MonoBehaviour {
 				{
 					lista_botones[butonId].AnimState(pulsador_mundo.pulsador_state.completed);		
 					StartCoroutine(SetLevelPerfect(butonId + 1, score));
-					// Tells the UnlockLevel started next to wait 3.5 s instead of 1 s so it runs
-					// after the perfect animation.
+					// Tells the UnlockLevels started after it in this pass to wait 3.5 s instead of
+					// 1 s so they run after the perfect animation.
 					showPerfect = true;
 					score.PerfectShown = true;
 				}
