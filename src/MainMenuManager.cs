@@ -68,6 +68,8 @@ public class MainMenuManager : MonoBehaviour
 	private UIWindow missionPopUpWindow;
 	private Queue missionsToShow = new Queue();
 	private Queue messagesToShow = new Queue();
+	private bool showingMissions = false;
+	private bool showingMessages = false;
 
 	private MenuManager3D mMGR3D;
 
@@ -152,7 +154,7 @@ public class MainMenuManager : MonoBehaviour
 		// grandparent.
 		missionPopUpWindow = MissionPopUp.transform.parent.parent.GetComponent< UIWindow >();
 		
-		// Completed missions are queued from here on; the handler is never removed in this class.
+		// Completed missions are queued from here on; OnDestroy removes the handler.
 		MissionsManager.OnMissionCompleted += ShowMissionPopUp;
 		emitter = GetComponent<FxEmitter>();
 		
@@ -235,9 +237,8 @@ public class MainMenuManager : MonoBehaviour
 	{
 		messagesToShow.Enqueue(message);
 
-		// Only one drain coroutine is started per burst; while the window is open, a running loop
-		// will pick up the new message.
-		if(!NotificationWindow.gameObject.activeSelf)
+		// Only one drain coroutine runs at a time; a running loop will pick up the new message.
+		if(!showingMessages)
 		{
 			StartCoroutine(ShowNotificationPopUps());
 		}
@@ -312,7 +313,7 @@ public class MainMenuManager : MonoBehaviour
 			missionsToShow.Enqueue(m);
 		}
 		
-		if(!missionPopUpWindow.gameObject.activeSelf)
+		if(!showingMissions)
 		{
 			StartCoroutine(ShowPopUps());
 		}
@@ -320,6 +321,7 @@ public class MainMenuManager : MonoBehaviour
 
 	public IEnumerator ShowNotificationPopUps()
 	{
+		showingMessages = true;
 		while (messagesToShow.Count > 0)
 		{
 			
@@ -359,10 +361,12 @@ public class MainMenuManager : MonoBehaviour
 				yield return new WaitForSeconds(2);
 			}
 		}
+		showingMessages = false;
 	}
 
 	public IEnumerator ShowPopUps()
 	{
+		showingMissions = true;
 		while (missionsToShow.Count > 0)
 		{
 			
@@ -392,6 +396,7 @@ public class MainMenuManager : MonoBehaviour
 				yield return new WaitForSeconds(2);
 			}
 		}
+		showingMissions = false;
 	}
 
 	public IEnumerator ShowHideWindow (UIWindow window, float delay)
@@ -560,10 +565,9 @@ public class MainMenuManager : MonoBehaviour
 	
 	public void DoWhiteFlash (float duration)
 	{
-		// StopCoroutine by name has no effect on a coroutine started from an IEnumerator, so
-		// overlapping flashes can still stack.
+		// Started by name, so the StopCoroutine by name ends an earlier flash still running.
 		StopCoroutine ("FadeFlashWhite");
-		StartCoroutine (FadeFlashWhite (duration));
+		StartCoroutine ("FadeFlashWhite", duration);
 	}
 	
 	public void GoToPegasusEndLevel()
@@ -585,9 +589,8 @@ public class MainMenuManager : MonoBehaviour
 	
 	public void PegasusEndLevelGoToMenu()
 	{
-		// A Unity object is truthy while it exists, so this returns whenever a loading-level
-		// window is assigned.
-		if(LoadingLevelPanel)
+		// Returns while a loading-world window is still assigned, as EndLevelGoToMenu does.
+		if(LoadingWorldPanel)
 			return;
 
 		LoadingWorldPanel = LoadingWorldPanelDefault;
@@ -1258,6 +1261,7 @@ public class MainMenuManager : MonoBehaviour
 	void OnDestroy()
 	{
 		StopAllCoroutines();
+		MissionsManager.OnMissionCompleted -= ShowMissionPopUp;
 	}
 	
 	private void OnApplicationFocus(bool focusStatus) 
