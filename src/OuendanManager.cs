@@ -480,14 +480,14 @@ public void StartGame()
 		
 		if(InputVELDANIA.GetButtonDown("Start") && !GameManager.Instance.IsGamePaused)
 		{
-			if(!GameManager.Instance.MenuManager.EndLevelOuendanPanel.gameObject.activeSelf && MedalsPanel.gameObject.activeSelf)
+			if(GameManager.Instance.MenuManager && !GameManager.Instance.MenuManager.EndLevelOuendanPanel.gameObject.activeSelf && MedalsPanel.gameObject.activeSelf)
 			{
 				NGUITools.PlaySound(GameManager.Instance.MenuManager.ClipConfirm, 1f, 1);
 				GameManager.Instance.MenuManager.OuendanPause();
 			}
 		}
 		
-		if(currentFighter == OuendanFighters.Perseo && activeButtons.Count > 0 && GameManager.Instance.MenuManager.PausePanelOuendan.gameObject.activeSelf == false)
+		if(currentFighter == OuendanFighters.Perseo && activeButtons.Count > 0 && (!GameManager.Instance.MenuManager || GameManager.Instance.MenuManager.PausePanelOuendan.gameObject.activeSelf == false))
 		{
 			CheckButtons();
 		}

@@ -102,6 +102,21 @@ public class RhythmTests : IDisposable
     }
 
     [Fact]
+    public void WithoutAMenuTheRoundStartsByItselfAndAPressWithNoTargetStillCostsAPoint()
+    {
+        GameWorld.Fresh();
+        OuendanManager m = null;
+        EngineHost.Construct(() => m = BossScenes.Rhythm(false, new[] { 2, 2, 2 }, null));
+        m.ActivatePerseo1();
+        BossScenes.RunUntil(() => m.ouendanButtonsP1[0].gameObject.activeSelf);
+        EngineHost.TapButton("B");
+        Assert.Equal(49f, m.GetPerseoScore());
+        BossScenes.Play(m.ouendanButtonsP1);
+        Assert.Equal(98f, m.GetPerseoScore());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void StartPausesTheBeatAndTheMusicAndStartAgainResumesThem()
     {
         OuendanManager m = Started(out Subscriber subscriber);
