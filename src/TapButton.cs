@@ -375,7 +375,7 @@ private Animator animator;
 	/// </summary>
 	public void TimeToActivation_1left()
 	{
-		if(Arrows[0] != null)
+		if(Arrows.Length > 0 && Arrows[0] != null)
 		{
 			UpdateArrows();
 		}

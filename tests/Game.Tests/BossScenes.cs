@@ -113,7 +113,7 @@ public static class BossScenes
         return m;
     }
 
-    // The first four score on the press (Fast); the last one scores once held for its beats.
+    // The first four score on the press (Fast); the last one scores once held for its beats. The first has no arrows.
     static TapButton[] Sequence(OuendanManager m, Transform parent, string name)
     {
         TapButton[] sequence = new TapButton[Keys.Length];
@@ -127,7 +127,7 @@ public static class BossScenes
             b.sphereSprite = Node<UISprite>("Sphere", b.transform);
             b.buttonSprite = Node<UISprite>("Button", b.transform);
             b.borderSprite = Node<UISprite>("Border", b.transform);
-            b.Arrows = new[] { Node("Arrow", b.transform) };
+            b.Arrows = i == 0 ? new GameObject[0] : new[] { Node("Arrow", b.transform) };
             Node<OnHoverChild>("Touch", b.transform).father = b;
             sequence[i] = b;
         }

@@ -72,7 +72,7 @@ public class RhythmTests : IDisposable
         Assert.Equal(100f, m.GetPerseoScore());
         Assert.True(OuendanManager.SequencePerfet);
 
-        // B with only A on screen, then A left to pass: one point each, and the cap drops to 98.
+        // B with only A on screen, then A (with no arrows) left to pass its beats: one point each, and the cap drops to 98.
         m.ActivatePerseo3();
         TapButton[] third = m.ouendanButtonsP3;
         BossScenes.RunUntil(() => third[0].gameObject.activeSelf);
