@@ -257,6 +257,7 @@ public class GruntEnemy : MonoBehaviour
                 this.cameras[i].gameObject.SetActive(false);
                 i++;
             }
+            this.mainCamera.gameObject.SetActive(true);
             this.mainCamera.gameObject.camera.enabled = true;
             this.initialize();
         }

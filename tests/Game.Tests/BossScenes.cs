@@ -186,6 +186,25 @@ public static class BossScenes
     }
 
     /// <summary>
+    /// The older grunt duel: the main camera, the duel's one camera, and the grunt's model with its clips, the fight
+    /// one scrubbed by the points alone.
+    /// </summary>
+    public static GruntEnemy GruntDuel()
+    {
+        GameObject main = Camera("Main", null);
+        main.tag = "MainCamera";
+        GameObject root = Node("GruntDuel", null);
+        GruntEnemy duel = root.AddComponent<GruntEnemy>();
+        duel.FunkoIconTexture = new Texture2D(64, 64);
+        duel.fadeText = new Texture2D(1, 1);
+        duel.cameras = new[] { Camera("DuelCamera", root.transform).GetComponent<Camera>() };
+        duel.Model = Node<Animation>("Model", root.transform).transform;
+        duel.Model.animation["Fight_copy"].speed = 0f;
+        duel.Model.gameObject.AddComponent<GruntSequenceHandler>().ObjectsToEnable = new GameObject[0];
+        return duel;
+    }
+
+    /// <summary>
     /// A Titan scene: the walker on the intro path with the StopPerseo trigger ahead, the Titan and Perseo with
     /// their dialogs, the cameras, and the rhythm HUD. The Titan plays its sequences from ticks 2, 60 and 118,
     /// Perseo answers from ticks 22, 80 and 138.

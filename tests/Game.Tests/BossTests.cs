@@ -134,6 +134,28 @@ public class BossTests : IDisposable
         Assert.Empty(EngineHost.Errors);
     }
 
+    [Fact]
+    public void GruntDuelLostWhileArmoredGivesTheMainCameraBackAndResetsTheFight()
+    {
+        GameWorld.Fresh();
+        GameManager.Instance.Armored = true;
+        GruntEnemy duel = null;
+        EngineHost.Construct(() => duel = BossScenes.GruntDuel());
+        Camera main = Camera.main;
+        duel.StartCombat();
+        EngineHost.RunSeconds(3.5f);
+        Assert.True(duel.cameras[0].gameObject.activeSelf);
+        Assert.Null(Camera.main);
+
+        // Nobody taps: the grunt fills the meter, and the armour takes the loss.
+        BossScenes.RunUntil(() => duel.Model.animation.IsPlaying("LooseArmored_copy"));
+        EngineHost.RunSeconds(1.5f);
+        Assert.Same(main, Camera.main);
+        Assert.False(duel.cameras[0].gameObject.activeSelf);
+        Assert.Equal(0.5f, duel.Model.animation["Fight_copy"].normalizedTime);
+        Assert.Empty(EngineHost.Errors);
+    }
+
     static bool Lit(TitanTouch piece)
     {
         return piece.ExternalSphere.activeInHierarchy && piece.ExternalSphere.renderer.enabled;
