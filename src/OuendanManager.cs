@@ -679,14 +679,14 @@ public void StartGame()
 		
 		CurrentRound = 1;
 		
+		TimeScale = TimeScaleP1; 
+		
 		if(!isTitan)
 		{
 			showPerseoHUD();
 			Restart();
 	
 		}
-		
-		TimeScale = TimeScaleP1; 
 		
 		playingSequence = true;
 	}
@@ -730,14 +730,14 @@ public void StartGame()
 		
 		ouendanButtons = ouendanButtonsP2;
 		
+		TimeScale = TimeScaleP2;
+		
 		if(!isTitan)
 		{
 			showPerseoHUD();
 			Restart();
 	
 		}
-		
-		TimeScale = TimeScaleP2;
 		
 		playingSequence = true;
 	}
@@ -779,6 +779,8 @@ public void StartGame()
 		
 		currentFighter = OuendanFighters.Perseo;
 				
+		TimeScale = TimeScaleP3;
+		
 		if(!isTitan)
 		{
 			showPerseoHUD();
@@ -789,8 +791,6 @@ public void StartGame()
 		CurrentRound = 3;
 		
 		ouendanButtons = ouendanButtonsP3;
-		
-		TimeScale = TimeScaleP3;
 		
 		playingSequence = true;
 	}

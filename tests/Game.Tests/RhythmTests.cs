@@ -63,8 +63,11 @@ public class RhythmTests : IDisposable
     {
         OuendanManager m = Started(out Subscriber subscriber);
         BossScenes.Play(m.ouendanButtonsP1);
+        // The second shows its buttons in pairs, played by touch: the held one scores too.
+        m.TimeScaleP2 = new[] { 0, 0, 2, 2, 4 };
         m.ActivatePerseo2();
-        // The second by touch: the held one scores too.
+        BossScenes.RunUntil(() => m.ouendanButtonsP2[0].gameObject.activeSelf);
+        Assert.True(m.ouendanButtonsP2[1].gameObject.activeSelf);
         foreach (TapButton button in m.ouendanButtonsP2)
         {
             BossScenes.Hit(button, 2);
