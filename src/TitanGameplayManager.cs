@@ -252,7 +252,7 @@ public class TitanGameplayManager : MonoBehaviour {
 		selection_titan_percetages[0,1] = 40f;
 		selection_titan_percetages[0,2] = 30f;
 		
-		selection_titan_percetages[1,0] = 40f;
+		selection_titan_percetages[1,0] = 50f;
 		selection_titan_percetages[1,1] = 40f;
 		selection_titan_percetages[1,2] = 10f;
 		

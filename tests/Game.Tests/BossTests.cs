@@ -161,8 +161,8 @@ public class BossTests : IDisposable
         return piece.ExternalSphere.activeInHierarchy && piece.ExternalSphere.renderer.enabled;
     }
 
-    // The older touch battle on reign 1's Titan level, two frames in.
-    static TitanGameplayManager TouchBattle()
+    // The older touch battle on reign 1's Titan level, with the Titan's meter at the points given, two frames in.
+    static TitanGameplayManager TouchBattle(float titanPoints = 0f)
     {
         GameWorld.Fresh();
         GameManager game = GameManager.Instance;
@@ -171,6 +171,7 @@ public class BossTests : IDisposable
         TestScenes.FreshProgress();
         TitanGameplayManager battle = null;
         EngineHost.Construct(() => battle = BossScenes.TouchBattle());
+        battle.titan_funkometer_points = titanPoints;
         EngineHost.RunFrames(2);
         return battle;
     }
@@ -193,6 +194,14 @@ public class BossTests : IDisposable
         Assert.True(lost.perseus_funkometer_points < lost.total_funkometer_points);
         Assert.True(GameManager.Instance.LevelManager.EndLevel);
         Assert.False(GameManager.Instance.GetLevelScore(1, 15).Completed);
+
+        // Ahead by up to a third against Perseo's nothing, the Titan picks a difficulty on every roll.
+        for (int i = 0; i < 100; i++)
+        {
+            Animator ahead = TouchBattle(20f).Titan.GetComponent<Animator>();
+            Assert.Contains(new[] { "easySelected", "mediumSelected", "hardSelected" }, ahead.GetBool);
+        }
+        Assert.Empty(EngineHost.Errors);
 
         TitanGameplayManager battle = TouchBattle();
         GameManager game = GameManager.Instance;
