@@ -576,10 +576,10 @@ public void StartGame()
 				roundSFXSource.Play();
 			
 			
-			// audio.Play() comes after the seek above, so playback may restart from the clip's
-			// start.
+			// Music already resumed at its saved position above is not started again.
 			paused = false;
-			audio.Play();
+			if(!audio.isPlaying)
+				audio.Play();
 		}
 	}
 	

@@ -39,10 +39,11 @@ namespace UnityEngine
             set { m_Time = value; }
         }
 
+        // A playing source starts its clip again; a paused one goes on from where it stood.
         public void Play()
         {
             if (m_Clip == null) return;
-            if (!m_Playing && m_Time >= m_Clip.length) m_Time = 0f;
+            if (m_Playing || m_Time >= m_Clip.length) m_Time = 0f;
             m_Playing = true;
         }
 
