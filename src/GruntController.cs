@@ -49,9 +49,7 @@ public class GruntController : MonoBehaviour {
 		BestScore = GameManager.Instance.GetBestCurrentLevelScore();
 
 		Score = new LevelScore();
-		// The new score becomes LastScore only when none is set yet.
-		if(GameManager.Instance.LastScore == null)
-			GameManager.Instance.LastScore = Score;
+		GameManager.Instance.LastScore = Score;
 
 		ouendanManager.RestartScore();
 		// Without a MenuManager the intro is skipped and the fight starts in combat.

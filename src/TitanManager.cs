@@ -101,10 +101,7 @@ public class TitanManager : MonoBehaviour {
 		BestScore = GameManager.Instance.GetBestCurrentLevelScore();
 		Score = new LevelScore();
 
-		// LastScore is filled only when empty, so an existing LastScore is kept.
-		if (GameManager.Instance.LastScore == null) {
-			GameManager.Instance.LastScore = Score;
-		}
+		GameManager.Instance.LastScore = Score;
 
 
 

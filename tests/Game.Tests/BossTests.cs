@@ -130,7 +130,9 @@ public class BossTests : IDisposable
         retry.TryRetry();
         BossScenes.RunUntil(() => menu.LoadingLevelPanel.gameObject.activeSelf);
         BossScenes.RunUntil(() => !menu.LoadingLevelPanel.gameObject.activeSelf);
-        Assert.NotSame(grunt, UnityEngine.Object.FindObjectOfType(typeof(GruntController)));
+        GruntController again = (GruntController)UnityEngine.Object.FindObjectOfType(typeof(GruntController));
+        Assert.NotSame(grunt, again);
+        Assert.Same(again.Score, GameManager.Instance.LastScore);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -323,8 +325,11 @@ public class BossTests : IDisposable
     [Fact]
     public void TitanBattleSkippedWithAKeyAndLostShowsTheRetryPanel()
     {
+        // An earlier level's score is the last one until this fight starts.
+        GameManager.Instance.LastScore = new LevelScore();
         TitanManager titan = Titan(2, "Titan2Pitbull", DialogManager.Actors.Pitbul, true);
         MainMenuManager menu = GameManager.Instance.MenuManager;
+        Assert.Same(titan.Score, GameManager.Instance.LastScore);
 
         // No dialog: the Titan plays at once, and Perseo lets every button pass.
         BossScenes.RunUntil(() => titan.ouendanManager.ouendanButtonsT1[0].gameObject.activeSelf, 10);
