@@ -165,6 +165,7 @@ private Animator animator;
 		padHold = false;
 		
 		sphereSprite.enabled = true;
+		buttonSprite.transform.localScale = Vector3.one;
 		
 	}
 	
