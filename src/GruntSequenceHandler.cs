@@ -97,25 +97,25 @@ public class GruntSequenceHandler : MonoBehaviour
     public void EnableP2()
     {
         ObjectsToEnable[1].gameObject.SetActive(true);
-        ObjectsToEnable[0].gameObject.GetComponent<ParticleSystem>().Play();
+        ObjectsToEnable[1].gameObject.GetComponent<ParticleSystem>().Play();
     }
 
     public void EnableP3()
     {
         ObjectsToEnable[2].gameObject.SetActive(true);
-        ObjectsToEnable[0].gameObject.GetComponent<ParticleSystem>().Play();
+        ObjectsToEnable[2].gameObject.GetComponent<ParticleSystem>().Play();
     }
 
     public void EnableP4()
     {
         ObjectsToEnable[3].gameObject.SetActive(true);
-        ObjectsToEnable[0].gameObject.GetComponent<ParticleSystem>().Play();
+        ObjectsToEnable[3].gameObject.GetComponent<ParticleSystem>().Play();
     }
 
     public void EnableP5()
     {
         ObjectsToEnable[4].gameObject.SetActive(true);
-        ObjectsToEnable[0].gameObject.GetComponent<ParticleSystem>().Play();
+        ObjectsToEnable[4].gameObject.GetComponent<ParticleSystem>().Play();
     }
 
     public void DisableP1()
