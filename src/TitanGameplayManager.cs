@@ -486,10 +486,10 @@ public class TitanGameplayManager : MonoBehaviour {
 				bool encontrado = false;
 				while((time_to_help <= 0) && (encontrado == false))
 				{
-					int value = UnityEngine.Random.Range(0, lista_piezas.Length - 1);
+					int value = UnityEngine.Random.Range(0, lista_piezas.Length);
 					for(int i=0;i<Lista_tramos[touching_actual_secuence].lista_piezas.Length;i++)
 					{
-						if(value == Lista_tramos[touching_actual_secuence].lista_piezas[i])
+						if(value == Lista_tramos[touching_actual_secuence].lista_piezas[i] - 1)
 						{
 							encontrado = true;
 						}
