@@ -480,14 +480,14 @@ public void StartGame()
 		
 		if(InputVELDANIA.GetButtonDown("Start") && !GameManager.Instance.IsGamePaused)
 		{
-			if(!GameManager.Instance.MenuManager.EndLevelOuendanPanel.gameObject.activeSelf && MedalsPanel.gameObject.activeSelf)
+			if(GameManager.Instance.MenuManager && !GameManager.Instance.MenuManager.EndLevelOuendanPanel.gameObject.activeSelf && MedalsPanel.gameObject.activeSelf)
 			{
 				NGUITools.PlaySound(GameManager.Instance.MenuManager.ClipConfirm, 1f, 1);
 				GameManager.Instance.MenuManager.OuendanPause();
 			}
 		}
 		
-		if(currentFighter == OuendanFighters.Perseo && activeButtons.Count > 0 && GameManager.Instance.MenuManager.PausePanelOuendan.gameObject.activeSelf == false)
+		if(currentFighter == OuendanFighters.Perseo && activeButtons.Count > 0 && (!GameManager.Instance.MenuManager || GameManager.Instance.MenuManager.PausePanelOuendan.gameObject.activeSelf == false))
 		{
 			CheckButtons();
 		}
@@ -576,10 +576,10 @@ public void StartGame()
 				roundSFXSource.Play();
 			
 			
-			// audio.Play() comes after the seek above, so playback may restart from the clip's
-			// start.
+			// Music already resumed at its saved position above is not started again.
 			paused = false;
-			audio.Play();
+			if(!audio.isPlaying)
+				audio.Play();
 		}
 	}
 	
@@ -679,14 +679,14 @@ public void StartGame()
 		
 		CurrentRound = 1;
 		
+		TimeScale = TimeScaleP1; 
+		
 		if(!isTitan)
 		{
 			showPerseoHUD();
 			Restart();
 	
 		}
-		
-		TimeScale = TimeScaleP1; 
 		
 		playingSequence = true;
 	}
@@ -730,14 +730,14 @@ public void StartGame()
 		
 		ouendanButtons = ouendanButtonsP2;
 		
+		TimeScale = TimeScaleP2;
+		
 		if(!isTitan)
 		{
 			showPerseoHUD();
 			Restart();
 	
 		}
-		
-		TimeScale = TimeScaleP2;
 		
 		playingSequence = true;
 	}
@@ -779,6 +779,8 @@ public void StartGame()
 		
 		currentFighter = OuendanFighters.Perseo;
 				
+		TimeScale = TimeScaleP3;
+		
 		if(!isTitan)
 		{
 			showPerseoHUD();
@@ -789,8 +791,6 @@ public void StartGame()
 		CurrentRound = 3;
 		
 		ouendanButtons = ouendanButtonsP3;
-		
-		TimeScale = TimeScaleP3;
 		
 		playingSequence = true;
 	}

@@ -165,6 +165,7 @@ private Animator animator;
 		padHold = false;
 		
 		sphereSprite.enabled = true;
+		buttonSprite.transform.localScale = Vector3.one;
 		
 	}
 	
@@ -375,7 +376,7 @@ private Animator animator;
 	/// </summary>
 	public void TimeToActivation_1left()
 	{
-		if(Arrows[0] != null)
+		if(Arrows.Length > 0 && Arrows[0] != null)
 		{
 			UpdateArrows();
 		}

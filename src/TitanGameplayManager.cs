@@ -252,7 +252,7 @@ public class TitanGameplayManager : MonoBehaviour {
 		selection_titan_percetages[0,1] = 40f;
 		selection_titan_percetages[0,2] = 30f;
 		
-		selection_titan_percetages[1,0] = 40f;
+		selection_titan_percetages[1,0] = 50f;
 		selection_titan_percetages[1,1] = 40f;
 		selection_titan_percetages[1,2] = 10f;
 		
@@ -486,10 +486,10 @@ public class TitanGameplayManager : MonoBehaviour {
 				bool encontrado = false;
 				while((time_to_help <= 0) && (encontrado == false))
 				{
-					int value = UnityEngine.Random.Range(0, lista_piezas.Length - 1);
+					int value = UnityEngine.Random.Range(0, lista_piezas.Length);
 					for(int i=0;i<Lista_tramos[touching_actual_secuence].lista_piezas.Length;i++)
 					{
-						if(value == Lista_tramos[touching_actual_secuence].lista_piezas[i])
+						if(value == Lista_tramos[touching_actual_secuence].lista_piezas[i] - 1)
 						{
 							encontrado = true;
 						}

@@ -113,7 +113,7 @@ public static class BossScenes
         return m;
     }
 
-    // The first four score on the press (Fast); the last one scores once held for its beats.
+    // The first four score on the press (Fast); the last one scores once held for its beats. The first has no arrows.
     static TapButton[] Sequence(OuendanManager m, Transform parent, string name)
     {
         TapButton[] sequence = new TapButton[Keys.Length];
@@ -127,7 +127,7 @@ public static class BossScenes
             b.sphereSprite = Node<UISprite>("Sphere", b.transform);
             b.buttonSprite = Node<UISprite>("Button", b.transform);
             b.borderSprite = Node<UISprite>("Border", b.transform);
-            b.Arrows = new[] { Node("Arrow", b.transform) };
+            b.Arrows = i == 0 ? new GameObject[0] : new[] { Node("Arrow", b.transform) };
             Node<OnHoverChild>("Touch", b.transform).father = b;
             sequence[i] = b;
         }
@@ -183,6 +183,25 @@ public static class BossScenes
         g.ParticleList = new[] { Node("Sparks", root.transform, false) };
         g.AudioFxList = new[] { Node<AudioSource>("Punch", root.transform) };
         return g;
+    }
+
+    /// <summary>
+    /// The older grunt duel: the main camera, the duel's one camera, and the grunt's model with its clips, the fight
+    /// one scrubbed by the points alone.
+    /// </summary>
+    public static GruntEnemy GruntDuel()
+    {
+        GameObject main = Camera("Main", null);
+        main.tag = "MainCamera";
+        GameObject root = Node("GruntDuel", null);
+        GruntEnemy duel = root.AddComponent<GruntEnemy>();
+        duel.FunkoIconTexture = new Texture2D(64, 64);
+        duel.fadeText = new Texture2D(1, 1);
+        duel.cameras = new[] { Camera("DuelCamera", root.transform).GetComponent<Camera>() };
+        duel.Model = Node<Animation>("Model", root.transform).transform;
+        duel.Model.animation["Fight_copy"].speed = 0f;
+        duel.Model.gameObject.AddComponent<GruntSequenceHandler>().ObjectsToEnable = new GameObject[0];
+        return duel;
     }
 
     /// <summary>

@@ -130,7 +130,31 @@ public class BossTests : IDisposable
         retry.TryRetry();
         BossScenes.RunUntil(() => menu.LoadingLevelPanel.gameObject.activeSelf);
         BossScenes.RunUntil(() => !menu.LoadingLevelPanel.gameObject.activeSelf);
-        Assert.NotSame(grunt, UnityEngine.Object.FindObjectOfType(typeof(GruntController)));
+        GruntController again = (GruntController)UnityEngine.Object.FindObjectOfType(typeof(GruntController));
+        Assert.NotSame(grunt, again);
+        Assert.Same(again.Score, GameManager.Instance.LastScore);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void GruntDuelLostWhileArmoredGivesTheMainCameraBackAndResetsTheFight()
+    {
+        GameWorld.Fresh();
+        GameManager.Instance.Armored = true;
+        GruntEnemy duel = null;
+        EngineHost.Construct(() => duel = BossScenes.GruntDuel());
+        Camera main = Camera.main;
+        duel.StartCombat();
+        EngineHost.RunSeconds(3.5f);
+        Assert.True(duel.cameras[0].gameObject.activeSelf);
+        Assert.Null(Camera.main);
+
+        // Nobody taps: the grunt fills the meter, and the armour takes the loss.
+        BossScenes.RunUntil(() => duel.Model.animation.IsPlaying("LooseArmored_copy"));
+        EngineHost.RunSeconds(1.5f);
+        Assert.Same(main, Camera.main);
+        Assert.False(duel.cameras[0].gameObject.activeSelf);
+        Assert.Equal(0.5f, duel.Model.animation["Fight_copy"].normalizedTime);
         Assert.Empty(EngineHost.Errors);
     }
 
@@ -139,8 +163,8 @@ public class BossTests : IDisposable
         return piece.ExternalSphere.activeInHierarchy && piece.ExternalSphere.renderer.enabled;
     }
 
-    // The older touch battle on reign 1's Titan level, two frames in.
-    static TitanGameplayManager TouchBattle()
+    // The older touch battle on reign 1's Titan level, with the Titan's meter at the points given, two frames in.
+    static TitanGameplayManager TouchBattle(float titanPoints = 0f)
     {
         GameWorld.Fresh();
         GameManager game = GameManager.Instance;
@@ -149,6 +173,7 @@ public class BossTests : IDisposable
         TestScenes.FreshProgress();
         TitanGameplayManager battle = null;
         EngineHost.Construct(() => battle = BossScenes.TouchBattle());
+        battle.titan_funkometer_points = titanPoints;
         EngineHost.RunFrames(2);
         return battle;
     }
@@ -171,6 +196,14 @@ public class BossTests : IDisposable
         Assert.True(lost.perseus_funkometer_points < lost.total_funkometer_points);
         Assert.True(GameManager.Instance.LevelManager.EndLevel);
         Assert.False(GameManager.Instance.GetLevelScore(1, 15).Completed);
+
+        // Ahead by up to a third against Perseo's nothing, the Titan picks a difficulty on every roll.
+        for (int i = 0; i < 100; i++)
+        {
+            Animator ahead = TouchBattle(20f).Titan.GetComponent<Animator>();
+            Assert.Contains(new[] { "easySelected", "mediumSelected", "hardSelected" }, ahead.GetBool);
+        }
+        Assert.Empty(EngineHost.Errors);
 
         TitanGameplayManager battle = TouchBattle();
         GameManager game = GameManager.Instance;
@@ -292,8 +325,11 @@ public class BossTests : IDisposable
     [Fact]
     public void TitanBattleSkippedWithAKeyAndLostShowsTheRetryPanel()
     {
+        // An earlier level's score is the last one until this fight starts.
+        GameManager.Instance.LastScore = new LevelScore();
         TitanManager titan = Titan(2, "Titan2Pitbull", DialogManager.Actors.Pitbul, true);
         MainMenuManager menu = GameManager.Instance.MenuManager;
+        Assert.Same(titan.Score, GameManager.Instance.LastScore);
 
         // No dialog: the Titan plays at once, and Perseo lets every button pass.
         BossScenes.RunUntil(() => titan.ouendanManager.ouendanButtonsT1[0].gameObject.activeSelf, 10);

@@ -63,8 +63,11 @@ public class RhythmTests : IDisposable
     {
         OuendanManager m = Started(out Subscriber subscriber);
         BossScenes.Play(m.ouendanButtonsP1);
+        // The second shows its buttons in pairs, played by touch: the held one scores too.
+        m.TimeScaleP2 = new[] { 0, 0, 2, 2, 4 };
         m.ActivatePerseo2();
-        // The second by touch: the held one scores too.
+        BossScenes.RunUntil(() => m.ouendanButtonsP2[0].gameObject.activeSelf);
+        Assert.True(m.ouendanButtonsP2[1].gameObject.activeSelf);
         foreach (TapButton button in m.ouendanButtonsP2)
         {
             BossScenes.Hit(button, 2);
@@ -72,7 +75,7 @@ public class RhythmTests : IDisposable
         Assert.Equal(100f, m.GetPerseoScore());
         Assert.True(OuendanManager.SequencePerfet);
 
-        // B with only A on screen, then A left to pass: one point each, and the cap drops to 98.
+        // B with only A on screen, then A (with no arrows) left to pass its beats: one point each, and the cap drops to 98.
         m.ActivatePerseo3();
         TapButton[] third = m.ouendanButtonsP3;
         BossScenes.RunUntil(() => third[0].gameObject.activeSelf);
@@ -99,6 +102,21 @@ public class RhythmTests : IDisposable
         Assert.Equal(97f, m.GetPerseoScore());
         Assert.False(OuendanManager.SequencePerfet);
         Assert.Equal(3, subscriber.finished);
+    }
+
+    [Fact]
+    public void WithoutAMenuTheRoundStartsByItselfAndAPressWithNoTargetStillCostsAPoint()
+    {
+        GameWorld.Fresh();
+        OuendanManager m = null;
+        EngineHost.Construct(() => m = BossScenes.Rhythm(false, new[] { 2, 2, 2 }, null));
+        m.ActivatePerseo1();
+        BossScenes.RunUntil(() => m.ouendanButtonsP1[0].gameObject.activeSelf);
+        EngineHost.TapButton("B");
+        Assert.Equal(49f, m.GetPerseoScore());
+        BossScenes.Play(m.ouendanButtonsP1);
+        Assert.Equal(98f, m.GetPerseoScore());
+        Assert.Empty(EngineHost.Errors);
     }
 
     [Fact]
