@@ -83,8 +83,8 @@ public class PlatformerPhysics : MonoBehaviour
 	public float hitjumpAngle = 35.0f;
 	public float hitJumpVelocity = 12.0f;
 	
-	public float enemyJumpAngle = 2.0f;
-	public float enemyJumpVelocity = 43.5f;
+	public float enemyJumpAngle = 43.5f;
+	public float enemyJumpVelocity = 2.0f;
 
 	public float TimeToRoll = 1f; //tiempo necesario para activar la roll
 
@@ -1094,7 +1094,7 @@ public class PlatformerPhysics : MonoBehaviour
 			{
 				playerHitted = false;
 				cController.GiveControl();
-				groundDirection_velocity.x = SpeedWalking/2;
+				groundDirection_velocity.x = SpeedWalking/2*cController.GetWalkDirection();
 				rigidbody.velocity = groundDirection_velocity;
 			}
 			else

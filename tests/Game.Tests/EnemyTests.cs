@@ -138,6 +138,12 @@ public class EnemyTests
             Assert.Equal(dies, GameManager.Instance.Armored);
             Assert.Equal(dies, level.Manager.Score.Intact);
             Assert.Equal(dies && stomp, level.Animator.GetBool("JumpOnEmemy"));
+            if (dies && stomp)
+            {
+                // The stomp bounces him off as a jump would.
+                Assert.InRange(level.Hero.rigidbody.velocity.x, 5f, 10f);
+                Assert.InRange(level.Hero.rigidbody.velocity.y, 5f, 10f);
+            }
             MissionsProgresionData counted = level.Counters;
             int count = kind == typeof(WimpyEnemy) ? counted.total_wimpies_for_mission : kind == typeof(HelmetEnemy) ? counted.total_helmet_for_mission : counted.total_cart_jumps_for_mission;
             Assert.Equal(dies ? 1 : 0, count);

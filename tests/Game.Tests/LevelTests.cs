@@ -148,10 +148,19 @@ public class LevelTests
     {
         using (TestLevel level = new TestLevel(Vector3.zero).Play())
         {
+            level.Hero.ForceDirection(-1f);
+            EngineHost.RunSeconds(0.3f);
             level.Hero.HitPlayer("Minion", level.HeroAt);
             Assert.False(GameManager.Instance.Armored);
             level.Hero.HitPlayer("Minion", level.HeroAt);
             Assert.True(level.Manager.IsPlayerAlive());
+
+            // The knockback throws him up and back; the hit clip ending in the air sends him on to the left again.
+            EngineHost.RunSeconds(0.1f);
+            Assert.True(level.Physics.IsOnAir() && level.Hero.rigidbody.velocity.x > 0f);
+            level.Events.OnHittedEnd();
+            EngineHost.Frame();
+            Assert.True(level.Hero.rigidbody.velocity.x < 0f);
 
             EngineHost.RunSeconds(0.6f);
             level.Manager.PrepareEndLevel();
