@@ -461,9 +461,8 @@ public class AnimationController : MonoBehaviour
             prevPosition = Vector3.zero;
         }
 
-        // A start position is recorded when a transition into Running or Slide begins, and also
-        // while a wall slide that is still moving starts to leave. Later checks treat
-        // prevPosition.x == 0 to mean that no start was recorded.
+        // A start position is recorded when a transition into Running, Slide or a moving wall
+        // slide begins. Later checks treat prevPosition.x == 0 to mean that no start was recorded.
         if (animator.IsInTransition(0))
         {
             if (animator.GetNextAnimatorStateInfo(0).nameHash == runningState)
@@ -480,7 +479,7 @@ public class AnimationController : MonoBehaviour
         }
         if (animator.IsInTransition(0))
         {
-            if (animator.GetCurrentAnimatorStateInfo(0).nameHash == wallSlideState)
+            if (animator.GetNextAnimatorStateInfo(0).nameHash == wallSlideState)
             {
                 if (rigidbody.velocity.y != 0)
                     prevPosition = transform.position;

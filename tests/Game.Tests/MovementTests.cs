@@ -48,13 +48,24 @@ public class MovementTests
     [Fact]
     public void HeroSlidesDownAWallAndWallJumpsOffIt()
     {
-        using (TestLevel level = new TestLevel(Vector3.zero, Perform_X_wall_jumps).Play())
+        using (TestLevel level = new TestLevel(Vector3.zero, Perform_X_wall_jumps, Slide_over_X_meters).Play())
         {
             EngineHost.Construct(() => TestLevel.Box("Wall", new Vector3(6f, 5f, 0f), new Vector3(2f, 10f, 4f)));
             level.JumpAt(3f);
             Assert.True(TestLevel.RunUntil(() => level.Physics.IsWallSliding(), 1f));
             Assert.True(level.Animator.GetBool("OnWall"));
             Assert.Equal(0f, level.Hero.rigidbody.velocity.x);
+
+            // Leaving the wall slide counts a third of the way slid down the wall as slide meters.
+            level.Animator.CrossFade("WallSliding", 0.1f);
+            EngineHost.RunSeconds(0.1f);
+            float top = level.HeroAt.y;
+            EngineHost.RunSeconds(0.3f);
+            level.Animator.CrossFade("Jumping", 0.1f);
+            EngineHost.Frame();
+            float slid = top - level.HeroAt.y;
+            Assert.InRange(level.Counters.total_meters_slide_mission * 3f, slid - 0.05f, slid + 0.05f);
+            Assert.True(level.Physics.IsWallSliding());
 
             level.Hero.DoJump = true;
             EngineHost.RunFrames(3);
