@@ -187,16 +187,13 @@ public class CameraController : MonoBehaviour {
 					// The ray is cast through the top margin line. If it hits the player, the
 					// camera rises by how far the head point is above the hit. Otherwise the check
 					// falls back to the viewport percentage.
-					if(Physics.Raycast(ray, out hit))
+					if(Physics.Raycast(ray, out hit) && hit.collider.CompareTag("Player"))
 					{
-						if(hit.collider.CompareTag("Player"))
+						float distance=next_posPlayer.y - hit.point.y ;
+						
+						if(distance > 0)
 						{
-							float distance=next_posPlayer.y - hit.point.y ;
-							
-							if(distance > 0)
-							{
-								_transform.position+=Vector3.up*distance;
-							}
+							_transform.position+=Vector3.up*distance;
 						}
 					}
 					else if(posPvIy>Superior_Screen_Limit_Percentatge)
@@ -219,16 +216,13 @@ public class CameraController : MonoBehaviour {
 					float posPvIy2=posPlayer2.y*100;
 					
 					ray=_camera.ViewportPointToRay(new Vector3(posPlayer2.x,Inferior_Screen_Limit_Percentatge*0.01f,0));
-					if(Physics.Raycast(ray, out hit))
+					if(Physics.Raycast(ray, out hit) && hit.collider.CompareTag("Player"))
 					{
-						if(hit.collider.CompareTag("Player"))
+						float distance=next_posPlayer2.y - hit.point.y ;
+						
+						if(distance < 0)
 						{
-							float distance=next_posPlayer2.y - hit.point.y ;
-							
-							if(distance < 0)
-							{
-								_transform.position+=Vector3.up*distance;
-							}
+							_transform.position+=Vector3.up*distance;
 						}
 					}
 					else if(posPvIy2<Inferior_Screen_Limit_Percentatge)

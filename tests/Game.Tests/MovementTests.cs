@@ -315,4 +315,37 @@ public class MovementTests
             Assert.InRange(level.Camera.transform.position.x - level.HeroAt.x, -0.5f, 0.5f);
         }
     }
+
+    [Fact]
+    public void CameraFindsTheHeroBelowTheScreenWhenAFixedViewEnds()
+    {
+        using (TestLevel level = new TestLevel(new Vector3(0f, 6f, 0f)))
+        {
+            // A fixed view over a ledge keeps its height while the hero drops to the ground; the next zone's view
+            // brings him back above the lower margin at once, though its ray meets the cliff behind him.
+            EngineHost.Construct(() =>
+            {
+                TestLevel.Box("Ledge", new Vector3(-3.5f, 5f, 0f), new Vector3(13f, 2f, 4f));
+                TestLevel.Box("Cliff", new Vector3(90f, 10f, 3.5f), new Vector3(220f, 20f, 1f));
+                CameraZone(new Vector3(1f, 7f, 0f)).make_this_camera_fixed = true;
+                CameraZone(new Vector3(9f, 1f, 0f));
+            });
+            level.Play();
+            Assert.True(TestLevel.RunUntil(() => level.Camera.isFixed, 1f));
+            Assert.True(TestLevel.RunUntil(() => !level.Camera.isFixed, 3f));
+            EngineHost.RunFrames(2);
+            Assert.InRange(level.Camera.camera.WorldToViewportPoint(level.HeroAt).y, 0.08f, 0.3f);
+        }
+    }
+
+    // A camera zone at center whose view sits 2 above and 10 before it, as the level's own camera does.
+    static CameraTrigger CameraZone(Vector3 center)
+    {
+        GameObject zone = TestLevel.Box("CameraZone", center, new Vector3(1f, 2f, 2f), "Untagged", true);
+        CameraTrigger trigger = zone.AddComponent<CameraTrigger>();
+        trigger.UseDefaultCamera = false;
+        trigger.Target = TestLevel.Child(zone.transform, "Target", Vector3.zero);
+        trigger.NewCamera = TestLevel.Child(zone.transform, "NewCamera", new Vector3(0f, 2f, -10f)).gameObject.AddComponent<Camera>();
+        return trigger;
+    }
 }
