@@ -293,8 +293,12 @@ public class CameraTrigger : MonoBehaviour
                 // the next entry restore the view stored before it.
                 if (reversed)
                 {
-                    // The restore sends only the stored offset, forward, FOV and fixed flag. The
-                    // screen limits and update_on_air set on the first entry stay in place.
+                    // The restore puts back everything snapshotted before the first entry.
+                    mainCamera.Inferior_Screen_Limit_Percentatge = prev_Inferior_Screen_Limit_Percentatge;
+                    mainCamera.Superior_Screen_Limit_Percentatge = prev_Superior_Screen_Limit_Percentatge;
+                    mainCamera.Left_Screen_Limit_Percentatge = prev_Left_Screen_Limit_Percentatge;
+                    mainCamera.Right_Screen_Limit_Percentatge = prev_Right_Screen_Limit_Percentatge;
+                    mainCamera.update_on_air = prev_update_on_air;
                     mainCamera.NextCameraValues(prevDistanceToTarget, prevForward, prevFOV, TransitionSpeed, prevReadjustmentVelocity, prevIsFixed);
                     reversed = false;
                 }
@@ -439,9 +443,10 @@ public class CameraTrigger : MonoBehaviour
                 mainCamera.Superior_Screen_Limit_Percentatge = next_Superior_Screen_Limit_Percentatge;
                 mainCamera.Right_Screen_Limit_Percentatge = next_Right_Screen_Limit_Percentatge;
                 mainCamera.Left_Screen_Limit_Percentatge = next_Left_Screen_Limit_Percentatge;
-                // Place the scratch camera on the -Z axis so that its viewport maps onto a plane
-                // through the origin at camera_distance.
+                // Place the scratch camera, unrotated, on the -Z axis so that its viewport maps onto
+                // a plane through the origin at camera_distance.
                 NewCamera.transform.position = Vector3.back * camera_distance;
+                NewCamera.transform.rotation = Quaternion.identity;
                 NewCamera.fieldOfView = fov;
                 // World point at which the hero should appear. For example, x = 0.5 and y = 0.25
                 // at distance 8.8 lies below the centre.
@@ -449,9 +454,9 @@ public class CameraTrigger : MonoBehaviour
                 // Negating that point gives the camera offset from the hero that puts him at the
                 // chosen screen percentage.
                 NewCamera.transform.position = new Vector3(-viewportPoint.x, -viewportPoint.y, -camera_distance);
-                // Z roll is kept from the current local rotation, while pitch and yaw come from
-                // the presets, which are in degrees.
-                Quaternion rotation = Quaternion.Euler(angle_x, angle_y, NewCamera.transform.localRotation.eulerAngles.z);
+                // Z roll is kept from the placed camera, while pitch comes from the vertical preset
+                // and yaw from the horizontal one, in degrees.
+                Quaternion rotation = Quaternion.Euler(angle_y, angle_x, stored_rotation.eulerAngles.z);
                 NewCamera.transform.rotation = rotation;
                 // Values are read from NewCamera before it is restored, so the restore below must
                 // stay after this call.

@@ -313,6 +313,17 @@ public class MovementTests
             Assert.True(level.Camera.camera.fieldOfView < 50f);
             Assert.True(level.Camera.transform.position.z < -11f);
             Assert.InRange(level.Camera.transform.position.x - level.HeroAt.x, -0.5f, 0.5f);
+
+            // A manual zone's left angle turns the view sideways, without tilting it.
+            EngineHost.Construct(() =>
+            {
+                CameraTrigger manual = CameraZone(level.HeroAt + new Vector3(3f, 1f, 0f));
+                manual.UseManualCamera = true;
+                manual.option_angle_x = AngleX.Left;
+            });
+            Assert.True(TestLevel.RunUntil(() => level.Camera.GetFOV() == 45f, 1f));
+            Assert.InRange(level.Camera.GetForward().x, 0.1f, 0.15f);
+            Assert.Equal(0f, level.Camera.GetForward().y, 3);
         }
     }
 
