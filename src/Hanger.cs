@@ -254,6 +254,7 @@ public class Hanger : MonoBehaviour {
 		hanging = false;
 		mustMove = true;
 		playerHoocked = false;
+		rotatePlayer = false;
 		StartCoroutine(DelayedDisable());
 
 		if(currentHangTime > 0)
@@ -318,7 +319,7 @@ public class Hanger : MonoBehaviour {
 	/// Positive velocity gives 1 and zero or negative gives 0.
 	/// </summary>
 	public float GetJumpDirection() {
-		return Mathf.Clamp01(currentJumpVelocity);
+		return currentJumpVelocity > 0 ? 1f : 0f;
 	}
 
 	private void initialize(){
