@@ -165,8 +165,8 @@ public class CharController : MonoBehaviour
                 this.DoJump = false;
             }
         }
-        // Turns are delayed until the hero is grounded, not climbing and not mid-attack, or the
-        // turn follows a jumper or a finished hit.
+        // Turns are delayed until the hero is grounded, not climbing and not mid-attack, unless the
+        // turn follows a jumper or comes while the hero is being hit.
         if ((((!this.mPlayer.IsOnAir() && !this.mPlayer.IsClimbing()) && this.mustChangeDirection) && !this.aController.getHitting()))
         {
             this.fromJumper = false;
