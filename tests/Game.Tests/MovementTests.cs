@@ -48,13 +48,24 @@ public class MovementTests
     [Fact]
     public void HeroSlidesDownAWallAndWallJumpsOffIt()
     {
-        using (TestLevel level = new TestLevel(Vector3.zero, Perform_X_wall_jumps).Play())
+        using (TestLevel level = new TestLevel(Vector3.zero, Perform_X_wall_jumps, Slide_over_X_meters).Play())
         {
             EngineHost.Construct(() => TestLevel.Box("Wall", new Vector3(6f, 5f, 0f), new Vector3(2f, 10f, 4f)));
             level.JumpAt(3f);
             Assert.True(TestLevel.RunUntil(() => level.Physics.IsWallSliding(), 1f));
             Assert.True(level.Animator.GetBool("OnWall"));
             Assert.Equal(0f, level.Hero.rigidbody.velocity.x);
+
+            // Leaving the wall slide counts a third of the way slid down the wall as slide meters.
+            level.Animator.CrossFade("WallSliding", 0.1f);
+            EngineHost.RunSeconds(0.1f);
+            float top = level.HeroAt.y;
+            EngineHost.RunSeconds(0.3f);
+            level.Animator.CrossFade("Jumping", 0.1f);
+            EngineHost.Frame();
+            float slid = top - level.HeroAt.y;
+            Assert.InRange(level.Counters.total_meters_slide_mission * 3f, slid - 0.05f, slid + 0.05f);
+            Assert.True(level.Physics.IsWallSliding());
 
             level.Hero.DoJump = true;
             EngineHost.RunFrames(3);
@@ -307,6 +318,50 @@ public class MovementTests
             Assert.True(level.Camera.camera.fieldOfView < 50f);
             Assert.True(level.Camera.transform.position.z < -11f);
             Assert.InRange(level.Camera.transform.position.x - level.HeroAt.x, -0.5f, 0.5f);
+
+            // A manual zone's left angle turns the view sideways, without tilting it.
+            EngineHost.Construct(() =>
+            {
+                CameraTrigger manual = CameraZone(level.HeroAt + new Vector3(3f, 1f, 0f));
+                manual.UseManualCamera = true;
+                manual.option_angle_x = AngleX.Left;
+            });
+            Assert.True(TestLevel.RunUntil(() => level.Camera.GetFOV() == 45f, 1f));
+            Assert.InRange(level.Camera.GetForward().x, 0.1f, 0.15f);
+            Assert.Equal(0f, level.Camera.GetForward().y, 3);
         }
+    }
+
+    [Fact]
+    public void CameraFindsTheHeroBelowTheScreenWhenAFixedViewEnds()
+    {
+        using (TestLevel level = new TestLevel(new Vector3(0f, 6f, 0f)))
+        {
+            // A fixed view over a ledge keeps its height while the hero drops to the ground; the next zone's view
+            // brings him back above the lower margin at once, though its ray meets the cliff behind him.
+            EngineHost.Construct(() =>
+            {
+                TestLevel.Box("Ledge", new Vector3(-3.5f, 5f, 0f), new Vector3(13f, 2f, 4f));
+                TestLevel.Box("Cliff", new Vector3(90f, 10f, 3.5f), new Vector3(220f, 20f, 1f));
+                CameraZone(new Vector3(1f, 7f, 0f)).make_this_camera_fixed = true;
+                CameraZone(new Vector3(9f, 1f, 0f));
+            });
+            level.Play();
+            Assert.True(TestLevel.RunUntil(() => level.Camera.isFixed, 1f));
+            Assert.True(TestLevel.RunUntil(() => !level.Camera.isFixed, 3f));
+            EngineHost.RunFrames(2);
+            Assert.InRange(level.Camera.camera.WorldToViewportPoint(level.HeroAt).y, 0.08f, 0.3f);
+        }
+    }
+
+    // A camera zone at center whose view sits 2 above and 10 before it, as the level's own camera does.
+    static CameraTrigger CameraZone(Vector3 center)
+    {
+        GameObject zone = TestLevel.Box("CameraZone", center, new Vector3(1f, 2f, 2f), "Untagged", true);
+        CameraTrigger trigger = zone.AddComponent<CameraTrigger>();
+        trigger.UseDefaultCamera = false;
+        trigger.Target = TestLevel.Child(zone.transform, "Target", Vector3.zero);
+        trigger.NewCamera = TestLevel.Child(zone.transform, "NewCamera", new Vector3(0f, 2f, -10f)).gameObject.AddComponent<Camera>();
+        return trigger;
     }
 }
