@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// J21: the achievements list, its save, and what the game reports to the Steam stand-in.
+// The achievements list, its save, and what the game reports to the Steam stand-in.
 [Collection("Game")]
 public class AchievementTests
 {

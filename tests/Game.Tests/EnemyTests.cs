@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static MissionCategories.MissionType;
 
-// J11: the hero's attacks, the minions and the breakable prop, each from the start of a level built with the game's
+// The hero's attacks, the minions and the breakable prop, each from the start of a level built with the game's
 // classes. The tests play the Animator states, curves and events the controller and the clips would.
 [Collection("Game")]
 public class EnemyTests

@@ -5,8 +5,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The level manager at work: collecting (J10), hits and death (J8), the level objects' reset (J9) and the finish
-// (J13), each from its start in a level built with the game's classes.
+// The level manager at work: collecting, hits and death, the level objects' reset and the finish, each from its
+// start in a level built with the game's classes.
 [Collection("Game")]
 public class LevelTests
 {
@@ -321,8 +321,8 @@ public class LevelTests
         });
     }
 
-    // Runs a job that saves reign 1's level 1, then puts back its score, the vinyl total and the save file.
-    static void KeepingTheSave(Action job)
+    // Runs a test that saves reign 1's level 1, then puts back its score, the vinyl total and the save file.
+    static void KeepingTheSave(Action test)
     {
         GameManager game = GameManager.Instance;
         LevelScore kept = game.GetLevelScore(1, 1);
@@ -330,7 +330,7 @@ public class LevelTests
         byte[] save = File.ReadAllBytes(GameWorld.SaveFile);
         try
         {
-            job();
+            test();
         }
         finally
         {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static MissionCategories.MissionType;
 
-// J12: doors, magic doors, levers, floor switches, bridges and elevators, each from the start of a level built with
+// Doors, magic doors, levers, floor switches, bridges and elevators, each from the start of a level built with
 // the game's classes.
 [Collection("Game")]
 public class MechanismTests

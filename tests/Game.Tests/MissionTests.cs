@@ -79,7 +79,7 @@ sealed class KeptProgress : IDisposable
     }
 }
 
-// J20: the mission counters, their pop-up, and the pack level-up.
+// The mission counters, their pop-up, and the pack level-up.
 [Collection("Game")]
 public class MissionTests
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static MissionCategories.MissionType;
 
-// J7: the hero's moves and the level's movement objects, each from the start of a level built with the game's
+// The hero's moves and the level's movement objects, each from the start of a level built with the game's
 // classes. The tests play the Animator states and animation events the controller and the clips would.
 [Collection("Game")]
 public class MovementTests

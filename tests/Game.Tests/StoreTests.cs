@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// J19: the store on the level map: paging the cards, the level gate, buying, equipping and vinyl packs.
+// The store on the level map: paging the cards, the level gate, buying, equipping and vinyl packs.
 [Collection("Game")]
 public class StoreTests
 {

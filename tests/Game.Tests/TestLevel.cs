@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// An adventure level as its scene would hold it: the LevelManager, the hero with what his scripts look up, the
-/// camera that follows him, and boxes for ground, walls and the objects of a job. Play() starts the run as the menu
+/// camera that follows him, and boxes for ground, walls and the objects of a test. Play() starts the run as the menu
 /// does once the level is loaded. Dispose puts back the mission progress, armour and weapon a run changes, and fails
 /// when the game threw.
 /// </summary>
