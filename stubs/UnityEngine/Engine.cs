@@ -372,12 +372,12 @@ namespace UnityEngine
             foreach (Component c in source.components)
             {
                 if (c is Transform) continue;
-                Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
-                cc.m_GameObject = copy;
-                copy.components.Add(cc);
-                components.Add(cc);
-                pendingComponents.Add(cc);
-                map[c] = cc;
+                Component componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+                componentCopy.m_GameObject = copy;
+                copy.components.Add(componentCopy);
+                components.Add(componentCopy);
+                pendingComponents.Add(componentCopy);
+                map[c] = componentCopy;
             }
             foreach (Transform child in source.transform.children)
                 CloneTree(child.gameObject, copy.transform, map);
@@ -489,8 +489,8 @@ namespace UnityEngine
             object result;
             try
             {
-                ParameterInfo[] ps = m.GetParameters();
-                object[] args = ps.Length == 0 ? null : new object[] { hasArg ? arg : DefaultOf(ps[0].ParameterType) };
+                ParameterInfo[] parameters = m.GetParameters();
+                object[] args = parameters.Length == 0 ? null : new object[] { hasArg ? arg : DefaultOf(parameters[0].ParameterType) };
                 result = m.Invoke(target, args);
             }
             catch (TargetInvocationException e)

@@ -190,9 +190,9 @@ namespace UnityEngine
             float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
 
             Vector3 offset = current - target;
-            Vector3 temp = (currentVelocity + omega * offset) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * decay;
-            Vector3 result = target + (offset + temp) * decay;
+            Vector3 linearTerm = (currentVelocity + omega * offset) * deltaTime;
+            currentVelocity = (currentVelocity - omega * linearTerm) * decay;
+            Vector3 result = target + (offset + linearTerm) * decay;
 
             if (Dot(target - current, result - target) > 0f)
             {
