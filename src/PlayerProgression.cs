@@ -69,9 +69,9 @@ public class PlayerProgression
     public bool[] HelmetShown = new bool[12];
 
     public int HeroLevel = 1;
-    public LevelScore[,] GameLevelProgression = new LevelScore[3,17];
+    public LevelScore[,] GameLevelProgression = new LevelScore[GameManager.TOTAL_REIGNS,GameManager.LEVELS_PER_REIGN];
     public int CurrentReign = 1;
-    public int[] lastPlayedLevel = new int[3];
+    public int[] lastPlayedLevel = new int[GameManager.TOTAL_REIGNS];
 
     public static void EraseSave()
 	{
@@ -100,16 +100,16 @@ public class PlayerProgression
         GameManager.Instance.HelmetShown[6] = true;
 
 
-        GameManager.Instance.GameLevelProgression = new LevelScore[3,17];
-        for (int i = 0; i < 3; i++)
+        GameManager.Instance.GameLevelProgression = new LevelScore[GameManager.TOTAL_REIGNS,GameManager.LEVELS_PER_REIGN];
+        for (int i = 0; i < GameManager.TOTAL_REIGNS; i++)
         {
-            for (int j = 0; j < 17; j++)
+            for (int j = 0; j < GameManager.LEVELS_PER_REIGN; j++)
             {
                 GameManager.Instance.GameLevelProgression[i,j] = new LevelScore();
             }
         }
 
-        GameManager.Instance.DialogLinesProgression = new bool[33];
+        GameManager.Instance.DialogLinesProgression = new bool[DialogManager.TotalDialogLines];
 
         MissionsManager.Instance.PrepareVariables();
 		MissionsManager.Instance.ResetMissions();
@@ -135,7 +135,7 @@ public class PlayerProgression
     public static void LoadData()
 	{
 		bool firstTime = false;
-		bool newFile = false;
+		bool saveExists = false;
 		if (!Directory.Exists(Application.dataPath + "/SaveFiles"))
 		{
 			Debug.Log("Creating SaveFiles Folder");
@@ -143,9 +143,9 @@ public class PlayerProgression
 		}
 		
 		
-		newFile = File.Exists(Application.dataPath + "/SaveFiles/playerInfo.data");
+		saveExists = File.Exists(Application.dataPath + "/SaveFiles/playerInfo.data");
 		
-		if (newFile)
+		if (saveExists)
 		{
 			Debug.Log("ENTRA EN LOAD PC");
 			BinaryFormatter bf = new BinaryFormatter();
