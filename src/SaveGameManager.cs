@@ -11,7 +11,7 @@ public class SaveStruct : System.Runtime.Serialization.ISerializable
 	public int CurrentWeapon;
 	public int CurrentHelmet;
 	public int HeroLevel;
-	public LevelScore[,] GameLevelProgression = new LevelScore[3, 17];
+	public LevelScore[,] GameLevelProgression = new LevelScore[GameManager.TOTAL_REIGNS, GameManager.LEVELS_PER_REIGN];
 	public bool[] DialogLinesProgression;
 	public bool[] WeaponStatus = new bool[17];
 	public bool[] HelmetStatus = new bool[12];
@@ -29,21 +29,21 @@ public class SaveStruct : System.Runtime.Serialization.ISerializable
 	public int CurrentLanguaje;
 	public int CurrentReign;
 	public int CurrentLevel;
-	public int[] lastPlayedLevel = new int[3];
+	public int[] lastPlayedLevel = new int[GameManager.TOTAL_REIGNS];
 	public Achievement[] AchivementsList;
 	public bool tutorialPegasusShown;
 	public bool firstMissionsShown;
 	
 	public SaveStruct()
 	{
-		for (int r = 0; r < 3; r++)
+		for (int r = 0; r < GameManager.TOTAL_REIGNS; r++)
 		{
-			for (int c = 0; c < 17; c++)
+			for (int c = 0; c < GameManager.LEVELS_PER_REIGN; c++)
 			{
 				GameLevelProgression[r, c] = new LevelScore();
 			}	
 		}
-		DialogLinesProgression = new bool[33];
+		DialogLinesProgression = new bool[DialogManager.TotalDialogLines];
 		
 	}
 	
@@ -119,9 +119,9 @@ public class SaveStruct : System.Runtime.Serialization.ISerializable
 			}
 		}
 		
-		for (int r = 0; r < 3; r++)
+		for (int r = 0; r < GameManager.TOTAL_REIGNS; r++)
 		{
-			for (int c = 0; c < 17; c++)
+			for (int c = 0; c < GameManager.LEVELS_PER_REIGN; c++)
 			{
 				GameLevelProgression[r, c] = new LevelScore();
 				GameLevelProgression[r, c].Time = (string)info.GetValue("minutes"+r+c, typeof(string));
@@ -212,7 +212,7 @@ public class SaveStruct : System.Runtime.Serialization.ISerializable
         info.AddValue("PegasusRecord", PegasusRecord, typeof(int));
 
         if (lastPlayedLevel == null)
-			lastPlayedLevel = new int[3];
+			lastPlayedLevel = new int[GameManager.TOTAL_REIGNS];
 		for (int i = 0; i < GameManager.Instance.LastPlayedLevel.Length; i++)
 		{
 			info.AddValue("LastPlayedLevel"+i, lastPlayedLevel[i], typeof(int));
@@ -227,9 +227,9 @@ public class SaveStruct : System.Runtime.Serialization.ISerializable
 		
 		info.AddValue("AchivementsList.Length", AchivementsList.Length, typeof(int));
 		
-		for (int r = 0; r < 3; r++)
+		for (int r = 0; r < GameManager.TOTAL_REIGNS; r++)
 		{
-			for (int c = 0; c < 17; c++)
+			for (int c = 0; c < GameManager.LEVELS_PER_REIGN; c++)
 			{
 				if (GameLevelProgression[r, c] == null)
 				{
