@@ -222,7 +222,7 @@ public class GameManager
 
     public int actual_reign = 1;
     public int actual_level;
-    private int[] lastPlayedLevel = new int[3];
+    private int[] lastPlayedLevel = new int[TOTAL_REIGNS];
 
     private MainMenuManager menuManager;
 
@@ -274,7 +274,7 @@ public class GameManager
 
         DialogManager.InitializeLines();
         // Sized for 33 dialog lines; the saved data must fit this length.
-        dialogLinesProgression = new bool[33];
+        dialogLinesProgression = new bool[DialogManager.TotalDialogLines];
 
         level_name_list = new string[TOTAL_REIGNS, LEVELS_PER_REIGN];
 
@@ -847,10 +847,7 @@ public class GameManager
 
     public LevelScore GetBestCurrentLevelScore()
     {
-        LevelScore l;
-            l = GetLevelScore(currentReign, currentLevel);
-
-        return l;
+        return GetLevelScore(currentReign, currentLevel);
     }
 
     public LevelScore GetLevelScore(int _reign, int _level)
@@ -859,9 +856,7 @@ public class GameManager
         if (_level < 1)
             _level = 1;
 
-        LevelScore l = gameLevelProgression[_reign - 1, _level - 1];
-
-        return l;
+        return gameLevelProgression[_reign - 1, _level - 1];
     }
 
     /// <summary>
