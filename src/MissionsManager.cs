@@ -6,7 +6,7 @@ public class MissionsManager
     public MissionCategories missionCategories;
     public MissionsProgresionData missionsData;
     private int totalpacks;
-    private GameObject caste;
+    private GameObject missionsPackList;
     private static MissionsManager _instance;
 
     /// <summary>
@@ -339,8 +339,8 @@ public class MissionsManager
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword)
             {
                 // The weapon's enum name is compared as a string with the sword mission's ID_Armor.
-                string text = GameManager.Instance.CurrentWeapon.ToString();
-                if ((missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword && missionsData.missionPack.Mission1.ID_Armor == text) || (missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword && missionsData.missionPack.Mission2.ID_Armor == text) || (missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword && missionsData.missionPack.Mission3.ID_Armor == text))
+                string weaponName = GameManager.Instance.CurrentWeapon.ToString();
+                if ((missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword && missionsData.missionPack.Mission1.ID_Armor == weaponName) || (missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword && missionsData.missionPack.Mission2.ID_Armor == weaponName) || (missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword && missionsData.missionPack.Mission3.ID_Armor == weaponName))
                 {
                     missionsData.total_wimpies_for_mission_with_weapon++;
                     CheckMissionStatus(true);
@@ -394,8 +394,8 @@ public class MissionsManager
     {
         // Loads the pack list prefab from Resources. If the prefab or its MissionCategories
         // component is missing, the calls that follow fail on null.
-        caste = Resources.Load("MissionsPackList") as GameObject;
-        missionCategories = caste.GetComponent("MissionCategories") as MissionCategories;
+        missionsPackList = Resources.Load("MissionsPackList") as GameObject;
+        missionCategories = missionsPackList.GetComponent("MissionCategories") as MissionCategories;
         InitialValues();
         ShowDebugInfo();
     }
@@ -407,7 +407,7 @@ public class MissionsManager
     /// </summary>
     public void LoadCurrentPack(bool reset = true)
     {
-        missionCategories = (caste.GetComponent("MissionCategories") as MissionCategories);
+        missionCategories = (missionsPackList.GetComponent("MissionCategories") as MissionCategories);
         totalpacks = missionCategories.mission_pack_list.Length;
         missionsData.missionPack = missionCategories.mission_pack_list[missionsData.actual_pack_id];
 
@@ -423,7 +423,7 @@ public class MissionsManager
     /// </summary>
     private void NextPack()
     {
-        missionCategories = (caste.GetComponent("MissionCategories") as MissionCategories);
+        missionCategories = (missionsPackList.GetComponent("MissionCategories") as MissionCategories);
         totalpacks = missionCategories.mission_pack_list.Length;
 
         if (AllPacksFinished())
@@ -622,13 +622,13 @@ public class MissionsManager
 
         MissionCategories.MissionType mission_type = MissionCategories.MissionType.none;
         Mission mission = null;
-        float num = 0f;
+        float progress = 0f;
 
         for (int i = 0; i < 3; i++)
         {
             mission_type = missionsData.missionPack.Missions[i].mission_type;
             mission = missionsData.missionPack.Missions[i];
-            num = 0f;
+            progress = 0f;
             if (mission.progress_mission < 1f || preLoad)
             {
                 switch (mission_type)
@@ -638,87 +638,87 @@ public class MissionsManager
                             // The count is divided by mission.value as floats. For example, 3 of 8
                             // gives 0.375. A value of 0 gives infinity, or NaN for 0/0, and NaN
                             // fails the >= 1 test.
-                            num = (float)missionsData.total_wimpies_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_wimpies_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword:
                         {
-                            num = (float)missionsData.total_wimpies_for_mission_with_weapon / (float)mission.value;
+                            progress = (float)missionsData.total_wimpies_for_mission_with_weapon / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Beat_X_helmet_minions:
                         {
-                            num = (float)missionsData.total_helmet_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_helmet_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Jump_Over_X_cart_minions:
                         {
-                            num = (float)missionsData.total_cart_jumps_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_cart_jumps_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Jump_X_times:
                         {
-                            num = (float)missionsData.total_jumps_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_jumps_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Perform_X_wall_jumps:
                         {
-                            num = (float)missionsData.total_wall_jumps_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_wall_jumps_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Break_X_objects:
                         {
-                            num = (float)missionsData.total_breaks_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_breaks_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Collect_X_vinyls:
                         {
-                            num = (float)missionsData.total_vinyls_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_vinyls_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Find_X_Pegasus_Idols:
                         {
-                            num = (float)missionsData.total_pegasus_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_pegasus_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Get_naked_X_times:
                         {
-                            num = (float)missionsData.total_get_naked_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_get_naked_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Swing_over_X_hangers:
                         {
-                            num = (float)missionsData.total_swinger_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_swinger_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Break_X_objects_over_a_level:
                         {
-                            num = (float)missionsData.total_breaks_in_level_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_breaks_in_level_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Jump_X_times_over_a_level:
                         {
-                            num = (float)missionsData.total_jumps_in_level_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_jumps_in_level_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Finish_X_levels_armored:
                         {
-                            num = (float)missionsData.total_levels_armored_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_levels_armored_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Finish_X_levels_naked:
                         {
-                            num = (float)missionsData.total_levels_naked_for_mission / (float)mission.value;
+                            progress = (float)missionsData.total_levels_naked_for_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Run_over_X_meters:
                         {
-                            num = (float)missionsData.total_meters_run_mission / (float)mission.value;
+                            progress = missionsData.total_meters_run_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Slide_over_X_meters:
                         {
-                            num = (float)missionsData.total_meters_slide_mission / (float)mission.value;
+                            progress = missionsData.total_meters_slide_mission / mission.value;
                             break;
                         }
                     // This is a one-shot flag, so progress jumps straight from 0 to 1 with no
@@ -727,28 +727,28 @@ public class MissionsManager
                         {
                             if (missionsData.funk_titan_without_fial_for_mission)
                             {
-                                num = 1f;
+                                progress = 1f;
                             }
                             else
                             {
-                                num = 0f;
+                                progress = 0f;
                             }
 
                             break;
                         }
                     case MissionCategories.MissionType.Collect_X_vinyls_riding_Pegasus:
                         {
-                            num = (float)missionsData.total_pegasus_vinyls_mission / (float)mission.value;
+                            progress = missionsData.total_pegasus_vinyls_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Fly_over_X_meters_on_Pegasus:
                         {
-                            num = missionsData.total_meters_pegasus_mission / (float)mission.value;
+                            progress = missionsData.total_meters_pegasus_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Survive_X_meters_riding_Pegasus:
                         {
-                            num = (float)missionsData.total_meters_pegasus_one_level_mission / (float)mission.value;
+                            progress = missionsData.total_meters_pegasus_one_level_mission / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Complete_a_level_with_the_Y_helmet:
@@ -758,7 +758,7 @@ public class MissionsManager
                             // missions unchecked.
                             if (missionsData.complete_a_level_with_the_Y_helmet == (HelmetTypes)System.Enum.Parse(typeof(HelmetTypes), mission.ID_Armor))
                             {
-                                num = 1f;
+                                progress = 1f;
                             }
                             break;
                         }
@@ -766,37 +766,34 @@ public class MissionsManager
                         {
                             if (missionsData.beat_a_Grunt_without_a_single_fail)
                             {
-                                num = 1f;
+                                progress = 1f;
                             }
                             else
                             {
-                                num = 0f;
+                                progress = 0f;
                             }
 
                             break;
                         }
                     case MissionCategories.MissionType.Burst_X_magic_doors:
                         {
-                            // burst_X_magic_doors and the crash counter are divided without an
-                            // explicit cast. The result is still cast to float before it is
-                            // stored.
-                            num = (float)(missionsData.burst_X_magic_doors / mission.value);
+                            progress = missionsData.burst_X_magic_doors / mission.value;
                             break;
                         }
                     case MissionCategories.MissionType.Get_crashed_X_times_riding_Pegasus:
                         {
-                            num = (float)(missionsData.total_pegasus_crashes_mission / mission.value);
+                            progress = missionsData.total_pegasus_crashes_mission / mission.value;
                             break;
                         }
                 }
                 // Progress is clamped to 1. For example, 12 jumps against a value of 10 gives 1.2,
                 // which is stored as 1. Pack completion compares with == 1f, so this clamp is what
                 // lets overshoot count as complete.
-                if (num >= 1f)
+                if (progress >= 1f)
                 {
-                    num = 1f;
+                    progress = 1f;
                     // Stored before the completion is handled, so XFinishMision counts this mission.
-                    missionsData.missionPack.Missions[i].progress_mission = num;
+                    missionsData.missionPack.Missions[i].progress_mission = progress;
                     // Shown marks a completion as already handled, so the event, the achievements
                     // and the save happen once per mission per pack. With no listener subscribed
                     // the completion is still handled, without the event.
@@ -825,7 +822,7 @@ public class MissionsManager
                 }
                 // The stored progress is written on every pass, including 0 for a mission type
                 // with no case below.
-                missionsData.missionPack.Missions[i].progress_mission = num;
+                missionsData.missionPack.Missions[i].progress_mission = progress;
             }
         }
     }
