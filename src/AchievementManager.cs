@@ -451,15 +451,14 @@ public class AchievementManager
         for (int i = 0; i < AchievementsList.Length; i++)
         {
             Achievement achievement = AchievementsList[i];
-            int GrungesOnPepsi = 0;
-            int vinylCount = 0;
-            int NumMedals = 0;
+            int medalCount = 0;
+            int levelCount = 0;
             
 
             switch ((AchievementTypes)i)
             {
                 case AchievementTypes.FINISH_REIGN1:
-                    vinylCount = 0;
+                    levelCount = 0;
                     SteamManager.Instance.SetStat("levels_world_1",  achievement.iCounter);
                     
                     // World index 0 here is reign 1. Only columns 0 to 14 are read, and the reign
@@ -467,110 +466,110 @@ public class AchievementManager
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[0, j].Completed)
-                            vinylCount++;
+                            levelCount++;
                     }
 
-                    SteamManager.Instance.SetStat("levels_world_1",  vinylCount);
+                    SteamManager.Instance.SetStat("levels_world_1",  levelCount);
                     
                     if (GameManager.Instance.GameLevelProgression[0, 14].Completed)
                         SetAchievementState(AchievementTypes.FINISH_REIGN1, true);
                     break;
 
                 case AchievementTypes.FINISH_REIGN2:
-                    vinylCount = 0;
+                    levelCount = 0;
                     
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[1, j].Completed)
-                            vinylCount++;
+                            levelCount++;
                     }
 
-                    SteamManager.Instance.SetStat("levels_world_2",  vinylCount);
+                    SteamManager.Instance.SetStat("levels_world_2",  levelCount);
 
                     if (GameManager.Instance.GameLevelProgression[1, 14].Completed)
                         SetAchievementState(AchievementTypes.FINISH_REIGN2, true);
                     break;
 
                 case AchievementTypes.FINISH_REIGN3:
-                    vinylCount = 0;
+                    levelCount = 0;
                     
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[2, j].Completed)
-                            vinylCount++;
+                            levelCount++;
                     }
 
-                    SteamManager.Instance.SetStat("levels_world_3",  vinylCount);
+                    SteamManager.Instance.SetStat("levels_world_3",  levelCount);
                     if (GameManager.Instance.GameLevelProgression[2, 14].Completed)
                         SetAchievementState(AchievementTypes.FINISH_REIGN3, true);
                     break;
                 
 
                 case AchievementTypes.FINISH_REIGN1_PERFECT:
-                    vinylCount= 0;
-                    GrungesOnPepsi = 0;
+                    levelCount= 0;
+                    medalCount = 0;
                     // The medal stat adds up to 3 medals per level, up to 45 in total. The perfect
                     // achievement needs all 15 levels to have every medal.
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[0,j].AllVinyls)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[0,j].Intact)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[0,j].PegasusFound)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[0, j].AllVinyls && GameManager.Instance.GameLevelProgression[0,j].Intact && GameManager.Instance.GameLevelProgression[0,j].PegasusFound)
-                            vinylCount++;
+                            levelCount++;
 
                     }
 
 
-                    SteamManager.Instance.SetStat("medals_world_1",  GrungesOnPepsi);
+                    SteamManager.Instance.SetStat("medals_world_1",  medalCount);
 
-                    if (vinylCount >= 15)
+                    if (levelCount >= 15)
                         SetAchievementState(AchievementTypes.FINISH_REIGN1_PERFECT, true);
                     break;
 
 
                 case AchievementTypes.FINISH_REIGN2_PERFECT:
-                    vinylCount= 0;
-                    GrungesOnPepsi = 0;
+                    levelCount= 0;
+                    medalCount = 0;
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[1,j].AllVinyls)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[1,j].Intact)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[1,j].PegasusFound)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[1, j].AllVinyls && GameManager.Instance.GameLevelProgression[1,j].Intact && GameManager.Instance.GameLevelProgression[1,j].PegasusFound)
-                            vinylCount++;
+                            levelCount++;
 
                     }
-                    SteamManager.Instance.SetStat("medals_world_2",  GrungesOnPepsi);
+                    SteamManager.Instance.SetStat("medals_world_2",  medalCount);
 
-                    if (vinylCount >= 15)
+                    if (levelCount >= 15)
                         SetAchievementState(AchievementTypes.FINISH_REIGN2_PERFECT, true);
                     break;
 
                 case AchievementTypes.FINISH_REIGN3_PERFECT:
-                    vinylCount= 0;
-                    GrungesOnPepsi = 0;
+                    levelCount= 0;
+                    medalCount = 0;
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[2,j].AllVinyls)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[2,j].Intact)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[2,j].PegasusFound)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[2, j].AllVinyls && GameManager.Instance.GameLevelProgression[2,j].Intact && GameManager.Instance.GameLevelProgression[2,j].PegasusFound)
-                            vinylCount++;
+                            levelCount++;
 
                     }
-                    SteamManager.Instance.SetStat("medals_world_3",  GrungesOnPepsi);
+                    SteamManager.Instance.SetStat("medals_world_3",  medalCount);
 
-                    if (vinylCount >= 15)
+                    if (levelCount >= 15)
                         SetAchievementState(AchievementTypes.FINISH_REIGN3_PERFECT, true);
                     break;
 
