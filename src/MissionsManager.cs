@@ -33,7 +33,7 @@ public class MissionsManager
     /// </summary>
     public void Setter_Beat_X_wimpy_minions()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Beat_X_wimpy_minions || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Beat_X_wimpy_minions || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Beat_X_wimpy_minions)
             {
@@ -45,7 +45,7 @@ public class MissionsManager
 
     public void Setter_Beat_X_helmet_minions()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             // A helmet minion kill is also offered to the sword mission before the helmet count.
             // Each path then runs its own status check.
@@ -60,7 +60,7 @@ public class MissionsManager
 
     public void Setter_Jump_Over_X_cart_minions()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Jump_Over_X_cart_minions || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Jump_Over_X_cart_minions || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Jump_Over_X_cart_minions)
             {
@@ -72,7 +72,7 @@ public class MissionsManager
 
     public void Setter_Jump_X_times()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Jump_X_times || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Jump_X_times || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Jump_X_times)
             {
@@ -84,7 +84,7 @@ public class MissionsManager
 
     public void Setter_Perform_X_wall_jumps()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Perform_X_wall_jumps || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Perform_X_wall_jumps || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Perform_X_wall_jumps)
             {
@@ -96,7 +96,7 @@ public class MissionsManager
 
     public void Setter_Break_X_objects()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Break_X_objects || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Break_X_objects || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Break_X_objects)
             {
@@ -108,7 +108,7 @@ public class MissionsManager
 
     public void Setter_Collect_X_vinyls()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Collect_X_vinyls || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Collect_X_vinyls || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Collect_X_vinyls)
             {
@@ -124,7 +124,7 @@ public class MissionsManager
     /// </summary>
     public void Setter_Collect_X_vinyls(int count)
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Collect_X_vinyls || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Collect_X_vinyls || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Collect_X_vinyls)
             {
@@ -136,7 +136,7 @@ public class MissionsManager
 
     public void Setter_Find_X_Pegasus_Idols()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Find_X_Pegasus_Idols || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Find_X_Pegasus_Idols || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Find_X_Pegasus_Idols)
             {
@@ -148,7 +148,7 @@ public class MissionsManager
 
     public void Setter_Get_naked_X_times()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Get_naked_X_times || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Get_naked_X_times || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Get_naked_X_times)
             {
@@ -160,7 +160,7 @@ public class MissionsManager
 
     public void Setter_Swing_over_X_hangers()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Swing_over_X_hangers || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Swing_over_X_hangers || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Swing_over_X_hangers)
             {
@@ -176,7 +176,7 @@ public class MissionsManager
     /// </summary>
     public void Setter_Break_X_objects_over_a_level(int state)
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Break_X_objects_over_a_level || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Break_X_objects_over_a_level || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Break_X_objects_over_a_level)
             {
@@ -199,7 +199,7 @@ public class MissionsManager
     /// </summary>
     public void Setter_Jump_X_times_over_a_level(int state)
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Jump_X_times_over_a_level || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Jump_X_times_over_a_level || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Jump_X_times_over_a_level)
             {
@@ -221,7 +221,7 @@ public class MissionsManager
 
     public void Setter_Finish_X_levels_armored()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Finish_X_levels_armored || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Finish_X_levels_armored || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Finish_X_levels_armored)
             {
@@ -233,7 +233,7 @@ public class MissionsManager
 
     public void Setter_Finish_X_levels_naked()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Finish_X_levels_naked || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Finish_X_levels_naked || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Finish_X_levels_naked)
             {
@@ -245,7 +245,7 @@ public class MissionsManager
 
     public void Setter_Run_over_X_meters(float meters)
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Run_over_X_meters || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Run_over_X_meters || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Run_over_X_meters)
             {
@@ -257,7 +257,7 @@ public class MissionsManager
 
     public void Setter_Slide_over_X_meters(float meters)
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Slide_over_X_meters || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Slide_over_X_meters || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Slide_over_X_meters)
             {
@@ -269,7 +269,7 @@ public class MissionsManager
 
     public void Setter_Funk_a_Titan_without_a_single_fail()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Funk_a_Titan_without_a_single_fail || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Funk_a_Titan_without_a_single_fail || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Funk_a_Titan_without_a_single_fail)
             {
@@ -281,7 +281,7 @@ public class MissionsManager
 
     public void Setter_Fly_over_X_meters_on_Pegasus(float meters)
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Fly_over_X_meters_on_Pegasus || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Fly_over_X_meters_on_Pegasus || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Fly_over_X_meters_on_Pegasus)
             {
@@ -293,7 +293,7 @@ public class MissionsManager
 
     public void Setter_Collect_X_vinyls_riding_Pegasus()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Collect_X_vinyls_riding_Pegasus || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Collect_X_vinyls_riding_Pegasus || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Collect_X_vinyls_riding_Pegasus)
             {
@@ -305,7 +305,7 @@ public class MissionsManager
 
     public void Setter_Survive_X_meters_riding_Pegasus(float meters)
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Survive_X_meters_riding_Pegasus || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Survive_X_meters_riding_Pegasus || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Survive_X_meters_riding_Pegasus)
             {
@@ -322,7 +322,7 @@ public class MissionsManager
     /// </summary>
     public void Setter_Complete_a_level_with_the_Y_helmet(HelmetTypes helmet)
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Complete_a_level_with_the_Y_helmet || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Complete_a_level_with_the_Y_helmet || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Complete_a_level_with_the_Y_helmet)
             {
@@ -334,7 +334,7 @@ public class MissionsManager
 
     public void Setter_Beat_X_minions_with_your_Y_sword()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Beat_X_minions_with_your_Y_sword)
             {
@@ -351,7 +351,7 @@ public class MissionsManager
 
     public void Setter_Beat_a_Grunt_without_a_single_fail()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Beat_a_Grunt_without_a_single_fail || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Beat_a_Grunt_without_a_single_fail || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Beat_a_Grunt_without_a_single_fail)
             {
@@ -363,7 +363,7 @@ public class MissionsManager
 
     public void Setter_Burst_X_magic_doors()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Burst_X_magic_doors || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Burst_X_magic_doors || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Burst_X_magic_doors)
             {
@@ -375,7 +375,7 @@ public class MissionsManager
 
     public void Setter_Get_crashed_X_times_riding_Pegasus()
     {
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             if (missionsData.missionPack.Mission1.mission_type == MissionCategories.MissionType.Get_crashed_X_times_riding_Pegasus || missionsData.missionPack.Mission2.mission_type == MissionCategories.MissionType.Get_crashed_X_times_riding_Pegasus || missionsData.missionPack.Mission3.mission_type == MissionCategories.MissionType.Get_crashed_X_times_riding_Pegasus)
             {
@@ -533,7 +533,7 @@ public class MissionsManager
     public bool CheckFirstMissionPackCompletion()
     {
         bool result = false;
-        if (CheckMissionPackCompletion() && GameManager.Instance.HeroLevel < 15)
+        if (CheckMissionPackCompletion() && GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             result = true;
         }
@@ -561,7 +561,7 @@ public class MissionsManager
         float percentage = 0f;
         float compare_to = 0f;
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MissionPack.PACK_SIZE; i++)
         {
             mission_type = missionsData.missionPack.Missions[i].mission_type;
             mission = missionsData.missionPack.Missions[i];
@@ -615,7 +615,7 @@ public class MissionsManager
     /// </summary>
     public void CheckMissionStatus(bool notify, bool preLoad = false)
     {
-        if (GameManager.Instance.HeroLevel >= 15)
+        if (GameManager.Instance.HeroLevel >= GameManager.MAXHEROLEVEL)
         {
             notify = false;
         }
@@ -624,7 +624,7 @@ public class MissionsManager
         Mission mission = null;
         float progress = 0f;
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < MissionPack.PACK_SIZE; i++)
         {
             mission_type = missionsData.missionPack.Missions[i].mission_type;
             mission = missionsData.missionPack.Missions[i];
