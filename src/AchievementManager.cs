@@ -315,13 +315,13 @@ public class AchievementManager
     public static void XFinishMision()
     {
         // Variables de la cantidad de misiones completados:
-        int levelCompleted = GameManager.Instance.HeroLevel;
+        int heroLevel = GameManager.Instance.HeroLevel;
 
         // En base al nivel del Hero, podemos obtener cuantas misiones se han completado, porque obtiene 3 por cada nivel superior:
-        int missionsCompleted = (levelCompleted - 1) * 3;
+        int missionsCompleted = (heroLevel - 1) * 3;
 
         // Calculamos el progreso de comlpetado de la misión actual:
-        for (int indexMission = 0; indexMission < 3; indexMission++)
+        for (int indexMission = 0; indexMission < MissionPack.PACK_SIZE; indexMission++)
         {
             // This expects the current mission pack to always hold at least three missions.
             if (MissionsManager.Instance.missionsData.missionPack.Missions[indexMission].progress_mission >= 1)
@@ -356,9 +356,9 @@ public class AchievementManager
         SteamManager.Instance.SetStat("hero_level", GameManager.Instance.HeroLevel);
         // Levels below 15 show progress toward DEMIGOD. The achievement is set only at exactly 15,
         // so a hero level above 15 does nothing here.
-        if (GameManager.Instance.HeroLevel < 15)
-            SteamManager.Instance.ShowAchievementProgress("DEMIGOD", GameManager.Instance.HeroLevel, 15);
-        else if(GameManager.Instance.HeroLevel == 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
+            SteamManager.Instance.ShowAchievementProgress("DEMIGOD", GameManager.Instance.HeroLevel, GameManager.MAXHEROLEVEL);
+        else if(GameManager.Instance.HeroLevel == GameManager.MAXHEROLEVEL)
             SteamManager.Instance.SetAchievement("DEMIGOD");
     }
 
@@ -605,7 +605,7 @@ public class AchievementManager
                     // The hero level is read live from GameManager, not from the counter, so this
                     // entry never needs an increment.
                     SteamManager.Instance.SetStat("hero_level",  GameManager.Instance.HeroLevel);
-                    if (GameManager.Instance.HeroLevel >= 15)
+                    if (GameManager.Instance.HeroLevel >= GameManager.MAXHEROLEVEL)
                         SetAchievementState(AchievementTypes.REACH_LEVEL_15, true);
                     break;
                 
