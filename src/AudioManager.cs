@@ -306,11 +306,11 @@ public class AudioManager : MonoBehaviour
         // Loops are muted rather than paused, so they keep their playback position.
         if (loopingFX == null) return;
 
-        foreach (GameObject emitter in loopingFX.Values)
+        foreach (GameObject loop in loopingFX.Values)
         {
-            if (emitter)
+            if (loop)
             {
-                emitter.audio.volume = 0.0f;
+                loop.audio.volume = 0.0f;
             }
         }
     }
@@ -327,11 +327,11 @@ public class AudioManager : MonoBehaviour
         }
 
 
-        foreach (GameObject emitter in loopingFX.Values)
+        foreach (GameObject loop in loopingFX.Values)
         {
-            if (emitter)
+            if (loop)
             {
-                emitter.audio.volume = loopVolumes[emitter] * fxVolume;
+                loop.audio.volume = loopVolumes[loop] * fxVolume;
             }
         }
     }
