@@ -19,7 +19,7 @@ public class FxEmitterEnvironment : MonoBehaviour
 
     private void Start()
     {
-        this.emitter = ((FxEmitter)(base.GetComponent<FxEmitter>()));
+        this.emitter = base.GetComponent<FxEmitter>();
         this.sound = new FxSound();
         this.sound.Clip = this.Clip;
         // With effects off the sound is still added and played, but at zero volume.
