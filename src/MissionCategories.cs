@@ -51,15 +51,12 @@ public class MissionCategories : MonoBehaviour
 		
 		UTF8Encoding encoding = new UTF8Encoding();
 		
-		string constructedString = encoding.GetString(characters);
-		
-		return constructedString; 
+		return encoding.GetString(characters);
 	}
 	private byte[] StringToUTF8ByteArray(string pXmlString) 
 	{
 		UTF8Encoding encoding = new UTF8Encoding();
-		byte[] byteArray = encoding.GetBytes(pXmlString);
-		return byteArray;
+		return encoding.GetBytes(pXmlString);
 	}
 	
 	/// <summary>
@@ -67,14 +64,12 @@ public class MissionCategories : MonoBehaviour
 	/// </summary>
 	private string SerializeObject(object pObject) 
 	{
-		string XmlizedString = null;
 		MemoryStream memoryStream = new MemoryStream();
 		XmlSerializer xs = new XmlSerializer(typeof(UserData));
 		var xmlTextWriter = new XmlTextWriter(memoryStream, Encoding.UTF8);
 		xs.Serialize(xmlTextWriter, pObject);
 		memoryStream = (MemoryStream)xmlTextWriter.BaseStream;
-		XmlizedString = UTF8ByteArrayToString(memoryStream.ToArray());
-		return XmlizedString;
+		return UTF8ByteArrayToString(memoryStream.ToArray());
 	}
 	
 	private object DeserializeObject(string pXmlizedString) 
