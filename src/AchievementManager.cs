@@ -315,13 +315,13 @@ public class AchievementManager
     public static void XFinishMision()
     {
         // Variables de la cantidad de misiones completados:
-        int levelCompleted = GameManager.Instance.HeroLevel;
+        int heroLevel = GameManager.Instance.HeroLevel;
 
         // En base al nivel del Hero, podemos obtener cuantas misiones se han completado, porque obtiene 3 por cada nivel superior:
-        int missionsCompleted = (levelCompleted - 1) * 3;
+        int missionsCompleted = (heroLevel - 1) * 3;
 
         // Calculamos el progreso de comlpetado de la misión actual:
-        for (int indexMission = 0; indexMission < 3; indexMission++)
+        for (int indexMission = 0; indexMission < MissionPack.PACK_SIZE; indexMission++)
         {
             // This expects the current mission pack to always hold at least three missions.
             if (MissionsManager.Instance.missionsData.missionPack.Missions[indexMission].progress_mission >= 1)
@@ -356,9 +356,9 @@ public class AchievementManager
         SteamManager.Instance.SetStat("hero_level", GameManager.Instance.HeroLevel);
         // Levels below 15 show progress toward DEMIGOD. The achievement is set only at exactly 15,
         // so a hero level above 15 does nothing here.
-        if (GameManager.Instance.HeroLevel < 15)
-            SteamManager.Instance.ShowAchievementProgress("DEMIGOD", GameManager.Instance.HeroLevel, 15);
-        else if(GameManager.Instance.HeroLevel == 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
+            SteamManager.Instance.ShowAchievementProgress("DEMIGOD", GameManager.Instance.HeroLevel, GameManager.MAXHEROLEVEL);
+        else if(GameManager.Instance.HeroLevel == GameManager.MAXHEROLEVEL)
             SteamManager.Instance.SetAchievement("DEMIGOD");
     }
 
@@ -451,15 +451,14 @@ public class AchievementManager
         for (int i = 0; i < AchievementsList.Length; i++)
         {
             Achievement achievement = AchievementsList[i];
-            int GrungesOnPepsi = 0;
-            int vinylCount = 0;
-            int NumMedals = 0;
+            int medalCount = 0;
+            int levelCount = 0;
             
 
             switch ((AchievementTypes)i)
             {
                 case AchievementTypes.FINISH_REIGN1:
-                    vinylCount = 0;
+                    levelCount = 0;
                     SteamManager.Instance.SetStat("levels_world_1",  achievement.iCounter);
                     
                     // World index 0 here is reign 1. Only columns 0 to 14 are read, and the reign
@@ -467,110 +466,110 @@ public class AchievementManager
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[0, j].Completed)
-                            vinylCount++;
+                            levelCount++;
                     }
 
-                    SteamManager.Instance.SetStat("levels_world_1",  vinylCount);
+                    SteamManager.Instance.SetStat("levels_world_1",  levelCount);
                     
                     if (GameManager.Instance.GameLevelProgression[0, 14].Completed)
                         SetAchievementState(AchievementTypes.FINISH_REIGN1, true);
                     break;
 
                 case AchievementTypes.FINISH_REIGN2:
-                    vinylCount = 0;
+                    levelCount = 0;
                     
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[1, j].Completed)
-                            vinylCount++;
+                            levelCount++;
                     }
 
-                    SteamManager.Instance.SetStat("levels_world_2",  vinylCount);
+                    SteamManager.Instance.SetStat("levels_world_2",  levelCount);
 
                     if (GameManager.Instance.GameLevelProgression[1, 14].Completed)
                         SetAchievementState(AchievementTypes.FINISH_REIGN2, true);
                     break;
 
                 case AchievementTypes.FINISH_REIGN3:
-                    vinylCount = 0;
+                    levelCount = 0;
                     
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[2, j].Completed)
-                            vinylCount++;
+                            levelCount++;
                     }
 
-                    SteamManager.Instance.SetStat("levels_world_3",  vinylCount);
+                    SteamManager.Instance.SetStat("levels_world_3",  levelCount);
                     if (GameManager.Instance.GameLevelProgression[2, 14].Completed)
                         SetAchievementState(AchievementTypes.FINISH_REIGN3, true);
                     break;
                 
 
                 case AchievementTypes.FINISH_REIGN1_PERFECT:
-                    vinylCount= 0;
-                    GrungesOnPepsi = 0;
+                    levelCount= 0;
+                    medalCount = 0;
                     // The medal stat adds up to 3 medals per level, up to 45 in total. The perfect
                     // achievement needs all 15 levels to have every medal.
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[0,j].AllVinyls)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[0,j].Intact)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[0,j].PegasusFound)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[0, j].AllVinyls && GameManager.Instance.GameLevelProgression[0,j].Intact && GameManager.Instance.GameLevelProgression[0,j].PegasusFound)
-                            vinylCount++;
+                            levelCount++;
 
                     }
 
 
-                    SteamManager.Instance.SetStat("medals_world_1",  GrungesOnPepsi);
+                    SteamManager.Instance.SetStat("medals_world_1",  medalCount);
 
-                    if (vinylCount >= 15)
+                    if (levelCount >= 15)
                         SetAchievementState(AchievementTypes.FINISH_REIGN1_PERFECT, true);
                     break;
 
 
                 case AchievementTypes.FINISH_REIGN2_PERFECT:
-                    vinylCount= 0;
-                    GrungesOnPepsi = 0;
+                    levelCount= 0;
+                    medalCount = 0;
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[1,j].AllVinyls)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[1,j].Intact)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[1,j].PegasusFound)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[1, j].AllVinyls && GameManager.Instance.GameLevelProgression[1,j].Intact && GameManager.Instance.GameLevelProgression[1,j].PegasusFound)
-                            vinylCount++;
+                            levelCount++;
 
                     }
-                    SteamManager.Instance.SetStat("medals_world_2",  GrungesOnPepsi);
+                    SteamManager.Instance.SetStat("medals_world_2",  medalCount);
 
-                    if (vinylCount >= 15)
+                    if (levelCount >= 15)
                         SetAchievementState(AchievementTypes.FINISH_REIGN2_PERFECT, true);
                     break;
 
                 case AchievementTypes.FINISH_REIGN3_PERFECT:
-                    vinylCount= 0;
-                    GrungesOnPepsi = 0;
+                    levelCount= 0;
+                    medalCount = 0;
                     for (int j = 0; j < 15; j++)
                     {
                         if (GameManager.Instance.GameLevelProgression[2,j].AllVinyls)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[2,j].Intact)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[2,j].PegasusFound)
-                            GrungesOnPepsi++;
+                            medalCount++;
                         if (GameManager.Instance.GameLevelProgression[2, j].AllVinyls && GameManager.Instance.GameLevelProgression[2,j].Intact && GameManager.Instance.GameLevelProgression[2,j].PegasusFound)
-                            vinylCount++;
+                            levelCount++;
 
                     }
-                    SteamManager.Instance.SetStat("medals_world_3",  GrungesOnPepsi);
+                    SteamManager.Instance.SetStat("medals_world_3",  medalCount);
 
-                    if (vinylCount >= 15)
+                    if (levelCount >= 15)
                         SetAchievementState(AchievementTypes.FINISH_REIGN3_PERFECT, true);
                     break;
 
@@ -606,7 +605,7 @@ public class AchievementManager
                     // The hero level is read live from GameManager, not from the counter, so this
                     // entry never needs an increment.
                     SteamManager.Instance.SetStat("hero_level",  GameManager.Instance.HeroLevel);
-                    if (GameManager.Instance.HeroLevel >= 15)
+                    if (GameManager.Instance.HeroLevel >= GameManager.MAXHEROLEVEL)
                         SetAchievementState(AchievementTypes.REACH_LEVEL_15, true);
                     break;
                 
