@@ -163,7 +163,7 @@ public class PlatformerPhysics : MonoBehaviour
 	public bool isOnDoor;
 	//===Return Stats===
 
-	private float currentSwingJangle;
+	private float currentSwingJumpAngle;
 	private float currentJumpTime;
 
 	AnimationController aController;
@@ -299,7 +299,7 @@ public class PlatformerPhysics : MonoBehaviour
 			// The climb advances at 9.2 units per second of time since StartClimbing. Slerp from
 			// the current position makes the move ease out, and the climb ends once that distance
 			// reaches the full length.
-			float distCovered = (Time.time - climbStartTime) * 9.2f * (1f);
+			float distCovered = (Time.time - climbStartTime) * 9.2f;
 			float fracJourney = distCovered / climbLength; 
 			transform.position = Vector3.Slerp(transform.position, climb_objective_position, fracJourney);
 			if(fracJourney >= 1.0f)
@@ -636,7 +636,7 @@ public class PlatformerPhysics : MonoBehaviour
 			
 			// The knockback pushes against the walk direction and is tilted by hitjumpAngle. In
 			// the void it is skipped, but the hit state still begins.
-			Quaternion finalrot = Quaternion.AngleAxis(hitjumpAngle*cController.GetWalkDirection(), Vector3.back*(1));
+			Quaternion finalrot = Quaternion.AngleAxis(hitjumpAngle*cController.GetWalkDirection(), Vector3.back);
 			Vector3 finalforce = finalrot * new Vector3(-hitJumpVelocity*cController.GetWalkDirection(), 0f, 0f);
 
 			rigidbody.velocity = finalforce;
@@ -706,7 +706,7 @@ public class PlatformerPhysics : MonoBehaviour
 		
 		this.hanger = hanger;
 		CurrentHangSpeed = hangSpeed;
-		currentSwingJangle = SwingJumpAngle;
+		currentSwingJumpAngle = SwingJumpAngle;
 		aController.StartHang();
 		rigidbody.isKinematic = true;
 	}
@@ -763,7 +763,7 @@ public class PlatformerPhysics : MonoBehaviour
 				jumpLeft = true;
 			}
 
-			currentSwingJangle = hanger.GetJumpVelocity();
+			currentSwingJumpAngle = hanger.GetJumpVelocity();
 			aController.StopHang();
 			hanger.StopSwinging();
 			rigidbody.isKinematic = false;
@@ -838,7 +838,7 @@ public class PlatformerPhysics : MonoBehaviour
 		if(mJumpFramesLeft != 0)
 		{
 			//we accelerate upwards while we can
-			float time = 4.5f;
+			float speedScale = 4.5f;
 			Vector3 finalforces;
 			if(mOnWall && !mOnGround)
 			{
@@ -867,19 +867,19 @@ public class PlatformerPhysics : MonoBehaviour
 				Quaternion finalrot = Quaternion.AngleAxis(90-stuckJumpAngle, Vector3.forward);
 				finalforces =  finalrot * new Vector3(0f, stuckJumpVelocity*1.41f, 0f);
 				
-				rigidbody.velocity = finalforces*time;
+				rigidbody.velocity = finalforces*speedScale;
 			}
 			else if(mHang)
 			{
 				
-				Quaternion finalrot = Quaternion.AngleAxis(90-currentSwingJangle, Vector3.forward);
+				Quaternion finalrot = Quaternion.AngleAxis(90-currentSwingJumpAngle, Vector3.forward);
 				
 				finalforces =  finalrot * (new Vector3(0f, SwingJumpVelocty*1.41f, 0f));
 
 				// The x part is set by the walk direction, and the sign flips while being hit.
 				// With a negative walk direction the jump goes right.
 				finalforces.x = finalforces.x*((playerHitted)?-1:1)*(-cController.GetWalkDirection());
-				rigidbody.velocity = finalforces * time;
+				rigidbody.velocity = finalforces * speedScale;
 
 			}
 			else if(mSlide && !mOnWall)
@@ -889,7 +889,7 @@ public class PlatformerPhysics : MonoBehaviour
 				finalforces =  finalrot * (new Vector3(0f, SlideJumpVelocity*1.41f, 0f));
 				
 				finalforces.x = finalforces.x*((playerHitted)?-1:1)*(-cController.GetWalkDirection());
-				rigidbody.velocity = finalforces * time;
+				rigidbody.velocity = finalforces * speedScale;
 			}
 			else
 			{
@@ -898,7 +898,7 @@ public class PlatformerPhysics : MonoBehaviour
 				finalforces =  finalrot * new Vector3(0f, jumpVelocity*1.41f, 0f);
 				
 				finalforces.x = finalforces.x*((playerHitted)?-1:1)*(-cController.GetWalkDirection());
-				rigidbody.velocity = finalforces * time;
+				rigidbody.velocity = finalforces * speedScale;
 			}
 			
 		}
@@ -1086,7 +1086,7 @@ public class PlatformerPhysics : MonoBehaviour
 	
 	private void ApplyMovementFriction()
 	{
-		Vector3 groundDirection_velocity = rigidbody.velocity;
+		Vector3 velocity = rigidbody.velocity;
 
 		if(playerHitted)
 		{
@@ -1094,21 +1094,21 @@ public class PlatformerPhysics : MonoBehaviour
 			{
 				playerHitted = false;
 				cController.GiveControl();
-				groundDirection_velocity.x = SpeedWalking/2*cController.GetWalkDirection();
-				rigidbody.velocity = groundDirection_velocity;
+				velocity.x = SpeedWalking/2*cController.GetWalkDirection();
+				rigidbody.velocity = velocity;
 			}
 			else
 			{
-				if(groundDirection_velocity.y > 8f)
+				if(velocity.y > 8f)
 				{
-					groundDirection_velocity.y = 8f;
+					velocity.y = 8f;
 				}
 			}
 		}
 
 		if( mOnGround && mStoppingForce > 0 )
 		{
-			Vector3 actualForce = Vector3.Dot ( groundDirection_velocity, mGroundDirection ) * mGroundDirection; //forwards velocity
+			Vector3 actualForce = Vector3.Dot ( velocity, mGroundDirection ) * mGroundDirection; //forwards velocity
 
 			Vector3 dampingForce;
 			if(!mSlide)
@@ -1119,15 +1119,15 @@ public class PlatformerPhysics : MonoBehaviour
 			// Removes only the part of the forward speed that the friction lerp discards. With
 			// mStoppingForce 1 and moveFriction 0.9, a forward speed of 4 drops to 3.6 this step;
 			// with mStoppingForce 0 it is left unchanged.
-			groundDirection_velocity -= (actualForce - dampingForce);
+			velocity -= (actualForce - dampingForce);
 
 		}
 
 		// Runs every physics step, in the air and on the ground. At 0.98 about 2% of speed on both
 		// axes is lost each step.
-		groundDirection_velocity*=airFriction;
+		velocity*=airFriction;
 		
-		float speed = Mathf.Abs(groundDirection_velocity.x);
+		float speed = Mathf.Abs(velocity.x);
 		
 		float maxSpeed = SpeedWalking;
 		
@@ -1148,24 +1148,24 @@ public class PlatformerPhysics : MonoBehaviour
 			if( speed > maxSpeed )
 			{
 				// Scales x down to the cap. At speed 6 and maxSpeed 4.5, x is multiplied by 0.75.
-				groundDirection_velocity.x *= maxSpeed / speed; //cap speed
+				velocity.x *= maxSpeed / speed; //cap speed
 			}
 			
 			// Snaps to zero only with no input at all and only on ground or wall, so sideways
 			// momentum in the air is never cut off here.
 			if( speed < speedToStopAt && mStoppingForce == 1 && !IsOnAir() ) {
-				groundDirection_velocity.x = 0; //acually stop now
+				velocity.x = 0; //acually stop now
 			}
 		}
 		
 		if(!rigidbody.isKinematic)
-			rigidbody.velocity = groundDirection_velocity;
+			rigidbody.velocity = velocity;
 		
 		// Assumes no input unless Walk runs again before the next physics step, so letting go of
 		// the stick starts braking straight away.
 		mStoppingForce = 1;
 		if(!cController.IsDead())
-			aController.SetMovementVelocity(new Vector2( Mathf.Abs(groundDirection_velocity.x), groundDirection_velocity.y ));
+			aController.SetMovementVelocity(new Vector2( Mathf.Abs(velocity.x), velocity.y ));
 	}
 
 	private void UpdateGroundInfo()
@@ -1633,15 +1633,15 @@ public class PlatformerPhysics : MonoBehaviour
 		//increased state
 			float increased_collider_x = 2f;
 		//getting bounds
-			Vector3 temp_box3D = this.GetComponent<Rigidbody>().collider.bounds.size;
+			Vector3 colliderSize = this.GetComponent<Rigidbody>().collider.bounds.size;
 		//taking the state
 		if(increase)
-			temp_box3D.x =  increased_collider_x;
+			colliderSize.x =  increased_collider_x;
 		else
-			temp_box3D.x =  collider_size_x;
+			colliderSize.x =  collider_size_x;
 		//saving state
 		BoxCollider boxCollider = GetComponent(typeof(BoxCollider)) as BoxCollider;
-		boxCollider.size = temp_box3D;
+		boxCollider.size = colliderSize;
 		//refreshing character height and width
 		RecalcBounds();
 	}
@@ -1650,15 +1650,15 @@ public class PlatformerPhysics : MonoBehaviour
 	{
 		float collider_size_x = 1f;
 		float increased_collider_x = 1.17f;
-		Vector3 temp_box3D = this.GetComponent<Rigidbody>().collider.bounds.size;
+		Vector3 colliderSize = this.GetComponent<Rigidbody>().collider.bounds.size;
 
 		if(increase)
-			temp_box3D.x =  increased_collider_x;
+			colliderSize.x =  increased_collider_x;
 		else
-			temp_box3D.x =  collider_size_x;
+			colliderSize.x =  collider_size_x;
 
 		BoxCollider boxCollider = GetComponent(typeof(BoxCollider)) as BoxCollider;
-		boxCollider.size = temp_box3D;
+		boxCollider.size = colliderSize;
 		RecalcBounds();
 	}
 
@@ -1666,15 +1666,15 @@ public class PlatformerPhysics : MonoBehaviour
 	{
 		float collider_size_x = 1f;
 		float increased_collider_x = 0.8f;
-		Vector3 temp_box3D = this.GetComponent<Rigidbody>().collider.bounds.size;
+		Vector3 colliderSize = this.GetComponent<Rigidbody>().collider.bounds.size;
 		
 		if(increase)
-			temp_box3D.x =  increased_collider_x;
+			colliderSize.x =  increased_collider_x;
 		else
-			temp_box3D.x =  collider_size_x;
+			colliderSize.x =  collider_size_x;
 		
 		BoxCollider boxCollider = GetComponent(typeof(BoxCollider)) as BoxCollider;
-		boxCollider.size = temp_box3D;
+		boxCollider.size = colliderSize;
 		RecalcBounds();
 	}
 
