@@ -49,7 +49,7 @@ public class AnimationController : MonoBehaviour
     private static int secondAttackState = Animator.StringToHash("Base Layer.Attack 2");
     private static int airAttackState = Animator.StringToHash("Base Layer.Air Attack");
 
-    private static int deadkState = Animator.StringToHash("Base Layer.Die");
+    private static int deadState = Animator.StringToHash("Base Layer.Die");
     private static int hitState = Animator.StringToHash("Base Layer.Hit");
     private static int rollingState = Animator.StringToHash("Base Layer.Roll");
     private static int wallJumpState = Animator.StringToHash("Base Layer.P_Jump-FromWall");
@@ -372,7 +372,7 @@ public class AnimationController : MonoBehaviour
                         mSecondAttack = true;
                         attackID = AttackID.SecondAttack;
                         actionCounter++;
-                        if (actionCounter >= actionsBeforeRandom && !phraseManager.IsPlayingSound && !phraseManager.IsPlayingSound)
+                        if (actionCounter >= actionsBeforeRandom && !phraseManager.IsPlayingSound)
                             PlayRandomAttackFx();
                         else
                             GameManager.Instance.AudioManager.PlayFX(soundEmmiter, "Attack2");
@@ -537,23 +537,23 @@ public class AnimationController : MonoBehaviour
         if ((animator.GetNextAnimatorStateInfo(0).nameHash == jumperState && animator.IsInTransition(0))
             || (currentBaseState.nameHash == jumperState && !animator.IsInTransition(0)))
         {
-            Vector3 nextRot;
-            Vector3 currentRot;
+            Vector3 travelDirection;
+            Vector3 targetForward;
             float localSpeed = 50f;
 
             if (rigidbody.velocity.y < 12)
             {
-                currentRot = Vector3.right;
+                targetForward = Vector3.right;
                 localSpeed = 3F;
             }
             else
             {
-                nextRot = rigidbody.velocity.normalized;
-                currentRot = Vector3.Cross(nextRot, new Vector3(0, 0, 1));
+                travelDirection = rigidbody.velocity.normalized;
+                targetForward = Vector3.Cross(travelDirection, new Vector3(0, 0, 1));
             }
 
             animatedPlayerModel.forward = Vector3.Lerp(animatedPlayerModel.forward,
-                                                                currentRot, Time.deltaTime * localSpeed);
+                                                                targetForward, Time.deltaTime * localSpeed);
 
             animatedPlayerModel.localScale = scale;
         }
@@ -628,7 +628,7 @@ public class AnimationController : MonoBehaviour
 
 
 
-            if (currentBaseState.nameHash == deadkState || animator.GetNextAnimatorStateInfo(0).nameHash == deadkState)
+            if (currentBaseState.nameHash == deadState || animator.GetNextAnimatorStateInfo(0).nameHash == deadState)
             {
                 // mDead latches here, inside updateSound, the first time Die is current or next.
                 // The explosion, the model hiding and the sound happen once. The flag is cleared
@@ -948,18 +948,18 @@ public class AnimationController : MonoBehaviour
 
             if (cController.GetWalkDirection() == 1)
             {
-                GameObject effect = Instantiate(WallJumpImpulseEffect, WallJumpImpulse.position, WallJumpImpulseEffect.transform.rotation) as GameObject;
+                Instantiate(WallJumpImpulseEffect, WallJumpImpulse.position, WallJumpImpulseEffect.transform.rotation);
             }
             else
             {
-                GameObject effect = Instantiate(WallJumpImpulseEffect, WallJumpImpulse.position, Quaternion.Euler(0, 180, 0) * WallJumpImpulseEffect.transform.rotation) as GameObject;
+                Instantiate(WallJumpImpulseEffect, WallJumpImpulse.position, Quaternion.Euler(0, 180, 0) * WallJumpImpulseEffect.transform.rotation);
             }
         }
         else
         {
             if (!pPlayer.IsHanging())
             {
-                GameObject effect = Instantiate(GroundDustEffect, Ground.position, GroundDustEffect.transform.rotation) as GameObject;
+                Instantiate(GroundDustEffect, Ground.position, GroundDustEffect.transform.rotation);
 
             }
         }
@@ -987,11 +987,11 @@ public class AnimationController : MonoBehaviour
             animator.SetBool("OnAir", true);
     }
 
-    public void StartSlide(Vector3 platform)
+    public void StartSlide(Vector3 groundDirection)
     {
 
         animator.SetBool("Slide", true);
-        animatedPlayerModel.forward = platform;
+        animatedPlayerModel.forward = groundDirection;
 
     }
     public void StopSlide()
@@ -1072,8 +1072,8 @@ public class AnimationController : MonoBehaviour
 
     private void spawnAttackEffecT()
     {
-        GameObject proyectile = Instantiate(swordEffect, swordEffectPosition.position, swordEffectPosition.rotation) as GameObject;
-        proyectile.transform.parent = swordEffectPosition;
+        GameObject effect = Instantiate(swordEffect, swordEffectPosition.position, swordEffectPosition.rotation) as GameObject;
+        effect.transform.parent = swordEffectPosition;
     }
 
     private bool can_reposition_on_elevator = true;
@@ -1198,9 +1198,9 @@ public class AnimationController : MonoBehaviour
 
         GameManager.Instance.AudioManager.StopFX(soundEmmiter, "Swing", false);
     }
-    public void SetLookAt(Transform obj)
+    public void SetLookAt(Transform target)
     {
-        lookat = obj;
+        lookat = target;
         mlooking = true;
     }
     public void StopLooking()
