@@ -96,9 +96,9 @@ public class CameraController : MonoBehaviour {
 		return perseus_is_dead;
 	}
 	
-	public void SetPerseus_is_dead(bool alive)
+	public void SetPerseus_is_dead(bool dead)
 	{
-		perseus_is_dead=alive;
+		perseus_is_dead=dead;
 	}
 	
 	void Awake () 
@@ -180,7 +180,7 @@ public class CameraController : MonoBehaviour {
 					next_posPlayer.y=next_posPlayer.y+Target.collider.bounds.size.y*0.85f;
 					next_posPlayer.z=next_posPlayer.z-Target.collider.bounds.size.z/2;
 					Vector3 posPlayer=_camera.WorldToViewportPoint(next_posPlayer);
-					float posPvIy=posPlayer.y*100;
+					float topPercent=posPlayer.y*100;
 					
 					RaycastHit hit;
 					Ray ray=_camera.ViewportPointToRay(new Vector3(posPlayer.x,Superior_Screen_Limit_Percentatge*0.01f,0));
@@ -196,7 +196,7 @@ public class CameraController : MonoBehaviour {
 							_transform.position+=Vector3.up*distance;
 						}
 					}
-					else if(posPvIy>Superior_Screen_Limit_Percentatge)
+					else if(topPercent>Superior_Screen_Limit_Percentatge)
 					{
 						// Calcular la posición en el mundo en el punto "Superior_Screen_Limit_Percentatge"
 						Vector3 SurPos=_camera.ViewportToWorldPoint(new Vector3(posPlayer.x, Superior_Screen_Limit_Percentatge*0.01f, (Target.transform.position.z-_transform.position.z)));
@@ -213,7 +213,7 @@ public class CameraController : MonoBehaviour {
 					next_posPlayer2.y=next_posPlayer2.y+Target.collider.bounds.size.y*0.05f;
 					next_posPlayer2.z=next_posPlayer2.z-Target.collider.bounds.size.z/2;
 					Vector3 posPlayer2=_camera.WorldToViewportPoint(next_posPlayer2);
-					float posPvIy2=posPlayer2.y*100;
+					float bottomPercent=posPlayer2.y*100;
 					
 					ray=_camera.ViewportPointToRay(new Vector3(posPlayer2.x,Inferior_Screen_Limit_Percentatge*0.01f,0));
 					if(Physics.Raycast(ray, out hit) && hit.collider.CompareTag("Player"))
@@ -225,7 +225,7 @@ public class CameraController : MonoBehaviour {
 							_transform.position+=Vector3.up*distance;
 						}
 					}
-					else if(posPvIy2<Inferior_Screen_Limit_Percentatge)
+					else if(bottomPercent<Inferior_Screen_Limit_Percentatge)
 					{
 						// Calcular la posición en el mundo en el punto "Inferior_Screen_Limit_Percentatge"
 						Vector3 InfPos=_camera.ViewportToWorldPoint(new Vector3(posPlayer2.x, Inferior_Screen_Limit_Percentatge*0.01f, (Target.transform.position.z-_transform.position.z)));
@@ -241,17 +241,17 @@ public class CameraController : MonoBehaviour {
 					Vector3 next_posPlayer3=Target.transform.position;
 					next_posPlayer3.x=next_posPlayer3.x+Target.collider.bounds.size.x/2;
 					Vector3 posPlayer3=_camera.WorldToViewportPoint(next_posPlayer3);
-					float posPvIx=posPlayer3.x*100; 
+					float rightPercent=posPlayer3.x*100; 
 					
 					Vector3 next_posPlayer4=Target.transform.position;
 					next_posPlayer4.x=next_posPlayer4.x-Target.collider.bounds.size.x/2;
 					Vector3 posPlayer4=_camera.WorldToViewportPoint(next_posPlayer4);
-					float posPvDx=posPlayer4.x*100; 
+					float leftPercent=posPlayer4.x*100; 
 					
 					float distanceX=0;
 					// If both sides are beyond the margins, the left check runs second and
 					// overwrites distanceX.
-					if(posPvIx>Right_Screen_Limit_Percentatge)
+					if(rightPercent>Right_Screen_Limit_Percentatge)
 					{
 						// Calcular la posición en el mundo en el punto "Right_Screen_Limit_Percentatge"
 						Vector3 DpPos=_camera.ViewportToWorldPoint(new Vector3(Right_Screen_Limit_Percentatge*0.01f, posPlayer3.y, (Target.transform.position.z-_transform.position.z)));
@@ -263,7 +263,7 @@ public class CameraController : MonoBehaviour {
 						perseus_is_right=true;
 					}
 					
-					if(posPvDx < Left_Screen_Limit_Percentatge)
+					if(leftPercent < Left_Screen_Limit_Percentatge)
 					{
 						// Calcular la posición en el mundo en el punto "Left_Screen_Limit_Percentatge"
 						Vector3 IpPos=_camera.ViewportToWorldPoint(new Vector3(Left_Screen_Limit_Percentatge*0.01f, posPlayer4.y, (Target.transform.position.z-_transform.position.z)));
