@@ -22,7 +22,7 @@ public class CharController : MonoBehaviour
     public float distance;
     public float distance_slide;
     [HideInInspector]
-    private bool c;
+    private bool isCapado;
     [HideInInspector]
     public bool inVoid;
     [HideInInspector]
@@ -70,11 +70,11 @@ public class CharController : MonoBehaviour
     {
         get
         {
-            return this.c;
+            return this.isCapado;
         }
         set
         {
-            this.c = value;
+            this.isCapado = value;
         }
     }
 
@@ -84,9 +84,9 @@ public class CharController : MonoBehaviour
     private void Awake()
     {
         this.mHasControl = false;
-        this.aController = (AnimationController)(base.GetComponent("AnimationController") as AnimationController);
-        this.mPlayer = (PlatformerPhysics)(base.GetComponent(typeof(PlatformerPhysics)) as PlatformerPhysics);
-        this.levelManager = (LevelManager)(FindObjectOfType(typeof(LevelManager)) as LevelManager);
+        this.aController = base.GetComponent("AnimationController") as AnimationController;
+        this.mPlayer = base.GetComponent(typeof(PlatformerPhysics)) as PlatformerPhysics;
+        this.levelManager = FindObjectOfType(typeof(LevelManager)) as LevelManager;
         // Broken armour pieces stay hidden until the first hit.
         if ((this.armorBreakable != null))
         {
@@ -103,8 +103,7 @@ public class CharController : MonoBehaviour
     /// </summary>
     private void FixedUpdate()
     {
-        GameplayStates currentGPState = this.CurrentGPState;
-        if (currentGPState != GameplayStates.Platforming)
+        if (this.CurrentGPState != GameplayStates.Platforming)
         {
             return;
         }
@@ -349,7 +348,7 @@ public class CharController : MonoBehaviour
         {
             yield return new WaitForSeconds(0.4f);
         }
-        CameraController mainCamera = (CameraController)(FindObjectOfType(typeof(CameraController)) as CameraController);
+        CameraController mainCamera = FindObjectOfType(typeof(CameraController)) as CameraController;
         mainCamera.SetPerseus_is_dead(true);
         if (!inmdiate)
         {
