@@ -20,7 +20,7 @@ public class Vinyl : MonoBehaviour
     static GameObject player;
     static LevelManager levelManager;
     FxEmitter emitter;
-    Transform _transform;
+    Transform parentTransform;
     Vector2 center;
 
     Vector3 CollectedPos;
@@ -55,9 +55,9 @@ public class Vinyl : MonoBehaviour
 
         // The first sound plays under the audio manager's FX holder, so it outlives this vinyl.
         emitter.sounds.SoundList[0].UseParent = false;
-        _transform = transform.parent.transform;
+        parentTransform = transform.parent.transform;
         // Vinyls from a vessel rise to 1.25 units above their start.
-        CollectedPos = _transform.position+Vector3.up*1.25f;
+        CollectedPos = parentTransform.position+Vector3.up*1.25f;
     }
 
     // Update is called once per frame
@@ -73,15 +73,15 @@ public class Vinyl : MonoBehaviour
             {
                 // The step shrinks with the remaining height, e.g. velocity 10 with 1 unit left
                 // moves 2 units per second.
-                _transform.position = Vector3.MoveTowards(_transform.position, CollectedPos, Time.deltaTime * velocity*0.2f * (CollectedPos.y - _transform.position.y));
+                parentTransform.position = Vector3.MoveTowards(parentTransform.position, CollectedPos, Time.deltaTime * velocity*0.2f * (CollectedPos.y - parentTransform.position.y));
 
                 // Within 0.05 counts as arrived, because the shrinking step slows sharply near the
                 // target.
-                if (_transform.position.y >= CollectedPos.y-0.05f) {
+                if (parentTransform.position.y >= CollectedPos.y-0.05f) {
                     UpdateScale();
                 } else {
-                    if (_transform.localScale.x < 1) {
-                        _transform.localScale += Vector3.one * 0.8f * velocity * Time.deltaTime;
+                    if (parentTransform.localScale.x < 1) {
+                        parentTransform.localScale += Vector3.one * 0.8f * velocity * Time.deltaTime;
                     }
                 }
             }
@@ -93,19 +93,19 @@ public class Vinyl : MonoBehaviour
     {
         // Shrinks by 0.1 × velocity per second, e.g. at velocity 10 a scale of 1 vanishes in one
         // second.
-        _transform.localScale -= Vector3.one * 0.1f * velocity * Time.deltaTime;
+        parentTransform.localScale -= Vector3.one * 0.1f * velocity * Time.deltaTime;
 
         if(FromVessel && !showed)
         {
-            GameObject test= (GameObject)Instantiate(particleCatched.gameObject) as GameObject;
+            GameObject catchedEffect= Instantiate(particleCatched.gameObject) as GameObject;
             
-            test.transform.position = transform.position;
-            test.SetActive(true);
+            catchedEffect.transform.position = transform.position;
+            catchedEffect.SetActive(true);
             showed = true;
         }
         Effect.Stop();
 
-        if (_transform.localScale.x <= 0)
+        if (parentTransform.localScale.x <= 0)
         {
             // ignore is restored before the parent is destroyed.
             culling.ignore = false;
@@ -164,10 +164,10 @@ public class Vinyl : MonoBehaviour
 
                     if(!FromVessel && particleCatched)
                     {
-                        GameObject test = (GameObject)Instantiate(particleCatched.gameObject) as GameObject;
+                        GameObject catchedEffect = Instantiate(particleCatched.gameObject) as GameObject;
 
-                        test.transform.position = transform.position;
-                        test.SetActive(true);
+                        catchedEffect.transform.position = transform.position;
+                        catchedEffect.SetActive(true);
                     }
                 }
             }
@@ -194,10 +194,10 @@ public class Vinyl : MonoBehaviour
 
                     if (!FromVessel)
                     {
-                        GameObject test = (GameObject)Instantiate(particleCatched.gameObject) as GameObject;
+                        GameObject catchedEffect = Instantiate(particleCatched.gameObject) as GameObject;
 
-                        test.transform.position = transform.position;
-                        test.SetActive(true);
+                        catchedEffect.transform.position = transform.position;
+                        catchedEffect.SetActive(true);
                     }
 
                 }
