@@ -156,11 +156,11 @@ public class EndLevelPegasus : UIWindow
 		// The meter counter starts 1.1 seconds in, after the vinyl counter's 1 second start.
 		yield return new WaitForSeconds(1.1f);
 
-		int currentNumber = levelManager.GetPegasusMeters();
+		int totalMeters = levelManager.GetPegasusMeters();
 		
 		int i = 0;
 		// Counts up by one each frame, so 300 meters takes about 301 frames unless skipped.
-		while(canSkip && i <= currentNumber)
+		while(canSkip && i <= totalMeters)
 		{
 			TotalMetersLabel.text = i.ToString("000");
 			i++;
@@ -168,12 +168,12 @@ public class EndLevelPegasus : UIWindow
 
 		}
 
-		TotalMetersLabel.text = currentNumber.ToString();
+		TotalMetersLabel.text = totalMeters.ToString();
 		canSkip = false;
 		// Whichever counter ends first resets timeScale and clears canSkip, which also stops the
 		// other loop.
 		Time.timeScale = 1;
-		TotalMetersLabel.text = currentNumber.ToString();
+		TotalMetersLabel.text = totalMeters.ToString();
 
 
 	

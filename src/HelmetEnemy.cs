@@ -48,7 +48,7 @@ public class HelmetEnemy : MonoBehaviour
 	
 	//reseting
 	private Transform initTransform;
-	private Vector3 initModelTransform;
+	private Vector3 initModelPosition;
 	
 	//animation
 	private Animator aController;
@@ -91,7 +91,7 @@ public class HelmetEnemy : MonoBehaviour
 		
 		// World position of the animated model, restored by ResetState so a replay starts from the
 		// same spot.
-		initModelTransform = aController.transform.position;
+		initModelPosition = aController.transform.position;
 		
 		//registering in levelManager
 		levelManager.RegisterGameObject(this.gameObject);
@@ -306,7 +306,7 @@ public class HelmetEnemy : MonoBehaviour
 		levelManager.RegisterGameObject(this.gameObject);
 	
 		pEffect.gameObject.SetActive(false);
-		aController.transform.position = initModelTransform;
+		aController.transform.position = initModelPosition;
 		
 		//state
 		isDead = false;

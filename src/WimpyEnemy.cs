@@ -107,11 +107,11 @@ public class WimpyEnemy : MonoBehaviour
 						
 						player.JumpAttack();
 						
-						Vector3 playerTransform = player.transform.position;
+						Vector3 playerPosition = player.transform.position;
 						// Centres the bounce within 0.3 units of the weak spot, as for the cart
 						// minion.
-						playerTransform.x = Mathf.Clamp(playerTransform.x, WeakSpot.position.x - 0.3f, WeakSpot.position.x + 0.3f);
-						player.transform.position = playerTransform;
+						playerPosition.x = Mathf.Clamp(playerPosition.x, WeakSpot.position.x - 0.3f, WeakSpot.position.x + 0.3f);
+						player.transform.position = playerPosition;
 						
 						Effect.gameObject.SetActive(true);
 						pEffect.gameObject.SetActive(true);
