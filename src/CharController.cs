@@ -213,11 +213,11 @@ public class CharController : MonoBehaviour
             {
                 this.mPlayer.HitPlayerForward(KeepSticky);
             }
-            Dictionary<string, string> gainParams = new Dictionary<string, string>();
-            gainParams.Add("Actor", name);
-            gainParams.Add("Position", position.ToString());
-            gainParams.Add("Killed", "false");
-            GameManager.Instance.flurryManager.SendEvent("PLAYER HITTED", gainParams);
+            Dictionary<string, string> hitParams = new Dictionary<string, string>();
+            hitParams.Add("Actor", name);
+            hitParams.Add("Position", position.ToString());
+            hitParams.Add("Killed", "false");
+            GameManager.Instance.flurryManager.SendEvent("PLAYER HITTED", hitParams);
             // The armour pieces are unparented before they scatter, so they do not follow the
             // hero.
             this.armor.parent = null;
@@ -300,11 +300,11 @@ public class CharController : MonoBehaviour
         {
             this.mPlayer.HitPlayerForward();
         }
-        Dictionary<string, string> gainParams = new Dictionary<string, string>();
-        gainParams.Add("Actor", name);
-        gainParams.Add("Position", position.ToString());
-        gainParams.Add("Killed", "true");
-        GameManager.Instance.flurryManager.SendEvent("PLAYER HITTED", gainParams);
+        Dictionary<string, string> hitParams = new Dictionary<string, string>();
+        hitParams.Add("Actor", name);
+        hitParams.Add("Position", position.ToString());
+        hitParams.Add("Killed", "true");
+        GameManager.Instance.flurryManager.SendEvent("PLAYER HITTED", hitParams);
         base.StartCoroutine(this.PlayerDeath(inmediate));
     }
 
