@@ -26,7 +26,7 @@ public class ChangeDirection : MonoBehaviour
     /// Static, so all instances share one lookup. Only the first Start performs the search, and
     /// this assumes a single player.
     /// </summary>
-    private static CharController temp;
+    private static CharController charController;
 
     private static PlatformerPhysics phys;
 
@@ -34,10 +34,10 @@ public class ChangeDirection : MonoBehaviour
 
     private void Start()
     {
-        if (!(bool)temp)
+        if (!charController)
         {
             GameObject player = GameObject.FindGameObjectWithTag("Player");
-            temp = (CharController)player.GetComponent("CharController");
+            charController = (CharController)player.GetComponent("CharController");
             phys = (PlatformerPhysics)player.GetComponent("PlatformerPhysics");
             aController = (AnimationController)player.GetComponent("AnimationController");
         }
@@ -45,42 +45,42 @@ public class ChangeDirection : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.tag == "Player" && !temp.IsDead() && !phys.IsHanging())
+        if (other.tag == "Player" && !charController.IsDead() && !phys.IsHanging())
         {
             if (affectswallSlide)
             {
                 // A player already walking the trigger's way is left alone. With always, which is
                 // 0, any non-zero direction triggers a turn.
-                if (temp.GetWalkDirection() != (int)direction)
+                if (charController.GetWalkDirection() != (int)direction)
                 {
                     aController.CancelAttack();
-                    temp.IsInChangeDirection = true;
+                    charController.IsInChangeDirection = true;
                     if (phys.IsOnAir())
                     {
                         // In the air, horizontal velocity is zeroed so the forced facing is not
                         // carried away by momentum.
                         phys.rigidbody.velocity = new Vector3(0f, phys.rigidbody.velocity.y, phys.rigidbody.velocity.z);
-                        temp.ForceDirection((int)direction);
+                        charController.ForceDirection((int)direction);
                     }
                     else if (phys.IsWallSliding())
                     {
                         // While wall-sliding, the player is pushed away at sliding speed in the
                         // new direction.
                         phys.rigidbody.velocity = new Vector3(phys.SpeedSliding * (int)direction, phys.rigidbody.velocity.y, phys.rigidbody.velocity.z);
-                        temp.ForceDirection((int)direction);
+                        charController.ForceDirection((int)direction);
                     }
                     else
                     {
                         aController.ClearAttackAnimations();
-                        temp.ChangeDirection();
+                        charController.ChangeDirection();
                     }
                 }
             }
-            else if (!phys.IsWallSliding() && temp.GetWalkDirection() != (int)direction)
+            else if (!phys.IsWallSliding() && charController.GetWalkDirection() != (int)direction)
             {
                 aController.ClearAttackAnimations();
-                temp.IsInChangeDirection = true;
-                temp.ChangeDirection();
+                charController.IsInChangeDirection = true;
+                charController.ChangeDirection();
             }
         }
     }
@@ -90,7 +90,7 @@ public class ChangeDirection : MonoBehaviour
         if (other.tag == "Player")
         {
             // Cleared on any player exit, even if entry did nothing.
-            temp.IsInChangeDirection = false;
+            charController.IsInChangeDirection = false;
         }
     }
 
