@@ -7,14 +7,14 @@ using UnityEngine;
 /// </summary>
 public class CapadorMaximus : MonoBehaviour
 {
-    private CharController platf;
+    private CharController charController;
 
     private void OnTriggerEnter(Collider other)
     {
         if (other.tag == "Player")
         {
-            platf = (CharController)other.gameObject.GetComponent("CharController");
-            platf.capado = true;
+            charController = (CharController)other.gameObject.GetComponent("CharController");
+            charController.capado = true;
         }
     }
 
@@ -24,7 +24,7 @@ public class CapadorMaximus : MonoBehaviour
         {
             // Uses the controller cached on entry, so an exit without a prior entry would
             // dereference null.
-            platf.capado = false;
+            charController.capado = false;
         }
     }
 }
