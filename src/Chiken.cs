@@ -25,7 +25,7 @@ public class Chiken : MonoBehaviour
 
     private void Awake()
     {
-        if (!(bool)pAnimController)
+        if (!pAnimController)
         {
             pAnimController = (AnimationController)UnityEngine.Object.FindObjectOfType(typeof(AnimationController));
         }
@@ -78,7 +78,7 @@ public class Chiken : MonoBehaviour
         }
         else
         {
-            rigidbody.AddForce(new Vector3(0f - sideForce, UnityEngine.Random.Range(20, 40), depthForce));
+            rigidbody.AddForce(new Vector3(-sideForce, UnityEngine.Random.Range(20, 40), depthForce));
         }
         rigidbody.AddTorque(Vector3.one * sideForce * 80f);
         StartCoroutine(DestoryMesh());
