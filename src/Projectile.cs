@@ -31,9 +31,9 @@ public class Projectile : MonoBehaviour
 		}
 		else
 		{
-			Vector3 temp = transform.localPosition;
-			temp.x += Velocity * Time.deltaTime;
-			transform.localPosition = temp;	
+			Vector3 position = transform.localPosition;
+			position.x += Velocity * Time.deltaTime;
+			transform.localPosition = position;	
 		}
 	}
 }

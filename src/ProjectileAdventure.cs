@@ -55,16 +55,16 @@ public class ProjectileAdventure : MonoBehaviour
         {
             // Reads localPosition but writes world position, so this assumes no offset parent
             // transform.
-            Vector3 temp = transform.localPosition;
+            Vector3 position = transform.localPosition;
             if (horizontal)
             {
                 if (izquierda)
                 {
-                    temp.x += Velocity * Time.deltaTime;
+                    position.x += Velocity * Time.deltaTime;
                 }
                 else
                 {
-                    temp.x -= Velocity * Time.deltaTime;
+                    position.x -= Velocity * Time.deltaTime;
                 }
             }
             else
@@ -72,14 +72,14 @@ public class ProjectileAdventure : MonoBehaviour
                 // For vertical motion, izquierda true means down.
                 if (izquierda)
                 {
-                    temp.y -= Velocity * Time.deltaTime;
+                    position.y -= Velocity * Time.deltaTime;
                 }
                 else
                 {
-                    temp.y += Velocity * Time.deltaTime;
+                    position.y += Velocity * Time.deltaTime;
                 }
             }
-            transform.position = temp;
+            transform.position = position;
 		}
 	}
 	

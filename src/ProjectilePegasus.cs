@@ -39,16 +39,16 @@ public class ProjectilePegasus : MonoBehaviour
         {
             // Reads localPosition and writes world position, so this assumes an unparented
             // instance.
-            Vector3 temp = transform.localPosition;
+            Vector3 position = transform.localPosition;
             if (horizontal)
             {
                 if (izquierda)
                 {
-                    temp.x += Velocity * Time.deltaTime;
+                    position.x += Velocity * Time.deltaTime;
                 }
                 else
                 {
-                    temp.x -= Velocity * Time.deltaTime;
+                    position.x -= Velocity * Time.deltaTime;
                 }
             }
             else
@@ -56,14 +56,14 @@ public class ProjectilePegasus : MonoBehaviour
                 if (izquierda)
                 {
                     // For vertical motion, izquierda true means downward.
-                    temp.y -= Velocity * Time.deltaTime;
+                    position.y -= Velocity * Time.deltaTime;
                 }
                 else
                 {
-                    temp.y += Velocity * Time.deltaTime;
+                    position.y += Velocity * Time.deltaTime;
                 }
             }
-            transform.position = temp;
+            transform.position = position;
 		}
 	}
 	
