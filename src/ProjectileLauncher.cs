@@ -33,13 +33,13 @@ public class ProjectileLauncher : MonoBehaviour
 	{
 		for(int j = 0; j < emmiters.Length; j++)
 		{
-			int iter = (int)emmiters[j].x;
-			for(int i = 1; i <= iter; i++)
+			int count = (int)emmiters[j].x;
+			for(int i = 1; i <= count; i++)
 			{
-				GameObject s = Instantiate(ProjectileBase, pSpawners[j].position, pSpawners[j].rotation) as GameObject;
+				GameObject projectile = Instantiate(ProjectileBase, pSpawners[j].position, pSpawners[j].rotation) as GameObject;
 				// Example: entry (3, 0.5) gives delays 0.5, 1.0 and 1.5 seconds.
-				s.GetComponent<Projectile>().SpawnTime = emmiters[j].y * i; 
-				s.GetComponent<Projectile>().Velocity = ProjectileVelocity;
+				projectile.GetComponent<Projectile>().SpawnTime = emmiters[j].y * i; 
+				projectile.GetComponent<Projectile>().Velocity = ProjectileVelocity;
 			}
 		}
 	}

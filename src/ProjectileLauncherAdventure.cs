@@ -57,26 +57,26 @@ public class ProjectileLauncherAdventure : MonoBehaviour
             {
                 continue;
             }
-            int iter = (int)emmiters[j].x;
-            for (int i = 1; i <= iter; i++)
+            int count = (int)emmiters[j].x;
+            for (int i = 1; i <= count; i++)
             {
-                GameObject s = Instantiate(ProjectileBase, pSpawners[j].position, pSpawners[j].rotation) as GameObject;
-                s.GetComponent<ProjectileAdventure>().Launcher = this;
-                s.GetComponent<ProjectileAdventure>().horizontal = horizontal;
+                GameObject projectile = Instantiate(ProjectileBase, pSpawners[j].position, pSpawners[j].rotation) as GameObject;
+                projectile.GetComponent<ProjectileAdventure>().Launcher = this;
+                projectile.GetComponent<ProjectileAdventure>().horizontal = horizontal;
                 if (horizontal)
                 {
-                    s.GetComponent<ProjectileAdventure>().izquierda = this.hacia_la_izquierda;
+                    projectile.GetComponent<ProjectileAdventure>().izquierda = this.hacia_la_izquierda;
                 }
                 else
                 {
                     // For vertical launchers, hacia_arriba is passed as izquierda, where true
                     // means moving down.
-                    s.GetComponent<ProjectileAdventure>().izquierda = this.hacia_arriba;
+                    projectile.GetComponent<ProjectileAdventure>().izquierda = this.hacia_arriba;
                 }
 
                 // Example: entry (2, 1.5) launches after 1.5 and 3.0 seconds.
-                s.GetComponent<ProjectileAdventure>().SpawnTime = emmiters[j].y * i;
-                s.GetComponent<ProjectileAdventure>().Velocity = ProjectileVelocity;
+                projectile.GetComponent<ProjectileAdventure>().SpawnTime = emmiters[j].y * i;
+                projectile.GetComponent<ProjectileAdventure>().Velocity = ProjectileVelocity;
             }
         }
 	}

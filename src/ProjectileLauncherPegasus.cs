@@ -43,19 +43,19 @@ public class ProjectileLauncherPegasus : MonoBehaviour
         // Random.Range with ints excludes 100, so values 0 to 69 give exactly 70 out of 100.
         if (Random.Range(0, 100) < 70)
         {
-            GameObject s = Instantiate(ProjectileBase, pSpawners[id].position, pSpawners[id].rotation) as GameObject;
-            s.GetComponent<ProjectilePegasus>().horizontal = horizontal;
+            GameObject projectile = Instantiate(ProjectileBase, pSpawners[id].position, pSpawners[id].rotation) as GameObject;
+            projectile.GetComponent<ProjectilePegasus>().horizontal = horizontal;
             if (horizontal)
             {
-                s.GetComponent<ProjectilePegasus>().izquierda = this.hacia_la_izquierda;
+                projectile.GetComponent<ProjectilePegasus>().izquierda = this.hacia_la_izquierda;
             }
             else
             {
-                s.GetComponent<ProjectilePegasus>().izquierda = this.hacia_arriba;
+                projectile.GetComponent<ProjectilePegasus>().izquierda = this.hacia_arriba;
             }
             // Zero delay makes it start moving on its first physics step.
-            s.GetComponent<ProjectilePegasus>().SpawnTime = 0;
-            s.GetComponent<ProjectilePegasus>().Velocity = ProjectileVelocity;
+            projectile.GetComponent<ProjectilePegasus>().SpawnTime = 0;
+            projectile.GetComponent<ProjectilePegasus>().Velocity = ProjectileVelocity;
         }
         else
         {
