@@ -10,6 +10,6 @@ public class Tramo
 	{
 		// A new segment starts with a single piece whose value is 1.
 		lista_piezas = new int[1];
-		lista_piezas[0] = (int) 1;
+		lista_piezas[0] = 1;
 	}
 } 
