@@ -35,20 +35,20 @@ public class TramoManager : MonoBehaviour {
         // width and offset.
         foreach (GameObject tramo in tramos_Tipo_A)
         {
-            TramoPegaso aux = tramo.GetComponent("TramoPegaso") as TramoPegaso;
-            aux.Inicializar();
+            TramoPegaso tramoScript = tramo.GetComponent("TramoPegaso") as TramoPegaso;
+            tramoScript.Inicializar();
         }
 
         foreach (GameObject tramo in tramos_Tipo_B)
         {
-            TramoPegaso aux = tramo.GetComponent("TramoPegaso") as TramoPegaso;
-            aux.Inicializar();
+            TramoPegaso tramoScript = tramo.GetComponent("TramoPegaso") as TramoPegaso;
+            tramoScript.Inicializar();
         }
 
         foreach (GameObject tramo in tramos_Tipo_C)
         {
-            TramoPegaso aux = tramo.GetComponent("TramoPegaso") as TramoPegaso;
-            aux.Inicializar();
+            TramoPegaso tramoScript = tramo.GetComponent("TramoPegaso") as TramoPegaso;
+            tramoScript.Inicializar();
         }
 
         initial_pegasus_x = Pegasus.localPosition.x;
