@@ -19,7 +19,7 @@ public class PlayerInventory : MonoBehaviour {
     public void UpdateInventory()
     {
         // Expects at least 11 helmet slots; helmet value N maps to slot N-1.
-        for (int i = 1; i < 12; i++)
+        for (int i = 1; i < (int)HelmetTypes.COUNT; i++)
             Helmets[i - 1].SetActive(false);
 
         // Helmet value 0 leaves every helmet hidden.
