@@ -69,8 +69,8 @@ public class Vessel : MonoBehaviour {
 			
 			// Random.Range with int arguments excludes the maximum, so with three sounds this
 			// picks Break1 to Break3.
-			string name = "Break"+Random.Range(1, totalSounds+1);
-			GameManager.Instance.AudioManager.PlayFX(emitter, name);
+			string soundName = "Break"+Random.Range(1, totalSounds+1);
+			GameManager.Instance.AudioManager.PlayFX(emitter, soundName);
 			dust.particleSystem.Play();
 			// OnTriggerStay fires every physics step while overlapping, so this flag keeps one hit
 			// from breaking the vessel again.
