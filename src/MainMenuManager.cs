@@ -222,13 +222,9 @@ public class MainMenuManager : MonoBehaviour
 
 	public bool IsShowingPopUps()
 	{
-		bool _ShowingPopUps = false;
-		
 		// Queued items count as showing even while neither window is open, because a coroutine may
 		// be waiting between pop-ups.
-		_ShowingPopUps = NotificationWindow.gameObject.activeSelf || missionPopUpWindow.gameObject.activeSelf || messagesToShow.Count > 0 || missionsToShow.Count > 0;
-		
-		return _ShowingPopUps;
+		return NotificationWindow.gameObject.activeSelf || missionPopUpWindow.gameObject.activeSelf || messagesToShow.Count > 0 || missionsToShow.Count > 0;
 	}
 	
 	private bool showingWeaponPopUp = false;
@@ -833,17 +829,17 @@ public class MainMenuManager : MonoBehaviour
 		// screen's parent.
 		if (!LoadingWorldPanel) 
 		{
-			LoadingWorldWindow script;
+			LoadingWorldWindow worldWindow;
 			GameObject prefab = Resources.Load ("LoadingScreens/LoadingWorld_"+world_to_load.ToString ()) as GameObject;
-			GameObject LoadingWindow = Instantiate (prefab) as GameObject;
-			script = LoadingWindow.GetComponent< LoadingWorldWindow >();
-			script.mainMenuManager = this;
+			GameObject windowObject = Instantiate (prefab) as GameObject;
+			worldWindow = windowObject.GetComponent< LoadingWorldWindow >();
+			worldWindow.mainMenuManager = this;
 			
-			script.transform.parent = SplashScreenPanel.transform.parent;
-			script.transform.localScale = Vector3.one;
-			script.transform.localPosition = Vector3.zero;
+			worldWindow.transform.parent = SplashScreenPanel.transform.parent;
+			worldWindow.transform.localScale = Vector3.one;
+			worldWindow.transform.localPosition = Vector3.zero;
 			
-			LoadingWorldPanel = script;
+			LoadingWorldPanel = worldWindow;
 		}
 		SelectReignPanel.Hide ();
 		LoadingWorldPanel.Show ();
