@@ -498,27 +498,27 @@ public class selectLevelManager : MonoBehaviour {
 			}
 			break;
 		case 3:
-			LevelScore level = GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign, 3);
+			LevelScore score = GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign, 3);
 			
-			if(level.Completed)
+			if(score.Completed)
 			{	
-				level = GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign,14);
-				CheckButtonState(13, level);
+				score = GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign,14);
+				CheckButtonState(13, score);
 				
 				if(showUnlock)
 				{
-					StartCoroutine(UnlockLevel(14, level, false));	
+					StartCoroutine(UnlockLevel(14, score, false));	
 					showUnlock = false;
 				}
-				else if(level.Completed)
+				else if(score.Completed)
 				{
-					level = GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign, 4);
-					CheckButtonState(3, level);
+					score = GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign, 4);
+					CheckButtonState(3, score);
 					
 					if(showUnlock)
 					{
 						GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign, 9).UnlockShown = true;
-						StartCoroutine(UnlockLevel(4, level, showPerfect));
+						StartCoroutine(UnlockLevel(4, score, showPerfect));
 						StartCoroutine(UnlockLevel(9, GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign, 9), showPerfect));
 						showUnlock = false;
 					}
@@ -531,12 +531,12 @@ public class selectLevelManager : MonoBehaviour {
 			
 			if(GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign, 13).Completed && GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign, 8).Completed)
 			{
-				level = GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign, 15);
-				CheckButtonState(14, level);
+				score = GameManager.Instance.GetLevelScore(GameManager.Instance.CurrentReign, 15);
+				CheckButtonState(14, score);
 				
 				if(showUnlock)
 				{
-					StartCoroutine(UnlockLevel(15, level, false));	
+					StartCoroutine(UnlockLevel(15, score, false));	
 					showUnlock = false;
 				}
 			}
@@ -697,7 +697,7 @@ public class selectLevelManager : MonoBehaviour {
 	/// </summary>
 	private void UnlockAll()
 	{
-		for(int i = 0; i < 17; ++i)
+		for(int i = 0; i < GameManager.LEVELS_PER_REIGN; ++i)
 		{
 			GameManager.Instance.GameLevelProgression[GameManager.Instance.CurrentReign - 1, i] = new LevelScore();
 			GameManager.Instance.GameLevelProgression[GameManager.Instance.CurrentReign -1, i].Completed = true;
