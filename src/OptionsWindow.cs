@@ -35,7 +35,7 @@ public class OptionsWindow : UIWindow
     /// inputThreshold seconds pass.
     /// </summary>
     bool AllowInput=false;
-    float startTrhesholdTime=0;
+    float inputBlockedTime=0;
     public GameObject ResetHelpPanel;
 
     float inputThreshold = 0.3f;
@@ -177,7 +177,7 @@ public class OptionsWindow : UIWindow
 	{       
 		// Languages cycle through five enum values, English to Italian; going past either end
 		// wraps around.
-		if((int)GameManager.Instance.CurrentLanguaje + 1 < 5)
+		if((int)GameManager.Instance.CurrentLanguaje + 1 < (int)Languajes.COUNT)
 		{
 			GameManager.Instance.CurrentLanguaje++;
 		}
@@ -268,10 +268,10 @@ public class OptionsWindow : UIWindow
             // Uses RealTime so the debounce keeps working whatever Time.timeScale is.
             if (!AllowInput)
             {
-                startTrhesholdTime += RealTime.deltaTime;
-                if (inputThreshold - startTrhesholdTime <= 0)
+                inputBlockedTime += RealTime.deltaTime;
+                if (inputThreshold - inputBlockedTime <= 0)
                 {
-                    startTrhesholdTime = 0;
+                    inputBlockedTime = 0;
                     AllowInput = true;
                 }
                 else

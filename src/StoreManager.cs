@@ -333,7 +333,7 @@ public class StoreManager : UIWindow
     {
         CurrentVinyls.text = GameManager.Instance.VinylsCollected.ToString();
         // Level 15 and above is shown as MAX.
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             HeroLevelLabel.text = GameManager.Instance.HeroLevel.ToString();
         }
