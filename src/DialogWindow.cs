@@ -196,7 +196,7 @@ public class DialogWindow : UIWindow
 
 		TotalVinyls.text = GameManager.Instance.VinylsCollected.ToString();
 		// The reward label is always "+ 10", and the bubble label copies it.
-		VinylRwardLabel.text ="+ "+10.ToString();
+		VinylRwardLabel.text ="+ "+DialogManager.VinylReward.ToString();
 		BubbleVinylRwardLabel.text = VinylRwardLabel.text;
 
 		currentDialog = newDialog;
