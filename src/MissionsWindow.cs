@@ -96,8 +96,7 @@ public class MissionsWindow : UIWindow {
 	/// </summary>
 	IEnumerator NewLevelAnimation()
 	{
-		float delay = 1.0f;
-		yield return new WaitForSeconds(delay);
+		yield return new WaitForSeconds(1.0f);
 		canSkip = true;
 
 		BackGround.Play(true);
@@ -110,7 +109,7 @@ public class MissionsWindow : UIWindow {
 		yield return new WaitForSeconds(MedalTween.duration + 0.3f);
 
 		// Levels from 15 upward show "MAX" instead of a number.
-		if(GameManager.Instance.HeroLevel < 15)
+		if(GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
 		{
 			MedalHeroLevel.text = GameManager.Instance.HeroLevel.ToString();
 		}
@@ -163,7 +162,7 @@ public class MissionsWindow : UIWindow {
 
 		yield return new WaitForSeconds(0.5f);
 
-		if(GameManager.Instance.HeroLevel < 15)
+		if(GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
 		{
 			CurrentLevel.text = GameManager.Instance.HeroLevel.ToString();
 		}
@@ -193,7 +192,7 @@ public class MissionsWindow : UIWindow {
 	/// </summary>
 	public void UpdateWindow()
 	{
-		if(GameManager.Instance.HeroLevel < 15)
+		if(GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
 		{
 			CurrentLevel.text = GameManager.Instance.HeroLevel.ToString();
 		}
@@ -204,7 +203,7 @@ public class MissionsWindow : UIWindow {
 		
 		CurrentVinyls.text = GameManager.Instance.VinylsCollected.ToString();
 
-		if(GameManager.Instance.HeroLevel < 15)
+		if(GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
 		{
 			MedalHeroLevel.text = GameManager.Instance.HeroLevel.ToString();
 		}

@@ -43,7 +43,7 @@ public class UIMissionManager : MonoBehaviour
     private void Start()
     {
         // From hero level 15 the completed panel replaces the list.
-        if (GameManager.Instance.HeroLevel >= 15)
+        if (GameManager.Instance.HeroLevel >= GameManager.MAXHEROLEVEL)
         {
             Missions.SetActive(false);
             MissionsCompleted.SetActive(true);
@@ -74,7 +74,7 @@ public class UIMissionManager : MonoBehaviour
     public void Show()
     {
         // Zeus is cross level, so we don't want missions active when he's speaking.
-        if (GameManager.Instance.HeroLevel < 15)
+        if (GameManager.Instance.HeroLevel < GameManager.MAXHEROLEVEL)
         {
             // Re-runs the reset directly. SendMessage resets each card too, so non-popup cards
             // restart at 0%.
