@@ -75,7 +75,7 @@ public class PauseWindow : UIWindow
 		{
 			// Recomputed every frame but acted on only when it changes; lastRatio starts at 0, so
 			// the first frame always applies.
-			float ratio = (float)Screen.width / (float)Screen.height;
+			float ratio = (float)Screen.width / Screen.height;
 
 			if (lastRatio != ratio)
 			{

@@ -211,7 +211,7 @@ public class SelectLevelWindow : UIWindow
 		updatingInfo = true;
 
 		// Rebuilt on each enable because the NPCs in the scene change with the world.
-		dialogs = (DialogManager[])FindObjectsOfType<DialogManager>();
+		dialogs = FindObjectsOfType<DialogManager>();
 		npcsRenderers = new List<UISprite>();
 		
 		for(int i = 0; i<dialogs.Length; i++)
