@@ -170,10 +170,10 @@ public class StoreCard : UIWindow
 						
 						// A locked weapon's particle objects are deactivated, so only the black
 						// mesh shows.
-						ParticleSystem[] pss = itemObject.GetComponentsInChildren<ParticleSystem>();
-						for (int i = 0; i < pss.Length; i++)
+						ParticleSystem[] particleSystems = itemObject.GetComponentsInChildren<ParticleSystem>();
+						for (int i = 0; i < particleSystems.Length; i++)
 						{
-							pss[i].gameObject.SetActive(false);
+							particleSystems[i].gameObject.SetActive(false);
 						}
 					}
 				}
