@@ -44,13 +44,13 @@ public class WorldButton : MonoBehaviour
         }
         else
         {
-            LevelScore currentLevel = GameManager.Instance.GetLevelScore(WorldID - 1, 15);
+            LevelScore previousWorldTitanScore = GameManager.Instance.GetLevelScore(WorldID - 1, 15);
 
             // Shown unlocked when the previous world is done, except in unlock mode for world
             // CurrentReign + 1. That world takes the locked branch below with its delayed lock
             // animation.
-            if ((currentLevel.Completed && !GameManager.Instance.MenuManager.UnlockWorld) || 
-               (currentLevel.Completed && GameManager.Instance.MenuManager.UnlockWorld && (GameManager.Instance.CurrentReign + 1) != WorldID))
+            if ((previousWorldTitanScore.Completed && !GameManager.Instance.MenuManager.UnlockWorld) || 
+               (previousWorldTitanScore.Completed && GameManager.Instance.MenuManager.UnlockWorld && (GameManager.Instance.CurrentReign + 1) != WorldID))
             {
                 NGUITools.SetActiveSelf(LockedState, false);
                 NGUITools.SetActiveSelf(UnlockedState, true);
@@ -65,7 +65,7 @@ public class WorldButton : MonoBehaviour
                 }
             }
             else if (	(GameManager.Instance.MenuManager.UnlockWorld && WorldID != GameManager.Instance.CurrentReign) || 
-						!currentLevel.Completed)
+						!previousWorldTitanScore.Completed)
             {
                 StartCoroutine(AnimDelay());
 
@@ -126,7 +126,7 @@ public class WorldButton : MonoBehaviour
 
     public void UpdateInfo()
     {
-        int val = 0;
+        int medals = 0;
         // One point each for Intact, AllVinyls and PegasusFound on levels 1 to 16 of this world.
         for (int i = 1; i < 17; i++)
         {
@@ -134,20 +134,20 @@ public class WorldButton : MonoBehaviour
 
             if (currentLevel.Intact)
             {
-                val++;
+                medals++;
             }
 
             if (currentLevel.AllVinyls)
             {
-                val++;
+                medals++;
             }
 
             if (currentLevel.PegasusFound)
             {
-                val++;
+                medals++;
             }
         }
-        ProgressLabel.text = val.ToString("0") + " / 45";
+        ProgressLabel.text = medals.ToString("0") + " / 45";
 
     }
 
