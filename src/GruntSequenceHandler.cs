@@ -10,7 +10,7 @@ public class GruntSequenceHandler : MonoBehaviour
     public Transform Axe;
     public Transform[] GenericPoints;
     public GameObject[] ObjectsToEnable;
-    private GruntEnemy gruntController;
+    private GruntEnemy gruntEnemy;
     private FxEmitter emitter;
 
     public GruntSequenceHandler()
@@ -23,8 +23,8 @@ public class GruntSequenceHandler : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        gruntController = (GruntEnemy)(transform.parent.GetComponent(typeof(GruntEnemy)) as GruntEnemy);
-        emitter = (FxEmitter)(gruntController.GetComponent(typeof(FxEmitter)) as FxEmitter);
+        gruntEnemy = transform.parent.GetComponent(typeof(GruntEnemy)) as GruntEnemy;
+        emitter = gruntEnemy.GetComponent(typeof(FxEmitter)) as FxEmitter;
     }
 
     /// <summary>
@@ -38,7 +38,7 @@ public class GruntSequenceHandler : MonoBehaviour
 
     public void CameraIndex(int i)
     {
-        gruntController.SetCamera(i);
+        gruntEnemy.SetCamera(i);
     }
 
     /// <summary>
