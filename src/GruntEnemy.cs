@@ -61,14 +61,14 @@ public class GruntEnemy : MonoBehaviour
             this.cameras[i].gameObject.SetActive(false);
             i++;
         }
-        this.eventsHandler = ((GruntSequenceHandler)this.Model.gameObject.GetComponent<GruntSequenceHandler>());
+        this.eventsHandler = this.Model.gameObject.GetComponent<GruntSequenceHandler>();
     }
 
     private void Start()
     {
-        this.cutSceneTopArea = new Rect(0f, 0f, ((float)Screen.width), (Screen.height * this.CutsceneSize));
-        this.cutSceneBottomArea = new Rect(0f, (Screen.height - (Screen.height * this.CutsceneSize)), ((float)Screen.width), (Screen.height * this.CutsceneSize));
-        this.animation = ((Animation)(this.Model.GetComponent(typeof(Animation)) as Animation));
+        this.cutSceneTopArea = new Rect(0f, 0f, Screen.width, (Screen.height * this.CutsceneSize));
+        this.cutSceneBottomArea = new Rect(0f, (Screen.height - (Screen.height * this.CutsceneSize)), Screen.width, (Screen.height * this.CutsceneSize));
+        this.animation = this.Model.GetComponent(typeof(Animation)) as Animation;
         this.animation.Play("Grunt IDLE");
         // The meter starts centred: 100 bar points gives 50.
         this.currentPoints = BarPoints / 2;
@@ -113,9 +113,9 @@ public class GruntEnemy : MonoBehaviour
             // icon on that spot. With a 400 px meter and 50 of 100 points, x is 70 + 260*0.5 = 200
             // from the meter edge, minus half the icon width.
             float pointsXPos = ((minSnapWidth - (this.funkoIconArea.width / 2)) + this.funkoMeterArea.x) + (((this.funkoMeterArea.width - (minSnapWidth * 2))) * (((float)this.currentPoints) / BarPoints));
-            Vector2 tempFunkoIconTarget = new Vector2(this.funkoIconArea.x, this.funkoIconArea.y);
+            Vector2 iconPosition = new Vector2(this.funkoIconArea.x, this.funkoIconArea.y);
             // Eases the icon toward its target each frame instead of snapping.
-            Vector2 finalPos = Vector2.Lerp(tempFunkoIconTarget, new Vector2(pointsXPos, tempFunkoIconTarget.y), (Time.deltaTime * 2f));
+            Vector2 finalPos = Vector2.Lerp(iconPosition, new Vector2(pointsXPos, iconPosition.y), (Time.deltaTime * 2f));
             this.funkoIconArea.x = finalPos.x;
             this.inversedPoints = (BarPoints - this.currentPoints);
             this.pointsText = this.inversedPoints.ToString();
@@ -223,17 +223,17 @@ public class GruntEnemy : MonoBehaviour
     /// </summary>
     private IEnumerator fading(bool fadeIn, float time)
     {
-        float index = 0;
-        while ((index < time))
+        float elapsed = 0;
+        while ((elapsed < time))
         {
-            index += Time.deltaTime;
+            elapsed += Time.deltaTime;
             if (fadeIn == true)
             {
-                this.colorLerp = Color.Lerp(Color.white, Color.clear, (index / time));
+                this.colorLerp = Color.Lerp(Color.white, Color.clear, (elapsed / time));
             }
             else
             {
-                this.colorLerp = Color.Lerp(Color.clear, Color.white, (index / time));
+                this.colorLerp = Color.Lerp(Color.clear, Color.white, (elapsed / time));
             }
             yield return null;
         }
