@@ -647,7 +647,7 @@ public void StartGame()
 	
 	public void ForceDeleteButtons()
 	{
-		Destroy(((Transform) transform.FindChild("OuendanButtons")).gameObject);
+		Destroy(transform.FindChild("OuendanButtons").gameObject);
 	}
 	
 	
@@ -928,7 +928,7 @@ public void StartGame()
 			if (value < 0)
 			{
 				SequencePerfet = false;
-				scoreValue -= (int) scoreFailedButton;
+				scoreValue -= scoreFailedButton;
 			}
 			else
 				scoreValue +=  Mathf.Sign(value) * ScorePerHit;
@@ -986,9 +986,9 @@ public void StartGame()
 	/// <summary>
 	/// Not clamped, unlike ScoreValue.
 	/// </summary>
-	public void AddToPlayerScore(int i)
+	public void AddToPlayerScore(int points)
 	{
-		scoreValue += i;
+		scoreValue += points;
 	}
 
 	public float GetPerseoScore()
