@@ -36,7 +36,7 @@ public class TapButton : MonoBehaviour
 	
 	public UISprite sphereSprite, buttonSprite, borderSprite;
 	
-	private float tta;
+	private float pressOffset;
 	private float offsetOnOver;
 	
 	
@@ -226,8 +226,8 @@ private Animator animator;
 			
 			
 			// Hold length in seconds plus the press timing offset; for example, HOLD_TIME 2,
-			// timePerBit 0.5 and tta 0.25 give 1.25 seconds.
-			float holdTimeWithOffset = (HOLD_TIME * OuendanManager.timePerBit) + tta;
+			// timePerBit 0.5 and pressOffset 0.25 give 1.25 seconds.
+			float holdTimeWithOffset = (HOLD_TIME * OuendanManager.timePerBit) + pressOffset;
 			
 			if(isSlideButton && !Path.isPlaying)
 			{
@@ -355,7 +355,7 @@ private Animator animator;
 			offsetOnOver = OuendanManager.timePerBit - BeatOffset;
 			// Press timing relative to activation, in seconds; pressing exactly two beats early
 			// with no beat offset gives 0.
-			tta = (TimeToActivation - 2) * OuendanManager.timePerBit + offsetOnOver;
+			pressOffset = (TimeToActivation - 2) * OuendanManager.timePerBit + offsetOnOver;
 		}
 		else
 		{
