@@ -34,7 +34,7 @@ public class TitanTouch : MonoBehaviour {
 
     private float deactivateAt = 0;
 
-    private TitanGameplayManager TitanManager;
+    private TitanGameplayManager gameplayManager;
 
     private Transform pEffect;
     [HideInInspector]
@@ -46,7 +46,7 @@ public class TitanTouch : MonoBehaviour {
         soundEmmiter = GetComponent("FxEmitter") as FxEmitter;
         pEffect = transform.FindChild("vFX");
 
-        TitanManager = FindObjectOfType(typeof(TitanGameplayManager)) as TitanGameplayManager;
+        gameplayManager = FindObjectOfType(typeof(TitanGameplayManager)) as TitanGameplayManager;
 
 		parent_scale = transform.parent.localScale.x;
         actual_scale = ExternalSphere.transform.localScale * parent_scale;
@@ -80,11 +80,11 @@ public class TitanTouch : MonoBehaviour {
         {
             time += Time.deltaTime;
             
-            // Fraction of time used, from 0 to 1. For example, with outer 2, inner 1 and half
+            // Fraction of time used, from 0 to 1. For example, with outer 2, inner 1 and timeUsed
             // 0.25, the scale is 1 + 0.75 * 1 = 1.75.
-            float half = time / TimeXTouch;
-            actual_scale.x = intial_internal_size + (1 - half) * (intial_external_size - intial_internal_size);
-            actual_scale.z = intial_internal_size + (1 - half) * (intial_external_size - intial_internal_size);
+            float timeUsed = time / TimeXTouch;
+            actual_scale.x = intial_internal_size + (1 - timeUsed) * (intial_external_size - intial_internal_size);
+            actual_scale.z = intial_internal_size + (1 - timeUsed) * (intial_external_size - intial_internal_size);
 
             ExternalSphere.transform.localScale = actual_scale;
 
@@ -100,7 +100,7 @@ public class TitanTouch : MonoBehaviour {
                     if (!titan_turn)
                     {
 						GameManager.Instance.AudioManager.PlayFX(soundEmmiter, "Hitted1");
-                        TitanManager.total_missed_totuches++;
+                        gameplayManager.total_missed_totuches++;
                     }
                 }
 
@@ -114,7 +114,7 @@ public class TitanTouch : MonoBehaviour {
                 deactivateAt -= Time.deltaTime;
                 if (deactivateAt < 0)
                 {
-                    TitanManager.titan_funkometer_points += Reward;
+                    gameplayManager.titan_funkometer_points += Reward;
                     Deactivate();
                 }
             }
