@@ -446,8 +446,7 @@ public class TitanGameplayManager : MonoBehaviour {
 	{
 		// The help chance equals the titan's fill fraction. For example, 40 of 100 points gives a
 		// 40% chance. hay_help is only cleared once a help piece is scheduled.
-		float titan_percentage = titan_funkometer_points/total_funkometer_points;
-		help_actual_percentage = titan_percentage;
+		help_actual_percentage = titan_funkometer_points/total_funkometer_points;
 		Debug.Log("HELP PERCENTAGE APEAR: " + help_actual_percentage);
 		float value = UnityEngine.Random.Range(0.0f, 1.0f);
 		if(value < help_actual_percentage)
@@ -486,10 +485,10 @@ public class TitanGameplayManager : MonoBehaviour {
 				bool encontrado = false;
 				while((time_to_help <= 0) && (encontrado == false))
 				{
-					int value = UnityEngine.Random.Range(0, lista_piezas.Length);
+					int piece_index = UnityEngine.Random.Range(0, lista_piezas.Length);
 					for(int i=0;i<Lista_tramos[touching_actual_secuence].lista_piezas.Length;i++)
 					{
-						if(value == Lista_tramos[touching_actual_secuence].lista_piezas[i] - 1)
+						if(piece_index == Lista_tramos[touching_actual_secuence].lista_piezas[i] - 1)
 						{
 							encontrado = true;
 						}
@@ -497,7 +496,7 @@ public class TitanGameplayManager : MonoBehaviour {
 					// The help piece is moved onto a board piece's position and uses HELP timing
 					// and sizes. It gives zero reward and zero penalty.
 					TitanTouch help_touch = help.GetComponent("TitanTouch") as TitanTouch;
-					help.position = lista_piezas[value].transform.position;
+					help.position = lista_piezas[piece_index].transform.position;
 					help_touch.Activate(HELP_TimeXTouch, 0, 0, HELP_InternalSize,HELP_ExternalSize);
 					helpMostrada = true;
 					time_to_help = 0;
@@ -518,29 +517,29 @@ public class TitanGameplayManager : MonoBehaviour {
 			{
 				// Sequence entries are 1-based piece numbers, hence the -1 when indexing
 				// lista_piezas.
-				int lista_hoyos_temp = Lista_tramos[touching_actual_secuence].lista_piezas[touching_actual_vector_position];
-				TitanTouch titan_touch_temp = lista_piezas[lista_hoyos_temp-1].GetComponent("TitanTouch") as TitanTouch; 
+				int piece_number = Lista_tramos[touching_actual_secuence].lista_piezas[touching_actual_vector_position];
+				TitanTouch titan_touch = lista_piezas[piece_number-1].GetComponent("TitanTouch") as TitanTouch; 
 				
 				
 				// The flag must be set before Activate so the piece knows whose turn it belongs
 				// to.
 				if(currentGameplayState == Titan_Gameplay_State.Titan_turn)
 				{
-					titan_touch_temp.titan_turn = true;
+					titan_touch.titan_turn = true;
 				}
 				else
 				{
-					titan_touch_temp.titan_turn = false;
+					titan_touch.titan_turn = false;
 				}
 				
-				titan_touch_temp.Activate(actual_TimeXTouch, actual_Reward, actual_Penalty, actual_InternalSize,actual_ExternalSize);
+				titan_touch.Activate(actual_TimeXTouch, actual_Reward, actual_Penalty, actual_InternalSize,actual_ExternalSize);
 								
 				if(currentGameplayState == Titan_Gameplay_State.Titan_turn)
 				{
 					// On the titan's turn each piece is removed at a random 20% to 90% of its
 					// lifetime. For example, EASY's 1.5 s gives 0.3 s to 1.35 s.
-					float randomDestroyTime = UnityEngine.Random.Range(titan_touch_temp.TimeXTouch*0.2f,titan_touch_temp.TimeXTouch*0.9f);
-					titan_touch_temp.DeactivateAt(randomDestroyTime);
+					float randomDestroyTime = UnityEngine.Random.Range(titan_touch.TimeXTouch*0.2f,titan_touch.TimeXTouch*0.9f);
+					titan_touch.DeactivateAt(randomDestroyTime);
 				}
 				touching_remaining_time_for_next = actual_TimeEntrePiezas;
 				
@@ -610,12 +609,12 @@ public class TitanGameplayManager : MonoBehaviour {
 	{
 		// The hit collider belongs to a child of the piece. TitanTouch is looked up on the
 		// collider's parent.
-		TitanTouch titan_touch_temp = hit.collider.gameObject.transform.parent.GetComponent("TitanTouch") as TitanTouch; 
-		if(titan_touch_temp != null)
+		TitanTouch titan_touch = hit.collider.gameObject.transform.parent.GetComponent("TitanTouch") as TitanTouch; 
+		if(titan_touch != null)
 		{
 			// Tapping the help piece ends the titan's turn at once. Every board piece is
 			// deactivated, and the player goes back to choosing a difficulty.
-			if(titan_touch_temp.Helper == true)
+			if(titan_touch.Helper == true)
 			{
 				GameManager.Instance.AudioManager.StopFX(soundEmmiter, "TitanMusic", true);
 				GameManager.Instance.AudioManager.PlayFX(soundEmmiter, "Scratch");
@@ -623,19 +622,19 @@ public class TitanGameplayManager : MonoBehaviour {
 				GameManager.Instance.AudioManager.PlayFX(soundEmmiter, "PerseoCoros");
 				
 				currentGameplayState = Titan_Gameplay_State.Select_Attack;
-				titan_touch_temp.Whilhem();
+				titan_touch.Whilhem();
 				anim_titan.SetBool("easySelected", false);
 				anim_titan.SetBool("mediumSelected", false);
 				anim_titan.SetBool("hardSelected", false);
 				
 				foreach(Transform child in Tablero)
 				{
-					TitanTouch child_titan_touch_temp = child.GetComponent("TitanTouch") as TitanTouch;
-					child_titan_touch_temp.Deactivate();
+					TitanTouch child_titan_touch = child.GetComponent("TitanTouch") as TitanTouch;
+					child_titan_touch.Deactivate();
 				
 				}
 				
-				titan_touch_temp.Deactivate();
+				titan_touch.Deactivate();
 				// break_secuence is set here and not read elsewhere in this class.
 				break_secuence = true;
 				
@@ -644,13 +643,13 @@ public class TitanGameplayManager : MonoBehaviour {
 			{
 				// Reward comes from the piece, which was set from actual_Reward when the piece was
 				// activated.
-				perseus_funkometer_points = perseus_funkometer_points + titan_touch_temp.Reward;
+				perseus_funkometer_points = perseus_funkometer_points + titan_touch.Reward;
 				
 				touchRayo1 = Instantiate(TouchParticles, BaseRayo1.position, BaseRayo1.rotation) as GameObject;
             	touchRayo2 = Instantiate(TouchParticles, BaseRayo2.position, BaseRayo2.rotation) as GameObject;
 	
-				titan_touch_temp.ParticlesOn();
-				titan_touch_temp.Deactivate();
+				titan_touch.ParticlesOn();
+				titan_touch.Deactivate();
 				
 				total_good_totuches++;
 			}
