@@ -233,8 +233,8 @@ public class TitanManager : MonoBehaviour {
 	/// A dialog from any actor but Perseo hands over to Perseo's reply, and Perseo's dialog ending
 	/// starts the fight.
 	/// </summary>
-	public void DialogFinished (Dialog dg) {
-		if (dg.Actor != DialogManager.Actors.Perseo) {
+	public void DialogFinished (Dialog dialog) {
+		if (dialog.Actor != DialogManager.Actors.Perseo) {
 			TitanController.SetBool("Talk", false);
 			StartCoroutine(StartPerseoDialog());
 		} else {
