@@ -224,7 +224,7 @@ public class OuendanManager : MonoBehaviour
 		beatToShow = TimeScale[0];
 				currentIndexOuendanButton = 0;
 				
-		// With a menu manager present the intro waits for the StartGame(sus, reset) call.
+		// With a menu manager present the intro waits for the StartGame(subscriber, reset) call.
 		if( GameManager.Instance.MenuManager == null)
 			StartCoroutine(PlayIntro());
 	}
@@ -288,10 +288,10 @@ public void StartGame()
 	/// <summary>
 	/// The subscriber receives OuendanSequenceFinished once the last button group is shown.
 	/// </summary>
-	public void StartGame(GameObject sus, bool reset)
+	public void StartGame(GameObject subscriber, bool reset)
 	{
 		resetOnActivation = reset;
-		Suscriber = sus;
+		Suscriber = subscriber;
 		
 		if(isTitan)
 			Play();
@@ -327,7 +327,7 @@ public void StartGame()
 	{
 		ScoreWindow.transform.parent.SendMessage("PlayExplosion", SendMessageOptions.DontRequireReceiver);
 		
-		// Requires Suscriber to be set, which only StartGame(sus, reset) does.
+		// Requires Suscriber to be set, which only StartGame(subscriber, reset) does.
 		Suscriber.SendMessage("OuendanSequenceFinished", currentFighter, SendMessageOptions.DontRequireReceiver);
 	}
 	
